@@ -1,0 +1,3 @@
+namespace Pr0fileEditor_Forms
+{
+}

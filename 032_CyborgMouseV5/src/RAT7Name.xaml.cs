@@ -1,0 +1,16 @@
+using System.Windows;
+using System.Windows.Controls;
+
+namespace CyborgMouse_V5
+{
+    public partial class RAT7Name : UserControl
+    {
+        /// <summary>
+        /// Builds the name graphic declared in the matching XAML file.
+        /// </summary>
+        public RAT7Name()
+        {
+            InitializeComponent();
+        }
+    }
+}
