@@ -5,7 +5,7 @@ using System.Drawing;
 
 using Zalvazo.Interfaces;
 using Zalvazo.ViewData;
-using BraveRia.Schema.SD;
+using SaiNode.Schema.SD;
 
 namespace GridView
 {

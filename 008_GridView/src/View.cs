@@ -1,8 +1,8 @@
 using System.Windows.Forms;
 using System.Drawing;
 
-using BraveRia.Schema.SD;
-using IxraDex;
+using SaiNode.Schema.SD;
+using SaiProfileCommon;
 using Zalvazo.Interfaces;
 
 namespace GridView

@@ -9,9 +9,7 @@ using System.Windows.Controls.Primitives;
 using System.ComponentModel;
 
 using Zalvazo.Localization;
-using BraveRia.Schema.SD;
-using BraveRia.Schema;
-using BraveRia.Utility;
+using SaiNode.Schema.SD;
 
 using Zalvazo.Interfaces;
 using Zalvazo.CustomArgs;

@@ -1,0 +1,81 @@
+using System;
+using System.Collections.ObjectModel;
+using System.IO;
+using System.Reflection;
+using SaiNode.Schema.SD;
+using Zalvazo.CustomArgs;
+using Zalvazo.Interfaces;
+using Zalvazo.ProfileEvents;
+
+namespace ZalvazoHost
+{
+    /// <summary>
+    /// The host's part of the editor: loads one device plug-in, gives its views the profile and acts on
+    /// the events a host owns.
+    /// </summary>
+    public class Host
+    {
+        public IProfileDevice Device { get; private set; }
+        public ReadOnlyCollection<IProfileView> Views { get; private set; }
+        public Profile Profile { get; private set; }
+        public Controller Controller { get; private set; }
+        public string ProfilePath { get; private set; }
+        public TextWriter Log { get; set; } = Console.Out;
+
+        /// <summary>Raised for SetViewById with the id of the view to show.</summary>
+        public event Action<string> ViewRequested;
+        /// <summary>Raised for ToolStripVisible.</summary>
+        public event Action<bool> ToolStripRequested;
+
+        /// <summary>Creates the device class of the plug-in <paramref name="dll"/> (a name in the host's folder or a path).</summary>
+        public static IProfileDevice LoadDevice(string dll)
+        {
+            Assembly assembly = Assembly.LoadFrom(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, dll));
+            foreach (Type type in assembly.GetExportedTypes())
+                if (!type.IsAbstract && typeof(IProfileDevice).IsAssignableFrom(type))
+                    return (IProfileDevice)Activator.CreateInstance(type);
+            throw new ArgumentException(dll + " has no device class");
+        }
+
+        /// <summary>Loads the device, its views for the skin (null: the default one) and the profile, and starts listening.</summary>
+        public void Start(string dll, string skinId, string profilePath)
+        {
+            ListenToEvents();
+            Device = LoadDevice(dll);
+            Views = skinId == null ? Device.Views() : Device.Views(skinId);
+            MethodInfo getName = Device.GetType().GetMethod("GetName", new Type[] { typeof(string) });
+            if (getName != null)
+                Log.WriteLine("Device: " + getName.Invoke(Device, new object[] { skinId }));
+            foreach (IProfileView view in Views)
+                Log.WriteLine("View: " + view.ViewName);
+
+            ProfilePath = profilePath;
+            Profile = Profile.Load(profilePath);
+            Controller = Profile.FindChildRecursive(Controller.StaticTag) as Controller;
+            foreach (IProfileView view in Views)
+                view.InitData(Profile, Controller);
+        }
+
+        void ListenToEvents()
+        {
+            IProfileEvents events = EventsInstance.Events;
+            events.SetViewById.Register(args => { if (ViewRequested != null) ViewRequested(args.ViewId); });
+            events.ToolStripVisible.Register(args => { if (ToolStripRequested != null) ToolStripRequested(args.Visible); });
+            events.Command_SaveProfile.Register(args => Profile.Save(ProfilePath));
+
+            // One line for every event of the hub.
+            MethodInfo printer = GetType().GetMethod("Printer", BindingFlags.NonPublic | BindingFlags.Instance);
+            foreach (PropertyInfo channel in typeof(IProfileEvents).GetProperties())
+            {
+                Type args = channel.PropertyType.GetGenericArguments()[0];
+                object handler = printer.MakeGenericMethod(args).Invoke(this, new object[] { channel.Name });
+                channel.PropertyType.GetMethod("Register").Invoke(channel.GetValue(events, null), new object[] { handler });
+            }
+        }
+
+        Handler<T> Printer<T>(string name)
+        {
+            return args => Log.WriteLine("Event: " + name);
+        }
+    }
+}

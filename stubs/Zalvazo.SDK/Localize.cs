@@ -1,0 +1,28 @@
+// Stand-in for the host program's string resources (Pr0fileEditorForms, not in this project): its
+// English strings.
+namespace Pr0fileEditorForms
+{
+    public static partial class Localize
+    {
+        public static string GridView { get { return "Grid View"; } }
+        public static string Product { get { return "Product"; } }
+        public static string Settings { get { return "Settings"; } }
+        public static string Programming { get { return "Programming"; } }
+        public static string Support { get { return "Support"; } }
+        public static string Support_Tips_Link { get { return "Startup tips"; } }
+        public static string Support_Tips_Link_Tip { get { return "Show the startup tips"; } }
+        public static string Support_Download_Link { get { return "Download drivers and software"; } }
+        public static string Support_Download_Link_Tip { get { return "Download the newest drivers and software"; } }
+        public static string Support_Profile_Link { get { return "Download profiles"; } }
+        public static string Support_Profile_Link_Tip { get { return "Download profiles for your games"; } }
+        public static string Support_Manual_Link { get { return "View manual"; } }
+        public static string Support_Manual_Link_Tip { get { return "View the product manual"; } }
+        public static string Support_Contact_Link { get { return "Contact us"; } }
+        public static string Support_Contact_Link_Tip { get { return "Contact customer support"; } }
+        public static string SelectLanguage { get { return "Select Language"; } }
+        /// <summary>Names of the intro texts, RTF resources of the localisation assembly.</summary>
+        public static string GalrazoIntro { get { return "GalrazoIntro.rtf"; } }
+        /// <summary>The manual's file name, after the manuals' web address or folder.</summary>
+        public static string Manual { get { return "Manual.pdf"; } }
+    }
+}
