@@ -37,7 +37,7 @@ namespace Zalvazo.DeviceSeeds
 namespace Zalvazo.Devices
 {
     /// <summary>A plugged-in USB device, known by its link name.</summary>
-    public class Device
+    public partial class Device
     {
         public Device(string linkName) { LinkName = linkName; }
         public string LinkName { get; private set; }

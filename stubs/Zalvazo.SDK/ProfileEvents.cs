@@ -65,7 +65,7 @@ namespace Zalvazo.ProfileEvents
     using Zalvazo.Interfaces;
 
     /// <summary>The host's one event hub; it exists before any view or page is created.</summary>
-    public static class EventsInstance
+    public static partial class EventsInstance
     {
         static readonly IProfileEvents s_events = new Hub();
 

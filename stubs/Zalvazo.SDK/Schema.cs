@@ -8,7 +8,7 @@ using SaiNode.Schema.SD;
 namespace SaiNode
 {
     /// <summary>A node of the profile: a tag, its attributes and its child nodes, in file order.</summary>
-    public class Base
+    public partial class Base
     {
         readonly List<Base> m_children = new List<Base>();
         readonly Dictionary<string, string> m_attributes = new Dictionary<string, string>();
@@ -153,7 +153,7 @@ namespace SaiNode
     }
 
     /// <summary>A node that lives in the tree while the editor runs and is left out of the file.</summary>
-    public class NotSavedNode : Base
+    public partial class NotSavedNode : Base
     {
         public NotSavedNode() : base("NotSavedNode") { }
     }
@@ -162,7 +162,7 @@ namespace SaiNode
 namespace SaiNode.Schema.SD
 {
     /// <summary>The root of a profile file: its commands and the device it programs.</summary>
-    public class Profile : Base
+    public partial class Profile : Base
     {
         public const string StaticTag = "Profile";
         public Profile() : base(StaticTag) { }
@@ -182,13 +182,13 @@ namespace SaiNode.Schema.SD
         }
     }
 
-    public class Controller : Base
+    public partial class Controller : Base
     {
         public const string StaticTag = "Controller";
         public Controller() : base(StaticTag) { }
     }
 
-    public class ShiftList : Base
+    public partial class ShiftList : Base
     {
         public const string StaticTag = "ShiftList";
         public ShiftList() : base(StaticTag) { }
@@ -197,7 +197,7 @@ namespace SaiNode.Schema.SD
     }
 
     /// <summary>A shift state: the commands of the device's controls while it is active.</summary>
-    public class Shift : Base
+    public partial class Shift : Base
     {
         public const string StaticTag = "Shift";
         public Shift() : base(StaticTag) { }
@@ -218,7 +218,7 @@ namespace SaiNode.Schema.SD
         }
     }
 
-    public class ControlList : Base
+    public partial class ControlList : Base
     {
         public const string StaticTag = "ControlList";
         public ControlList() : base(StaticTag) { }
@@ -229,7 +229,7 @@ namespace SaiNode.Schema.SD
         }
     }
 
-    public class CommandList : Base
+    public partial class CommandList : Base
     {
         public const string StaticTag = "CommandList";
         public CommandList() : base(StaticTag) { }
@@ -243,7 +243,7 @@ namespace SaiNode.Schema.SD
         }
     }
 
-    public class Command : Base
+    public partial class Command : Base
     {
         public const string StaticTag = "Command";
         public Command() : base(StaticTag) { }
@@ -255,14 +255,14 @@ namespace SaiNode.Schema.SD
         }
     }
 
-    public class AssignmentList : Base
+    public partial class AssignmentList : Base
     {
         public const string StaticTag = "AssignmentList";
         public AssignmentList() : base(StaticTag) { }
     }
 
     /// <summary>A control of the device, known by its HID usage.</summary>
-    public class NodeControl : Base
+    public partial class NodeControl : Base
     {
         public const string StaticTag = "Control";
         public NodeControl() : base(StaticTag) { }
@@ -276,7 +276,7 @@ namespace SaiNode.Schema.SD
     }
 
     /// <summary>A control's programming in one shift: the command it sends.</summary>
-    public class ControlProgrammable : NodeControl
+    public partial class ControlProgrammable : NodeControl
     {
         public new const string StaticTag = "Programmable";
         public ControlProgrammable() : base(StaticTag) { }
@@ -296,7 +296,7 @@ namespace SaiNode.Schema.SD
         public bool Programmed { get { return Command(0) != Guid.Empty; } }
     }
 
-    public class ControlButton : ControlProgrammable
+    public partial class ControlButton : ControlProgrammable
     {
         public new const string StaticTag = "Button";
         public ControlButton() : base(StaticTag) { }

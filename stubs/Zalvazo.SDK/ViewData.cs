@@ -10,14 +10,14 @@ using Zalvazo.Interfaces;
 namespace Zalvazo.ViewData
 {
     /// <summary>A column of the grid: one shift state.</summary>
-    public class Column
+    public partial class Column
     {
         public Column(Shift shift) { Shift = shift; }
         public Shift Shift { get; private set; }
     }
 
     /// <summary>The columns shown, and the column that adds a shift state.</summary>
-    public class Grid
+    public partial class Grid
     {
         readonly List<Column> m_columns = new List<Column>();
 
@@ -39,7 +39,7 @@ namespace Zalvazo.ViewData
         }
     }
 
-    public class ViewGrid : UserControl
+    public partial class ViewGrid : UserControl
     {
         readonly Grid m_grid = new Grid();
         readonly DataGridView m_table = new DataGridView();

@@ -4,7 +4,7 @@ using System.IO;
 
 namespace Zalvazo
 {
-    public static class Url
+    public static partial class Url
     {
         public const string Zalvazo_Manual = "http://www.vendor.example/manuals/";
     }
