@@ -266,10 +266,10 @@ namespace RotationalView
 			if (result == true && m_cellData != null)
 			{
 				Point cellDataPoint = m_cellData.Location;
-				// The cell is moved back only when both its X and Y differ from the spot under the
-				// command rectangle.
+				// The cell is moved back when its X or Y differs from the spot under the command
+				// rectangle.
 				if (cellDataPoint.X != m_commandRect.Left
-					&& m_cellData.Location.Y != m_commandRect.Bottom)
+					|| m_cellData.Location.Y != m_commandRect.Bottom)
 				{
 					m_cellData.Location = new Point(m_commandRect.Left, m_commandRect.Bottom);
 					m_cellData.Size = new Size(m_commandRect.Width, m_cellData.Grid.BodySize.Height);

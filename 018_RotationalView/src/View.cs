@@ -16,12 +16,9 @@ using System.Diagnostics;
 using Zalvazo.Interfaces;
 using Zalvazo.CustomArgs;
 using Zalvazo.Exceptions;
-using Zalvazo.ErrorTracking;
-using Zalvazo.ErrorHandling;
 using Zalvazo.ProfileEvents;
 using Zalvazo.ProfileControl;
 using Zalvazo.CustomButton;
-using Zalvazo.ApplicationHelper;
 using Zalvazo.DeviceSeeds;
 
 using Pr0fileEditorForms;
@@ -513,7 +510,10 @@ namespace RotationalView
             m_profileEvents.ShiftStateAdded.Unregister(Event_ShiftStateAdded);
             m_profileEvents.EditorLostFocus.Unregister(Event_EditorLostFocus);
             m_profileEvents.ProfileButtonActivatedChanged.Unregister(Event_ProfileButtonActivatedChanged);
-
+            m_profileEvents.Command_SaveasProfile.Unregister(Event_SaveAsProfile);
+            m_profileEvents.Command_SaveProfile.Unregister(Event_SaveProfile);
+            m_profileEvents.Command_ActivateProfile.Unregister(Event_ActivateProfile);
+            m_profileEvents.ViewButtonActivatedChanged.Unregister(Event_ViewButtonState);
 
             if (m_timer != null)
             {
@@ -1068,6 +1068,7 @@ namespace RotationalView
 
                     m_timer.Stop();
                     m_dragging = true;
+                    mouseLastX = e.X;
                     Cursor = Cursors.SizeWE;
                     BmpPanel.Invalidate();
                 }
@@ -2622,7 +2623,7 @@ namespace RotationalView
                 Zalvazo.DeviceSeeds.Seeds s = Zalvazo.DeviceSeeds.Seeds.Instance;
 
                 // The seed is read before the launch, but its value is not used.
-                int someRandomConst = s.PluggedInSeed;
+                var someRandomConst = s.PluggedInSeed;
 
                 Process p = new Process();
                 p.EnableRaisingEvents = false;

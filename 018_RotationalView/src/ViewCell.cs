@@ -2,8 +2,6 @@ using System.Windows.Forms;
 using System.Drawing;
 using Zalvazo.CustomArgs;
 using Zalvazo.Interfaces;
-using SaiDeviceManager;
-using SaiStateEditor;
 using Zalvazo.ViewData;
 using SaiInplaceEdit;
 using SaiNode;
@@ -319,7 +317,7 @@ namespace RotationalView
             Rectangle Hit = m_cellHitTest.cellRectangle;
             if (Hit.Contains(m_cellHitTest.CursorPosition.X, m_cellHitTest.CursorPosition.Y))
             {
-                m_cell.Clicked(m_cellHitTest.CursorPosition.X, m_cellHitTest.CursorPosition.Y, m_cellHitTest.cellRectangle, m_cellHitTest.cellRectangle, m_parent, mouseArgs, m_cellHitTest.token);
+                m_cell.Clicked(m_cellHitTest.CursorPosition.X, m_cellHitTest.CursorPosition.Y, m_cellHitTest.hitRectangle, m_cellHitTest.cellRectangle, m_parent, mouseArgs, m_cellHitTest.token);
             }
             else
             {

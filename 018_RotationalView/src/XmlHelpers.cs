@@ -1,6 +1,5 @@
 using System;
 using System.Xml;
-using Localisation;
 using System.Windows.Forms;
 using System.Drawing;
 

@@ -282,18 +282,18 @@ namespace SaiNode.Schema.SD
         public ControlProgrammable() : base(StaticTag) { }
         protected ControlProgrammable(string tag) : base(tag) { }
 
-        /// <summary>The command at <paramref name="index"/> (0: the one the control sends), or Guid.Empty.</summary>
+        /// <summary>The command at <paramref name="index"/> (1: the one the control sends), or Guid.Empty.</summary>
         public Guid Command(int index)
         {
-            return GetGuid(index == 0 ? "Command" : "Command" + index);
+            return GetGuid(index == 1 ? "Command" : "Command" + index);
         }
 
         public void SetCommand(int index, Guid command)
         {
-            SetAttribute(index == 0 ? "Command" : "Command" + index, command == Guid.Empty ? null : command.ToString());
+            SetAttribute(index == 1 ? "Command" : "Command" + index, command == Guid.Empty ? null : command.ToString());
         }
 
-        public bool Programmed { get { return Command(0) != Guid.Empty; } }
+        public bool Programmed { get { return Command(1) != Guid.Empty; } }
     }
 
     public partial class ControlButton : ControlProgrammable

@@ -134,7 +134,7 @@ namespace Zalvazo.ViewData
                 for (int i = 0; i < m_grid.Columns.Count; i++)
                 {
                     ControlProgrammable programming = m_grid.Columns[i].Shift.FindControl(control.Hid);
-                    Command command = programming == null || commands == null ? null : commands.Find(programming.Command(0));
+                    Command command = programming == null || commands == null ? null : commands.Find(programming.Command(1));
                     row.Cells[i].Value = command == null ? "" : command.Name;
                 }
                 m_table.Rows.Add(row);
