@@ -7,6 +7,7 @@ namespace Zalvazo
     public static partial class Url
     {
         public const string Zalvazo_Manual = "http://www.vendor.example/manuals/";
+        public const string Cyborg_Manual = "http://www.peripherals.example/manuals/";
     }
 
     /// <summary>The editor's folders, under ZALVAZO_HOME (default: the user's application data).</summary>
@@ -22,5 +23,6 @@ namespace Zalvazo
         }
 
         public static string Manuals { get { return Path.Combine(Home, "Manuals") + Path.DirectorySeparatorChar; } }
+        public static string Manuals_Cyborg { get { return Path.Combine(Home, "Manuals", "Cyborg") + Path.DirectorySeparatorChar; } }
     }
 }

@@ -10,8 +10,7 @@ using System.Windows.Forms.Integration;
 using System.Windows.Controls.Primitives;
 using System.Xml.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
-using BraveRia.Schema.SD;
-using BraveRia.Schema;
+using SaiNode.Schema.SD;
 using Zalvazo.Helpers;
 using Zalvazo.Localization;
 using Zalvazo.CustomArgs;
@@ -195,7 +194,7 @@ namespace Zalvazo.Branding.OtherBrands
 
         #endregion
 
-        public void Initialize(BraveRia.Schema.SD.Controller Controller, BraveRia.Schema.SD.Profile Profile)
+        public void Initialize(SaiNode.Schema.SD.Controller Controller, SaiNode.Schema.SD.Profile Profile)
         {
 
         }

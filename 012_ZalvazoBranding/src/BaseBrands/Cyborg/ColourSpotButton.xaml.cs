@@ -8,7 +8,6 @@ namespace Zalvazo.Branding.BaseBrands.Cyborg
     using System.Windows.Media;
     using System.Windows.Media.Animation;
     using System.Windows.Media.Effects;
-    using Pr0fileEditor;
 
     public partial class ColourSpotButton : UserControl
     {

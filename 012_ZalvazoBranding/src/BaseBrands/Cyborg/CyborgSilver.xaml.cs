@@ -13,7 +13,6 @@ using Zalvazo.ProfileEvents;
 using Zalvazo.CustomArgs;
 using Zalvazo.WPF_ControlLib;
 using Zalvazo.Interfaces;
-using Zalvazo.Interfaces.Events;
 using Zalvazo.Helpers;
 using Zalvazo.DeviceSeeds;
 using Zalvazo.Devices;

@@ -13,7 +13,6 @@ using Zalvazo;
 using Zalvazo.CustomArgs;
 using Zalvazo.Devices;
 using Zalvazo.Interfaces;
-using Zalvazo.Singletons;
 using Zalvazo.WPF_ControlLib;
 using Zalvazo.DeviceSeeds;
 using System.Threading;

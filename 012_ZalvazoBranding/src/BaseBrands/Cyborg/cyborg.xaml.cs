@@ -11,12 +11,8 @@ using System.Windows.Forms.Integration;
 using Zalvazo.Interfaces;
 using Zalvazo.Localization;
 using Zalvazo.CustomArgs;
-using Zalvazo.ProfileTypes;
 using SaiNode.Schema.SD;
-using SaiNode.Schema.SaiSettings;
-using SaiNode.Schema.Output;
 
-using Input = SaiNode.Schema.Input;
 
 
 namespace Zalvazo.Branding.BaseBrands.Cyborg

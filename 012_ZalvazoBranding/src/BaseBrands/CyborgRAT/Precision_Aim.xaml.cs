@@ -44,8 +44,7 @@ namespace Zalvazo.Branding.BaseBrands.CyborgRAT
         }
 
         /// <summary>
-        /// Raw slider position, truncated to a whole number in 0..100. This is the inverse of the
-        /// percentage on the label: a slider at 30 reads back as 30 while the label shows 70%.
+        /// Raw slider position, truncated to a whole number in 0..100: the percentage on the label.
         /// </summary>
         public Int32 Value
         {
@@ -235,8 +234,8 @@ namespace Zalvazo.Branding.BaseBrands.CyborgRAT
 
         private void PrecisionSlider_ValueChanged(object sender, RoutedPropertyChangedEventArgs<Double> e)
         {
-            // The label shows the inverse of the slider: a slider at 30 is shown as 70%.
-            Int16 value = (Int16)(100 - (Int16)precisionSlider.Value);
+            // The label shows the value the slider reports: a slider at 30 is shown as 30%.
+            Int16 value = (Int16)precisionSlider.Value;
             if (value != m_sliderValue)
             {
                 // The apply button fades in only while it is hidden. This avoids restarting the
@@ -285,7 +284,7 @@ namespace Zalvazo.Branding.BaseBrands.CyborgRAT
 
         /// <summary>
         /// Wired to PreviewMouseDown, so this fires on press rather than on click release. It hides
-        /// the button and then reports the raw slider Value, not the percentage shown on the label.
+        /// the button and then reports the slider Value shown on the label.
         /// </summary>
         private void ApplyButton_Click(object sender, RoutedEventArgs e)
         {

@@ -1,7 +1,6 @@
 using System.Windows.Controls;
 using System.CodeDom.Compiler;
 using System.Windows;
-using Zalvazo.CalbeliaBrand;
 
 namespace Zalvazo.Branding.BaseBrands.CyborgRAT
 {

@@ -10,12 +10,9 @@ using System.Windows.Input;
 using Pr0fileEditorForms;
 using Zalvazo.CustomArgs;
 using Zalvazo.DeviceSeeds;
-using Zalvazo.Drawing;
 using Zalvazo.Helpers;
 using Zalvazo.Interfaces;
 using Zalvazo.Localization;
-using Zalvazo.Scene;
-using Zalvazo.SeedSelectionShortCuts;
 using SaiNode.Schema.SD;
 
 #endregion

@@ -283,7 +283,7 @@ namespace Zalvazo.Branding.BaseBrands.ProFlightCombat
             // when seeds are not shown.
             home_ProductList.Visibility = Zalvazo.DeviceSeeds.Seeds.Instance.ShowSeedList ? Visibility.Visible : Visibility.Hidden;
             // One flag column for each supported language, so all the flags fit on a single row.
-            LocalizationFlags.Columns = Language.SupportedLanguages().Count;
+            LocalizationFlags.Columns = Zalvazo.Localization.Language.SupportedLanguages().Count;
         }
         #region UI events
         /// <summary>
