@@ -6,10 +6,7 @@ using Zalvazo.Interfaces;
 using n = Zalvazo;
 
 // DLLs required by the skin.
-using Zalvazo.DirectOutput;
-using Zalvazo.PanelSDK;
 using Zalvazo.Helpers;
-using Zalvazo.Common;
 using Zalvazo.Branding.BaseBrands;
 
 namespace X65
@@ -119,7 +116,7 @@ namespace X65
 
         public IApplicationView ApplicationView(string skinID)
         {    
-            UserControl brand = new ZalvazoBrand.ZalvazoView();
+            UserControl brand = new Zalvazo.Branding.BaseBrands.ZalvazoBrand.ZalvazoView();
  
             // Returns null when the brand control does not implement IBrand, before any of its
             // members are set.

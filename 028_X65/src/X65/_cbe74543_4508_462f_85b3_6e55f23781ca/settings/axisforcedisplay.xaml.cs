@@ -5,10 +5,6 @@ using System.Windows.Controls;
 // Forms
 using Pr0fileEditorForms;
 
-// DLLs
-using Zalvazo.Common;
-using Zalvazo.DirectOutput;
-
 namespace X65._cbe74543_4508_462f_85b3_6e55f23781ca.settings
 {
     /// <summary>

@@ -62,10 +62,10 @@ namespace X65._cbe74543_4508_462f_85b3_6e55f23781ca.settings
         Zalvazo.Helpers.Threading m_threadHelper = new Zalvazo.Helpers.Threading();
 
 
-        // Temporary values are kept while changing the values on the sliders
-        int m_lastSentX = 0;
-        int m_lastSentY = 0;
-        int m_lastSentZ = 0;
+        // Temporary values are kept while changing the values on the sliders, per force mode (1..4)
+        int[] m_lastSentX = new int[5];
+        int[] m_lastSentY = new int[5];
+        int[] m_lastSentZ = new int[5];
 
 
         // Various states
@@ -550,7 +550,7 @@ namespace X65._cbe74543_4508_462f_85b3_6e55f23781ca.settings
         }
 
         /// <summary>
-        /// Unregisters the handlers listed here. It is safe to call if InitEvents never ran.
+        /// Unregisters the handlers InitEvents registered. It is safe to call if InitEvents never ran.
         /// </summary>
         public void Uninitialize()
         {
@@ -562,6 +562,8 @@ namespace X65._cbe74543_4508_462f_85b3_6e55f23781ca.settings
             m_profileEvents.ControlValueChanged.Unregister(Event_ControlValueChanged);
             m_profileEvents.EditorGotFocus.Unregister(Event_EditorGotFocus);
             m_profileEvents.EditorLostFocus.Unregister(Event_EditorLostFocus);
+            m_profileEvents.LanguageChanged.Unregister(Event_LanguageChanged);
+            m_profileEvents.DeviceChanged.Unregister(Event_DeviceChanged);
         }
         #endregion
 
@@ -611,7 +613,8 @@ namespace X65._cbe74543_4508_462f_85b3_6e55f23781ca.settings
                     return m_hidReader.AntiJitterActivated;
                 }
 
-                return false;
+                // No reader yet: keep the state saved before, so Settings_Unloaded does not switch it off
+                return m_oldJittlerValue;
             }
 
             set
@@ -876,12 +879,6 @@ namespace X65._cbe74543_4508_462f_85b3_6e55f23781ca.settings
             // Set new enabled/disabled combo
             m_selectedForce = selectedDisplay;
             m_selectedForce.ForceButton.IsEnabled = false;
-
-
-            // The displayed setting is the same as stick, can set "lastSent" values here
-            m_lastSentX = m_selectedForce.values.index_X;
-            m_lastSentY = m_selectedForce.values.index_Y;
-            m_lastSentZ = m_selectedForce.values.index_Z;
         }
 
 
@@ -1018,8 +1015,8 @@ namespace X65._cbe74543_4508_462f_85b3_6e55f23781ca.settings
 
         /// <summary>
         /// Sends one axis of one mode to the device, but only when its index differs from the last
-        /// value sent. The cache is shared by all four modes, so it tracks the most recent send on
-        /// that axis whatever the mode.
+        /// value sent. The cache is kept per mode and set again whenever the mode is read from the
+        /// stick.
         /// </summary>
         private void SetForceToStick(AxisForceDisplay mode, ForceAxisID axis)
         {
@@ -1028,33 +1025,33 @@ namespace X65._cbe74543_4508_462f_85b3_6e55f23781ca.settings
                 switch (axis)
                 {
                     case ForceAxisID.X:
-                        if (m_lastSentX != mode.values.index_X)
+                        if (m_lastSentX[(int)mode.ForceId] != mode.values.index_X)
                         {
                             m_forceSensDevice.SetSetting(ForceAxisID.X, (int)mode.ForceId, mode.values.index_X);
 
-                            m_lastSentX = mode.values.index_X;
+                            m_lastSentX[(int)mode.ForceId] = mode.values.index_X;
                         }
 
                         break;
 
 
                     case ForceAxisID.Y:
-                        if (m_lastSentY != mode.values.index_Y)
+                        if (m_lastSentY[(int)mode.ForceId] != mode.values.index_Y)
                         {
                             m_forceSensDevice.SetSetting(ForceAxisID.Y, (int)mode.ForceId, mode.values.index_Y);
 
-                            m_lastSentY = mode.values.index_Y;
+                            m_lastSentY[(int)mode.ForceId] = mode.values.index_Y;
                         }
 
                         break;
 
 
                     case ForceAxisID.Z:
-                        if (m_lastSentZ != mode.values.index_Z)
+                        if (m_lastSentZ[(int)mode.ForceId] != mode.values.index_Z)
                         {
                             m_forceSensDevice.SetSetting(ForceAxisID.Z, (int)mode.ForceId, mode.values.index_Z);
 
-                            m_lastSentZ = mode.values.index_Z;
+                            m_lastSentZ[(int)mode.ForceId] = mode.values.index_Z;
                         }
 
                         break;
@@ -1103,6 +1100,7 @@ namespace X65._cbe74543_4508_462f_85b3_6e55f23781ca.settings
 
 
                 mode.values.X = readValue;
+                m_lastSentX[(int)mode.ForceId] = readValue;
 
 
                 // Y
@@ -1120,6 +1118,7 @@ namespace X65._cbe74543_4508_462f_85b3_6e55f23781ca.settings
 
 
                 mode.values.Y = readValue;
+                m_lastSentY[(int)mode.ForceId] = readValue;
 
 
                 // Z
@@ -1137,6 +1136,7 @@ namespace X65._cbe74543_4508_462f_85b3_6e55f23781ca.settings
 
 
                 mode.values.Z = readValue;
+                m_lastSentZ[(int)mode.ForceId] = readValue;
 
             }
         }
