@@ -152,7 +152,6 @@ namespace Pr0fileEditorForms
         public static string Sensitivity { get { return "Sensitivity"; } }
         public static string Pov { get { return "POV"; } }
         public static string SaveAs { get { return "Save As"; } }
-        public static string Test { get { return "Test"; } }
         public static string Profile { get { return "Profile"; } }
         public static string Activate { get { return "Activate"; } }
         public static string ActivateProfile { get { return "Activate Profile"; } }
