@@ -11,26 +11,24 @@ using Xunit;
 using Zalvazo.CustomArgs;
 using Zalvazo.CustomButton;
 using Zalvazo.Exceptions;
-using Zalvazo.Helpers;
 using Zalvazo.Interfaces;
 using Zalvazo.ProfileEvents;
+using ZalvazoHost;
 
 namespace Tests
 {
-    /// <summary>The rotational view (job 6) over the RAT 5 mouse's default skin, loaded the way the device loads it.</summary>
+    /// <summary>The rotational view (job 6) of the RAT 5 mouse, started through the host as the start does.</summary>
     public class RotationalViewTests : IDisposable
     {
-        const string Skin = "CyborgRAT_5Button._a8020a45_78a7_4a6f_9a6b_ab51793091dd.RAT3.Rotational";
-        readonly Profile m_profile = Profile.Load(TestHost.SampleProfile);
+        readonly Host m_host = TestHost.Start("CyborgRAT_5Button.dll");
         readonly Form m_form = new Form { Width = 700, Height = 500 };
         readonly IProfileView m_view;
         readonly Control m_panel;
 
         public RotationalViewTests()
         {
-            m_view = ViewHelpers.GetInitializedView("RotationalView.dll", Skin, null, null);
+            m_view = m_host.Views.Single();
             m_form.Controls.Add((Control)m_view);
-            m_view.InitData(m_profile, (Controller)m_profile.FindChildRecursive(Controller.StaticTag));
             m_form.Show();
             m_panel = ((Control)m_view).Controls["BmpPanel"];
             WaitFor(() => false, 20, false);
@@ -38,7 +36,7 @@ namespace Tests
 
         public void Dispose()
         {
-            m_view.Close();
+            TestHost.Close(m_host);
             m_form.Dispose();
         }
 
@@ -107,8 +105,9 @@ namespace Tests
         }
 
         [Fact]
-        public void ViewReadsTheSkinConfig()
+        public void Rat5ViewIsTheRotationalViewOverItsSkin()
         {
+            Assert.Equal("Rotational View", m_view.ViewName);
             Assert.Equal(new Size(640, 420), m_panel.Size);
             Assert.Equal(new[] { "Unshifted", "Shift 1" }, Buttons("FlatButtonShift").Select(b => ((CustomButton)b).textOnButton));
             Assert.Equal("Sample profile", ((Control)Get(m_view, "m_profileTextSection")).Text);
@@ -195,7 +194,7 @@ namespace Tests
         public void ClosedViewNoLongerFollowsTheProfileCommands()
         {
             m_view.Close();
-            m_profile.Name = "Renamed";
+            m_host.Profile.Name = "Renamed";
             EventsInstance.Events.Command_SaveasProfile.Broadcast(new NoArgs());
             EventsInstance.Events.Command_ActivateProfile.Broadcast(new NoArgs());
             Assert.Equal("Sample profile", ((Control)Get(m_view, "m_profileTextSection")).Text);

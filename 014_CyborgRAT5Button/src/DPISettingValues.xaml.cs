@@ -160,8 +160,8 @@ namespace CyborgRAT_5Button
                     Title.Content = modeString + " 4";
                     break;
 
-                // A value that is not one of the four listed modes, such as a combination of
-                // flags, leaves the title empty.
+                // A value that is not one of the four listed modes, such as None, leaves the
+                // title empty.
                 default:
                     Title.Content = string.Empty;
                     break;
@@ -215,7 +215,4 @@ namespace CyborgRAT_5Button
 			ApplyLocalizationStrings();
 		}
     }
-
-    [Flags]
-    public enum DPI_Mode { Mode1 = 0, Mode2 = 1, Mode3 = 2, Mode4 = 4 };
 }

@@ -28,6 +28,7 @@ namespace CyborgRAT_5Button
         }
 
 		private DpiDevice    m_deviceDPI = null;
+		private ReadMouseMode m_readMouseMode = null;
 		private DPISettingValues  m_currentDPISetting;
 		private DPISettingValues  m_dpi1;
 		private DPISettingValues  m_dpi2;
@@ -292,6 +293,8 @@ namespace CyborgRAT_5Button
             m_events.HidDeviceClosed.Unregister(Handler_HidDeviceClosed);
             m_events.EditorGotFocus.Unregister(Handler_EditorGotFocus);
             m_events.LanguageChanged.Unregister(Handler_LanguageChanged);
+            if (m_readMouseMode != null)
+                m_readMouseMode.Stop();
 		}
 
         /// <summary>
@@ -324,6 +327,7 @@ namespace CyborgRAT_5Button
             // The field is cleared before reopening so the single-device check in
             // OpenMouseAsDPIDevice lets the plugged-in seed through.
             m_deviceDPI = null;
+            m_readMouseMode.Stop();
             this.IsEnabled = false;
 
             if (Seeds.Instance.CurSeedPluggedIn == true)
@@ -374,6 +378,10 @@ namespace CyborgRAT_5Button
             }
 
             m_deviceDPI = new DpiDevice(device);
+            // The page follows the mode button on the mouse.
+            m_readMouseMode = new ReadMouseMode(m_deviceDPI);
+            m_readMouseMode.MouseModeChanged += new EventHandler<MouseModeEventArgs>(MouseModeChanged);
+            m_readMouseMode.Start();
             this.IsEnabled = true;
             return true;
         }

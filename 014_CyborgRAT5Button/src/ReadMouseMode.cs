@@ -9,7 +9,7 @@ namespace CyborgRAT_5Button
     /// Polls the device every 500 ms on a background thread and raises MouseModeChanged on the
     /// thread that created this object whenever the mode differs from the last read.
     /// </summary>
-    internal class ReadMouseMode
+    public class ReadMouseMode
     {
         public event EventHandler<MouseModeEventArgs> MouseModeChanged;
 
@@ -98,7 +98,7 @@ namespace CyborgRAT_5Button
         }
     }
 
-    internal class MouseModeEventArgs : EventArgs
+    public class MouseModeEventArgs : EventArgs
     {
         private int m_mode;
 

@@ -1,0 +1,42 @@
+using System;
+using System.Linq;
+using CyborgRAT_5Button;
+using Xunit;
+using Zalvazo.DeviceSeeds;
+using Zalvazo.Devices;
+using Zalvazo.Interfaces;
+using ZalvazoHost;
+
+namespace Tests
+{
+    /// <summary>The RAT 5 mouse's skins (job 2) and the DPI modes of its settings page (job 8) that run without WPF.</summary>
+    public class Rat5Tests
+    {
+        [Fact]
+        public void ColouredMouseGetsTheDefaultSkinsView()
+        {
+            Device mouse = new Device("rat3-red") { Alias = new Guid("a8020a45-78a7-4a6f-9a6b-ab51793091dd"), TypeInMemory = 3 };
+            Device.PlugIn(mouse);
+            Seeds.Instance.PluggedInSeed = mouse;
+            try
+            {
+                IProfileView view = Host.LoadDevice("CyborgRAT_5Button.dll").Views().Single();
+                Assert.Equal("Rotational View", view.ViewName);
+                view.Close();
+            }
+            finally
+            {
+                Seeds.Instance.PluggedInSeed = null;
+                Device.Unplug(mouse);
+            }
+        }
+
+        /// <summary>The page writes mode N to the mouse's slot N - 1 and reads mode N back from it.</summary>
+        [Fact]
+        public void DpiModesNumberTheMouseSlotsFromOne()
+        {
+            DPI_Mode[] modes = { DPI_Mode.None, DPI_Mode.Mode1, DPI_Mode.Mode2, DPI_Mode.Mode3, DPI_Mode.Mode4 };
+            Assert.Equal(new[] { -1, 0, 1, 2, 3 }, modes.Select(m => (int)m - 1));
+        }
+    }
+}
