@@ -31,8 +31,12 @@ namespace ZalvazoHost
         public static IProfileDevice LoadDevice(string dll)
         {
             Assembly assembly = Assembly.LoadFrom(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, dll));
-            foreach (Type type in assembly.GetExportedTypes())
-                if (!type.IsAbstract && typeof(IProfileDevice).IsAssignableFrom(type))
+            Type[] types;
+            try { types = assembly.GetExportedTypes(); }
+            catch (ReflectionTypeLoadException e) { types = e.Types; } // under Mono, those that need WPF don't load
+            // GetInterfaces, unlike IsAssignableFrom, does not lay out the type's fields, which may need WPF.
+            foreach (Type type in types)
+                if (type != null && type.IsPublic && !type.IsAbstract && Array.IndexOf(type.GetInterfaces(), typeof(IProfileDevice)) >= 0)
                     return (IProfileDevice)Activator.CreateInstance(type);
             throw new ArgumentException(dll + " has no device class");
         }
@@ -46,6 +50,12 @@ namespace ZalvazoHost
             MethodInfo getName = Device.GetType().GetMethod("GetName", new Type[] { typeof(string) });
             if (getName != null)
                 Log.WriteLine("Device: " + getName.Invoke(Device, new object[] { skinId }));
+            MethodInfo getImage = Device.GetType().GetMethod("GetImage", new Type[] { typeof(string) });
+            if (getImage != null)
+            {
+                System.Drawing.Image image = (System.Drawing.Image)getImage.Invoke(Device, new object[] { skinId });
+                Log.WriteLine("Image: " + (image == null ? "none" : image.Width + "x" + image.Height));
+            }
             foreach (IProfileView view in Views)
                 Log.WriteLine("View: " + view.ViewName);
 

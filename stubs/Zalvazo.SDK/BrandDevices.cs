@@ -26,12 +26,16 @@ namespace Zalvazo.Devices
         {
             lock (s_pluggedIn)
                 s_pluggedIn.Add(device);
+            if (Plugged != null)
+                Plugged(device);
         }
 
         public static void Unplug(Device device)
         {
             lock (s_pluggedIn)
                 s_pluggedIn.Remove(device);
+            if (Unplugged != null)
+                Unplugged(device);
         }
 
         /// <summary>The plugged-in device with the link name, or null.</summary>

@@ -24,5 +24,7 @@ namespace Zalvazo
 
         public static string Manuals { get { return Path.Combine(Home, "Manuals") + Path.DirectorySeparatorChar; } }
         public static string Manuals_Cyborg { get { return Path.Combine(Home, "Manuals", "Cyborg") + Path.DirectorySeparatorChar; } }
+        /// <summary>The folder of the user's profiles (made when first asked for).</summary>
+        public static string Profile { get { return Directory.CreateDirectory(Path.Combine(Home, "Profiles")).FullName; } }
     }
 }

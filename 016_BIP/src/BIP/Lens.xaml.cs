@@ -145,7 +145,7 @@ namespace BIP
         {
             base.OnVisualParentChanged(oldParent);
 
-            // Under any parent other than a Grid, the previous index is kept.
+            // Under any parent other than a Grid (its group's UniformGrid, or none), the lens is unassigned.
             if (Parent is Grid)
             {
                 Grid grid = Parent as Grid;
@@ -162,6 +162,10 @@ namespace BIP
                 {
                     m_assignedIndex = -1;
                 }
+            }
+            else
+            {
+                m_assignedIndex = -1;
             }
             if (m_lenseProgramming != null)
             {

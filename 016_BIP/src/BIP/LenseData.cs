@@ -245,10 +245,9 @@ namespace BIP
             {
                 PR("XmlLoadProgramming (assignment): " + e.Message);
             }
-            m_assignment = -1;
-            // TryParse sets 0 when it fails, so a missing or invalid Assignment becomes 0, not -1,
-            // and the lens then counts as programmed.
-            Int32.TryParse(buffer, out m_assignment);
+            // A missing or invalid Assignment leaves the lens unassigned (-1).
+            if (!Int32.TryParse(buffer, out m_assignment))
+                m_assignment = -1;
         }
         internal XmlNode XmlSaveProgramming(XmlDocument xmlDoc)
         {

@@ -35,9 +35,9 @@ namespace BIP
             Loaded += new RoutedEventHandler(Event_Programming_Loaded);
             Unloaded += new RoutedEventHandler(Event_Programming_Unloaded);
             
-            ProfileEvents.EventsInstance.Events.EditorGotFocus.Register(Event_EditorGotFocus);
-            ProfileEvents.EventsInstance.Events.EditorLostFocus.Register(Event_EditorLostFocus);
-            ProfileEvents.EventsInstance.Events.LanguageChanged.Register(Event_LanguageChanged);
+            Zalvazo.ProfileEvents.EventsInstance.Events.EditorGotFocus.Register(Event_EditorGotFocus);
+            Zalvazo.ProfileEvents.EventsInstance.Events.EditorLostFocus.Register(Event_EditorLostFocus);
+            Zalvazo.ProfileEvents.EventsInstance.Events.LanguageChanged.Register(Event_LanguageChanged);
 
             ProgrammingPanel.ItemAdded += new TransitionPanel.EventItemAdded(Event_ProgrammingPanel_ItemAdded);
             ProgrammingPanel.ItemRemoved += new TransitionPanel.EventItemRemoved(Event_ProgrammingPanel_ItemRemoved);
@@ -49,9 +49,9 @@ namespace BIP
         /// </summary>
         ~Programming()
         {
-            ProfileEvents.EventsInstance.Events.EditorGotFocus.Unregister(Event_EditorGotFocus);
-            ProfileEvents.EventsInstance.Events.EditorLostFocus.Unregister(Event_EditorLostFocus);
-            ProfileEvents.EventsInstance.Events.LanguageChanged.Unregister(Event_LanguageChanged);
+            Zalvazo.ProfileEvents.EventsInstance.Events.EditorGotFocus.Unregister(Event_EditorGotFocus);
+            Zalvazo.ProfileEvents.EventsInstance.Events.EditorLostFocus.Unregister(Event_EditorLostFocus);
+            Zalvazo.ProfileEvents.EventsInstance.Events.LanguageChanged.Unregister(Event_LanguageChanged);
         }
 
         /// <summary>
@@ -118,11 +118,6 @@ namespace BIP
             if(layout == null)
                 return;
             
-            if (layout.Device != null)
-            {
-                layout.Device.Close();
-            }
-
             // Iterates over a copy so removing from the list inside the loop is allowed; only the
             // first entry with a matching Id is removed.
             BipProgramming[] programming = m_bipsConfig.Programming.ToArray<BipProgramming>();
@@ -136,10 +131,14 @@ namespace BIP
             }
             
             ProgrammingPanel.Remove(layout);
+            if (layout.Equals(m_currentBip))
+                m_currentBip = null;
             
             // A unit still plugged in whose layout was just deleted gets a fresh layout and new
             // programming.
             CreateMissingLayoutsForPlugedInBips();
+            if (m_currentBip == null)
+                BringToFront(0);
             
             // Create will turn off the plugin bip if there is a bip
             // Check againt the programming panel to check for blank

@@ -277,17 +277,24 @@ namespace BIP
                 return;
             }
 
-            // If this is the item we're removing
-            // send to the back
-            if (Panel.GetZIndex(userControl) == TopZIndex && m_items.Count > 0)
-            {
-                BringToFront(0);
-            }
+            int index = m_items.IndexOf(userControl);
 
             // Removed from the list before ItemRemoved fires, so handlers already see the reduced
             // Count.
             m_items.Remove(userControl);
             RemoveFromLayout(userControl);
+
+            // If this is the item we're removing
+            // bring the first of the others to the front
+            if (index == m_selectedIndex)
+            {
+                m_selectedIndex = -1;
+                BringToFront(0);
+            }
+            else if (index < m_selectedIndex)
+            {
+                m_selectedIndex--;
+            }
         }
 
         public int Count
