@@ -5,6 +5,7 @@ using System.Reflection;
 using SaiNode.Schema.SD;
 using Zalvazo.CustomArgs;
 using Zalvazo.Interfaces;
+using Zalvazo.ProfileControl;
 using Zalvazo.ProfileEvents;
 
 namespace ZalvazoHost
@@ -35,9 +36,15 @@ namespace ZalvazoHost
             try { types = assembly.GetExportedTypes(); }
             catch (ReflectionTypeLoadException e) { types = e.Types; } // WPF pages, where the runtime lacks WPF: null
             foreach (Type type in types)
-                if (type != null && !type.IsAbstract && typeof(IProfileDevice).IsAssignableFrom(type))
+                if (type != null && !type.IsAbstract && IsDevice(type))
                     return (IProfileDevice)Activator.CreateInstance(type);
             throw new ArgumentException(dll + " has no device class");
+        }
+
+        static bool IsDevice(Type type)
+        {
+            try { return typeof(IProfileDevice).IsAssignableFrom(type); }
+            catch (TypeLoadException) { return false; } // a class with WPF fields, where the runtime lacks WPF
         }
 
         /// <summary>Loads the device, its views for the skin (null: the default one) and the profile, and starts listening.</summary>
@@ -55,6 +62,8 @@ namespace ZalvazoHost
             ProfilePath = profilePath;
             Profile = Profile.Load(profilePath);
             Controller = Profile.FindChildRecursive(Controller.StaticTag) as Controller;
+            ProfileParts.Instance.Profile = Profile;
+            ProfileParts.Instance.ShiftList = Profile.FindChildRecursive(ShiftList.StaticTag) as ShiftList;
             foreach (IProfileView view in Views)
                 view.InitData(Profile, Controller);
         }

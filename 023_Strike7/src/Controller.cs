@@ -14,7 +14,6 @@ using Zalvazo.Branding;
 
 using Strike7.Components;
 using Strike7.Components.Launcher;
-using Strike7.Components.TftCommandIcons;
 using System.IO;
 
 namespace Strike7
@@ -29,10 +28,6 @@ namespace Strike7
         private const string Namespace = "Strike7";
 
         private List<IProfileView> m_views = new List<IProfileView>();
-        private GalraZoSilver m_brand = new GalraZoSilver();
-        private TabItem m_launcher = new TabItem();
-        private TabItem m_tftCommandIcons = new TabItem();
-        private TftCommandIcons m_tftCommandIconsContent = null;
 
         public ReadOnlyCollection<IProfileView> Views()
         {
@@ -96,6 +91,12 @@ namespace Strike7
         public IApplicationView ApplicationView(string skinId)
         {
             UserControl appView = null;            
+            // The page's WPF parts are made here rather than held in fields, so that the controller
+            // loads where WPF can't.
+            Zalvazo.Branding.BaseBrands.Cyborg.GalraZoSilver m_brand = new Zalvazo.Branding.BaseBrands.Cyborg.GalraZoSilver();
+            TabItem m_launcher = new TabItem();
+            TabItem m_tftCommandIcons = new TabItem();
+            TftCommandIcons m_tftCommandIconsContent = null;
 
             skinId = ResolveSkinId(skinId);
 
@@ -175,7 +176,7 @@ namespace Strike7
                         // as the Bitmap lives.
                         Bitmap icon = new Bitmap(iconResource);
 
-                        Strike7.Components.TftCommandIcons.IconButton btn  = new Strike7.Components.TftCommandIcons.IconButton();
+                        Strike7.IconButton btn  = new Strike7.IconButton();
                         btn.Icon = icon;
                         
                         iconPanel.AddIconButton(btn);

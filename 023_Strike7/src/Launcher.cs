@@ -15,7 +15,6 @@ using Pr0fileEditorForms;
 using Zalvazo;
 using Zalvazo.Branding;
 using Zalvazo.CustomArgs;
-using Zalvazo.DataTypes;
 using Zalvazo.Helpers;
 using Zalvazo.Interfaces;
 using Zalvazo.ProfileControl;
@@ -51,7 +50,7 @@ namespace Strike7
 			m_parentTabItem = header;
 			m_parentTabItem.Header = Pr0fileEditorForms.Localize.Launcher.ToUpper();
 			HideApplyButton_BeginStoryboard.Storyboard.Begin();
-			new PopulateProgramList(w_iconList, Event_AppButton_Click, Zalvazo.Folders.StartMenuPrograms, "*.lnk", SearchOption.AllDirectories);
+			new Strike7.Components.Launcher.PopulateProgramList(w_iconList, Event_AppButton_Click, Zalvazo.Folders.StartMenuPrograms, "*.lnk", SearchOption.AllDirectories);
 			m_selectedProgramStitch = new Strike7.Components.Launcher.IconButtonAppLaunchStitch(w_selectedIconButton, new AppLaunchItem());
 			w_iconButtonGrid.IconButtonSelected += Event_IconButtonGrid_IconButtonSelected;
 			w_iconButtonGrid.IconButtonReset += Event_LaunchButton_Reset;

@@ -3,7 +3,6 @@ using System.Windows;
 using System.Windows.Controls;
 
 using SaiNode.Schema.SD;
-using SaiNode.Common;
 
 namespace Strike7
 {

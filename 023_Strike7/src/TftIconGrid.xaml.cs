@@ -10,7 +10,6 @@ namespace Strike7
 
     using Zalvazo;
     using SaiNode;
-    using SaiNode.Schema.IO;
     using SaiNode.Schema.SD;
 
     using Zalvazo.ProfileControl;

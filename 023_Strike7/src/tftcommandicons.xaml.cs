@@ -7,7 +7,6 @@ using System.IO;
 using System.Windows.Media.Animation;
 using Zalvazo;
 using Zalvazo.CustomArgs;
-using Zalvazo.HidButton;
 using Zalvazo.Helpers;
 using Zalvazo.ProfileControl;
 using Zalvazo.DeviceSeeds;
@@ -69,7 +68,7 @@ namespace Strike7
             w_purpleButton.Tag = IconButton.BackgroundColour.Purple;
             w_silverButton.Tag = IconButton.BackgroundColour.Silver;
             w_blankButton.Tag = IconButton.BackgroundColour.None;
-            m_profileEvents = ProfileEvents.EventsInstance.Events;
+            m_profileEvents = Zalvazo.ProfileEvents.EventsInstance.Events;
             RegisterProfileEvents();
             m_commandList = ProfileOperations.GetAllCommands();
             m_commandMenu.FontFamily = this.FontFamily;
@@ -839,7 +838,7 @@ namespace Strike7
             // Event_ShiftStateSelectionChanged.
             ShiftStateSelectionChangeArgs shiftArgs = args[0] as ShiftStateSelectionChangeArgs;
 
-            if (args == null)
+            if (shiftArgs == null)
             {
                 return;
             }
@@ -856,7 +855,7 @@ namespace Strike7
 
             ShiftWithName shiftRadio2 = w_shiftstate2Radio.Content as ShiftWithName;
 
-            if (shiftArgs.ShiftState == shiftRadio2.Shift)
+            if (shiftRadio2 != null && shiftArgs.ShiftState == shiftRadio2.Shift)
             {
                 w_shiftstate2Radio.IsChecked = true;
                 return;
@@ -864,14 +863,14 @@ namespace Strike7
 
             ShiftWithName shiftRadio3 = w_shiftstate3Radio.Content as ShiftWithName;
 
-            if (shiftArgs.ShiftState == shiftRadio3.Shift)
+            if (shiftRadio3 != null && shiftArgs.ShiftState == shiftRadio3.Shift)
             {
                 w_shiftstate3Radio.IsChecked = true;
                 return;
             }
 
-            m_currentDisplayedShiftState = shiftRadio3.Shift;
-            w_tftIconGrid.UpdateTftGridButtons(shiftRadio3.Shift);
+            m_currentDisplayedShiftState = shiftArgs.ShiftState;
+            w_tftIconGrid.UpdateTftGridButtons(shiftArgs.ShiftState);
             ShowSelectedCommands();
         }
         #endregion

@@ -15,13 +15,7 @@ using Microsoft.Win32;
 
 using Zalvazo.Interfaces;
 using Zalvazo.Helpers;
-using Zalvazo.Common;
 using Zalvazo.Devices;
-using Zalvazo.Data;
-using Zalvazo.Native;
-using Zalvazo.Wpf;
-
-using Zalvazo.Wpf.Controls;
 
 #endregion
 
@@ -52,6 +46,15 @@ namespace Strike5 {
 		/// <returns></returns>
 		public IApplicationView ApplicationView(string skinId) {
 			skinId = ResolveSkinId(skinId);
+
+			// The page's WPF parts are made here rather than held in fields, so that the controller
+			// loads where WPF can't.
+			TabItem m_launcher = new TabItem();
+			TabItem m_lighting = new TabItem();
+			
+			Components.Lighting.Lighting m_lightingContent = null;
+
+			Zalvazo.Branding.BaseBrands.Cyborg.GalraZoSilver m_brand = new Zalvazo.Branding.BaseBrands.Cyborg.GalraZoSilver();
 
 			#region Branding
 			UserControl brand = m_brand;
@@ -130,16 +133,6 @@ namespace Strike5 {
 		#endregion
 
 		#region Views
-
-		private TabItem m_launcher = new TabItem();
-		private TabItem m_lighting = new TabItem();
-		
-		private Components.Lighting.Lighting m_lightingContent = null;
-
-		/// <summary>
-		/// One brand instance per controller; ApplicationView sets it up in place.
-		/// </summary>
-		private Zalvazo.Branding.BaseBrands.Cyborg.GalraZoSilver m_brand = new Zalvazo.Branding.BaseBrands.Cyborg.GalraZoSilver();
 
 		/// <summary>
 		/// Get the profile view objects

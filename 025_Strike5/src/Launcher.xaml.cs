@@ -16,8 +16,6 @@ using Zalvazo.Helpers;
 using Zalvazo.Interfaces;
 using Zalvazo.CustomArgs;
 using Zalvazo.Branding;
-using Zalvazo.DirectOutput;
-using Zalvazo.Common;
 
 using System.Xml;
 using System.Diagnostics;
@@ -40,7 +38,7 @@ namespace Strike5
 		{
 			InitializeComponent();
 			m_parentTab = parentTab;
-			m_events = ProfileEvents.EventsInstance.Events;
+			m_events = Zalvazo.ProfileEvents.EventsInstance.Events;
 
 			ApplyLocalizationStrings();
 			InitEvents();

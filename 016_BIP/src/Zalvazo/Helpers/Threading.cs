@@ -8,6 +8,7 @@ namespace Zalvazo.Helpers
         private delegate void MakeThreadSafeDelegate(ThreadSafeDelegate sender, object[] args);
         private MakeThreadSafeDelegate MakeThreadSafeCallback;
         public delegate void ThreadSafeDelegate(object[] args);
+        public delegate void ThreadSafeDelegateNoArgs();
 
         public Threading()
         {
@@ -17,7 +18,7 @@ namespace Zalvazo.Helpers
         /// Runs the delegate on the main window's dispatcher thread, calling itself again through
         /// Invoke when called from another thread.
         /// </summary>
-        public void MakeThreadSafe(ThreadSafeDelegate sender, object[] args)
+        public void MakeThreadSafe(ThreadSafeDelegate sender, params object[] args)
         {
             if (MakeThreadSafeCallback == null)
                 MakeThreadSafeCallback = new MakeThreadSafeDelegate(MakeThreadSafe);
@@ -26,6 +27,17 @@ namespace Zalvazo.Helpers
                 DispatcherObject.Dispatcher.Invoke(MakeThreadSafeCallback, sender, args);
             else
                 sender(args);
+        }
+
+        /// <summary>
+        /// Runs the delegate without arguments on the main window's dispatcher thread.
+        /// </summary>
+        public void MakeThreadSafe(ThreadSafeDelegateNoArgs sender)
+        {
+            if (!DispatcherObject.Dispatcher.CheckAccess())
+                DispatcherObject.Dispatcher.Invoke(sender);
+            else
+                sender();
         }
 
     }

@@ -74,7 +74,7 @@ namespace Strike7.Components.Launcher
         {
             string path = args[0] as string;            
 
-            IconButton button = new IconButton();
+            Strike7.IconButton button = new Strike7.IconButton();
 
             if (m_container != null)
             {
