@@ -4,7 +4,7 @@ namespace Zalvazo.Helpers
 {
     public class Threading
     {
-        private Window DispatcherObject;
+        private System.Windows.Threading.Dispatcher DispatcherObject;
         private delegate void MakeThreadSafeDelegate(ThreadSafeDelegate sender, object[] args);
         private MakeThreadSafeDelegate MakeThreadSafeCallback;
         public delegate void ThreadSafeDelegate(object[] args);
@@ -12,30 +12,30 @@ namespace Zalvazo.Helpers
 
         public Threading()
         {
-            DispatcherObject = Application.Current.MainWindow;
+            DispatcherObject = System.Windows.Threading.Dispatcher.CurrentDispatcher;
         }
         /// <summary>
-        /// Runs the delegate on the main window's dispatcher thread, calling itself again through
-        /// Invoke when called from another thread.
+        /// Runs the delegate on the thread that made this helper (the UI thread), calling itself
+        /// again through Invoke when called from another thread.
         /// </summary>
         public void MakeThreadSafe(ThreadSafeDelegate sender, params object[] args)
         {
             if (MakeThreadSafeCallback == null)
                 MakeThreadSafeCallback = new MakeThreadSafeDelegate(MakeThreadSafe);
 
-            if (!DispatcherObject.Dispatcher.CheckAccess()) // CheckAccess returns true if you're on the dispatcher thread
-                DispatcherObject.Dispatcher.Invoke(MakeThreadSafeCallback, sender, args);
+            if (!DispatcherObject.CheckAccess()) // CheckAccess returns true if you're on the dispatcher thread
+                DispatcherObject.Invoke(MakeThreadSafeCallback, sender, args);
             else
                 sender(args);
         }
 
         /// <summary>
-        /// Runs the delegate without arguments on the main window's dispatcher thread.
+        /// Runs the delegate without arguments on the thread that made this helper.
         /// </summary>
         public void MakeThreadSafe(ThreadSafeDelegateNoArgs sender)
         {
-            if (!DispatcherObject.Dispatcher.CheckAccess())
-                DispatcherObject.Dispatcher.Invoke(sender);
+            if (!DispatcherObject.CheckAccess())
+                DispatcherObject.Invoke(sender);
             else
                 sender();
         }
