@@ -5,6 +5,7 @@ using System.Reflection;
 using SaiNode.Schema.SD;
 using Zalvazo.CustomArgs;
 using Zalvazo.Interfaces;
+using Zalvazo.ProfileControl;
 using Zalvazo.ProfileEvents;
 
 namespace ZalvazoHost
@@ -36,9 +37,15 @@ namespace ZalvazoHost
             catch (ReflectionTypeLoadException e) { types = e.Types; } // under Mono, those that need WPF don't load
             // GetInterfaces, unlike IsAssignableFrom, does not lay out the type's fields, which may need WPF.
             foreach (Type type in types)
-                if (type != null && type.IsPublic && !type.IsAbstract && Array.IndexOf(type.GetInterfaces(), typeof(IProfileDevice)) >= 0)
+                if (type != null && type.IsPublic && !type.IsAbstract && IsDevice(type))
                     return (IProfileDevice)Activator.CreateInstance(type);
             throw new ArgumentException(dll + " has no device class");
+        }
+
+        static bool IsDevice(Type type)
+        {
+            try { return Array.IndexOf(type.GetInterfaces(), typeof(IProfileDevice)) >= 0; }
+            catch (TypeLoadException) { return false; } // a class with WPF fields, where the runtime lacks WPF
         }
 
         /// <summary>Loads the device, its views for the skin (null: the default one) and the profile, and starts listening.</summary>
@@ -62,6 +69,8 @@ namespace ZalvazoHost
             ProfilePath = profilePath;
             Profile = Profile.Load(profilePath);
             Controller = Profile.FindChildRecursive(Controller.StaticTag) as Controller;
+            ProfileParts.Instance.Profile = Profile;
+            ProfileParts.Instance.ShiftList = Profile.FindChildRecursive(ShiftList.StaticTag) as ShiftList;
             foreach (IProfileView view in Views)
                 view.InitData(Profile, Controller);
         }
