@@ -5,6 +5,7 @@ using System.Reflection;
 using SaiNode.Schema.SD;
 using Zalvazo.CustomArgs;
 using Zalvazo.Interfaces;
+using Zalvazo.ProfileControl;
 using Zalvazo.ProfileEvents;
 
 namespace ZalvazoHost
@@ -55,6 +56,9 @@ namespace ZalvazoHost
             ProfilePath = profilePath;
             Profile = Profile.Load(profilePath);
             Controller = Profile.FindChildRecursive(Controller.StaticTag) as Controller;
+            ProfileParts.Instance.Profile = Profile;
+            ProfileParts.Instance.ShiftList = Controller.FindChildRecursive(ShiftList.StaticTag) as ShiftList;
+            ProfileParts.Instance.ControlList = Controller.FindChildRecursive(ControlList.StaticTag) as ControlList;
             foreach (IProfileView view in Views)
                 view.InitData(Profile, Controller);
         }

@@ -42,14 +42,14 @@ namespace Tests
             m_form.Dispose();
         }
 
-        static object Get(object o, string name)
+        internal static object Get(object o, string name)
         {
             const BindingFlags all = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
             FieldInfo field = o.GetType().GetField(name, all);
             return field != null ? field.GetValue(o) : o.GetType().GetProperty(name, all).GetValue(o, null);
         }
 
-        static object Call(object o, string name, params object[] args)
+        internal static object Call(object o, string name, params object[] args)
         {
             MethodInfo method = o.GetType().GetMethod(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, args.Select(a => a.GetType()).ToArray(), null);
             return method.Invoke(o, args);
@@ -60,7 +60,7 @@ namespace Tests
             Call(m_panel, "On" + what, new MouseEventArgs(button, 1, x, y, 0));
         }
 
-        static void Click(Control button)
+        internal static void Click(Control button)
         {
             Call(button, "OnMouseEnter", EventArgs.Empty);
             Call(button, "OnClick", EventArgs.Empty);
@@ -79,7 +79,7 @@ namespace Tests
         object Section(int page, int index) { return ((IList)Get(((IDictionary)Get(m_view, "m_activeImage"))[page], "activeSection"))[index]; }
 
         /// <summary>Lets the form handle its events (the shown form's own first, before a test's) until done.</summary>
-        static void WaitFor(Func<bool> done, int rounds = 300, bool must = true)
+        internal static void WaitFor(Func<bool> done, int rounds = 300, bool must = true)
         {
             for (int i = 0; i < rounds && !done(); i++)
             {

@@ -7,13 +7,17 @@ using Zalvazo.Exceptions;
 namespace RotationalView
 {
 	/// <summary>
-	/// Builds one page from its activeimage XML node: an imageid attribute, exactly one imageparts
-	/// bitmap, a font and any number of activesection children.
+	/// Builds one page from its activeimage XML node: an imageid attribute (in a star view: animation
+	/// and frame attributes), exactly one imageparts bitmap, a font and any number of activesection
+	/// children.
 	/// </summary>
 	class ActiveImage
 	{
 		int m_pageId;
 		public int pageId { get { return m_pageId; } }
+		int m_id;
+		/// <summary>The star view's key of the page: GenerateId of its animation and frame.</summary>
+		public int id { get { return m_id; } }
 		public List<ActiveSection> activeSection;
 		Fonts m_fonts;
 
@@ -29,9 +33,13 @@ namespace RotationalView
 			// An element with no attributes at all is rejected before the imageid lookup.
 			if (activePage.Attributes.Count == 0) { throw new GeneralException("No attributes set on activeimage. Expecting 'imageid'"); }
 			m_pageId = XmlHelpers.GetIntAttrib("imageid", activePage);
+			// A star view page names its animation instead, and its frame (none: -1, the still frame).
+			int animation = XmlHelpers.GetIntAttrib("animation", activePage);
+			int frame = XmlHelpers.GetIntAttrib("frame", activePage);
+			m_id = GenerateId(animation, frame == int.MinValue ? -1 : frame);
 			// int.MinValue marks a missing or unreadable attribute, so an imageid of int.MinValue
 			// itself is never accepted.
-			if (m_pageId == int.MinValue) { throw new GeneralException("No attribute 'imageid' set on activeimage."); }
+			if (m_pageId == int.MinValue && animation == int.MinValue) { throw new GeneralException("No attribute 'imageid' or 'animation' set on activeimage."); }
 
 			string fontName;
 			float fontSize;
@@ -112,6 +120,12 @@ namespace RotationalView
 				}
 			}
 			else { throw new GeneralException("Page: " + m_pageId + " ,Missing font node."); }
+		}
+
+		/// <summary>One key per animation and frame, each -1 or more (-1, -1: the still frame).</summary>
+		public static int GenerateId(int animation, int frame)
+		{
+			return ((animation + 1) << 16) | ((frame + 1) & 0xFFFF);
 		}
 	}
 }

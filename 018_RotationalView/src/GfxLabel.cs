@@ -1,5 +1,6 @@
 using System.Drawing;
 using System.Windows.Forms;
+using Zalvazo.CustomButton;
 
 namespace RotationalView
 {
@@ -55,8 +56,8 @@ namespace RotationalView
 			}
 		}
 
-		private TextCasing m_textCasing;
-		public TextCasing buttonTextCasing
+		private CustomButton.TextCasing m_textCasing;
+		public CustomButton.TextCasing buttonTextCasing
 		{
 			get
 			{
@@ -120,10 +121,10 @@ namespace RotationalView
 			// Any other casing value leaves the text as it is.
 			switch (m_textCasing)
 			{
-				case TextCasing.LOWER:
+				case CustomButton.TextCasing.LOWER:
 					m_text = m_text.ToLower();
 					break;
-				case TextCasing.UPPER:
+				case CustomButton.TextCasing.UPPER:
 					m_text = m_text.ToUpper();
 					break;
 			}

@@ -1735,10 +1735,10 @@ namespace RotationalView
                         gfxSize = XmlHelpers.ReadRectangle(childNode);
                         break;
                     case "toupper":
-                        label.buttonTextCasing = TextCasing.UPPER;
+                        label.buttonTextCasing = CustomButton.TextCasing.UPPER;
                         break;
                     case "tolower":
-                        label.buttonTextCasing = TextCasing.LOWER;
+                        label.buttonTextCasing = CustomButton.TextCasing.LOWER;
                         break;
                     case "attachto":
                         string attachToValue = node.ChildNodes[i].InnerText.ToLower();

@@ -18,6 +18,7 @@ using Zalvazo.Exceptions;
 using Zalvazo.Helpers;
 using ProfileParts = Zalvazo.ProfileControl.ProfileParts;
 using ProfileOperations = Zalvazo.ProfileControl.ProfileOperations;
+using RotationalView;
 
 namespace StarView
 {
@@ -380,7 +381,8 @@ namespace StarView
                 // and the timer stops.
                 count--;	// Last one in list
 
-                m_frame++;
+                // Steps back towards an earlier target frame of the same animation, else forward.
+                m_frame += m_frame > m_destinationFrame ? -1 : 1;
 
                 if (m_frame >= count)
                 {
@@ -1223,7 +1225,7 @@ namespace StarView
 
             // Showing the view resumes a pending animation. Hiding the view stops the timer and
             // leaves the animation where it was.
-            if (m_destinationAnimation != m_frame)
+            if (m_destinationAnimation != m_currentAnimation || m_destinationFrame != m_frame)
             {
                 m_timer.Start();
             }
@@ -1493,14 +1495,15 @@ namespace StarView
                                 // gaps. A frame larger than the list count throws
                                 // ArgumentOutOfRangeException.
                                 m_aminations[anim].Insert(fram, bm);
-                                // The frame marked "start" becomes the initial view. The
-                                // destination frame is not set here.
+                                // The frame marked "start" becomes the initial view, and the
+                                // destination, so that showing the view does not move it.
                                 if (start != null)
                                 {
                                     // This is the start frame
                                     m_frame = fram;
                                     m_currentAnimation = anim;
                                     m_destinationAnimation = m_currentAnimation;
+                                    m_destinationFrame = m_frame;
                                 }
                             }
                             result = true;
@@ -1831,8 +1834,8 @@ namespace StarView
                     // See if we have an animation listed for this button or 
                     // if it's just there to display a frame of an animation
                     animation = node.Attributes["animation"];
-                    // The "animation" attribute is required. A missing "frame" gives -1, which
-                    // points the button at the first frame of that animation.
+                    // The "animation" attribute is required. A missing "frame" gives the first
+                    // frame of that animation, or -1 (the still first frame) for animation -1.
                     m_viewButtons[i].animation = int.Parse(animation.Value);
 
                     animation = node.Attributes["frame"];
@@ -1842,7 +1845,7 @@ namespace StarView
                     }
                     else
                     {
-                        m_viewButtons[i].frame = -1;
+                        m_viewButtons[i].frame = m_viewButtons[i].animation < 0 ? -1 : 0;
                     }
 
                     // set up the rest of the button the way it should be

@@ -1,0 +1,29 @@
+// Stand-in for the maker's SDK (not in this project): the parts of the loaded profile that the host
+// holds for its plug-ins (set as the profile loads), and the command lookup over them.
+using System;
+using SaiNode.Schema.SD;
+
+namespace Zalvazo.ProfileControl
+{
+    /// <summary>The profile the host has loaded, with its device's shift states and controls.</summary>
+    public partial class ProfileParts
+    {
+        static readonly ProfileParts s_instance = new ProfileParts();
+
+        public static ProfileParts Instance { get { return s_instance; } }
+
+        public Profile Profile { get; set; }
+        public ShiftList ShiftList { get; set; }
+        public ControlList ControlList { get; set; }
+    }
+
+    public static partial class ProfileOperations
+    {
+        /// <summary>The command <paramref name="guid"/> of the loaded profile, or null.</summary>
+        public static Command FindCommand(Guid guid)
+        {
+            Profile profile = ProfileParts.Instance.Profile;
+            return profile == null ? null : FindCommand(profile.FindChildRecursive(CommandList.StaticTag) as CommandList, guid);
+        }
+    }
+}
