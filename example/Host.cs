@@ -70,7 +70,8 @@ namespace ZalvazoHost
             Profile = Profile.Load(profilePath);
             Controller = Profile.FindChildRecursive(Controller.StaticTag) as Controller;
             ProfileParts.Instance.Profile = Profile;
-            ProfileParts.Instance.ShiftList = Profile.FindChildRecursive(ShiftList.StaticTag) as ShiftList;
+            ProfileParts.Instance.ShiftList = Controller.FindChildRecursive(ShiftList.StaticTag) as ShiftList;
+            ProfileParts.Instance.ControlList = Controller.FindChildRecursive(ControlList.StaticTag) as ControlList;
             foreach (IProfileView view in Views)
                 view.InitData(Profile, Controller);
         }

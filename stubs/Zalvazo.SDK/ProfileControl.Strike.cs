@@ -14,16 +14,6 @@ using Zalvazo.CustomArgs;
 namespace Zalvazo.ProfileControl
 {
     /// <summary>The profile being edited and its parts.</summary>
-    public partial class ProfileParts
-    {
-        static readonly ProfileParts s_instance = new ProfileParts();
-
-        public static ProfileParts Instance { get { return s_instance; } }
-
-        public Profile Profile { get; set; }
-        public ShiftList ShiftList { get; set; }
-    }
-
     public static partial class ProfileOperations
     {
         const string BlastListTag = "BlastList";
