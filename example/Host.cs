@@ -31,8 +31,11 @@ namespace ZalvazoHost
         public static IProfileDevice LoadDevice(string dll)
         {
             Assembly assembly = Assembly.LoadFrom(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, dll));
-            foreach (Type type in assembly.GetExportedTypes())
-                if (!type.IsAbstract && typeof(IProfileDevice).IsAssignableFrom(type))
+            Type[] types;
+            try { types = assembly.GetExportedTypes(); }
+            catch (ReflectionTypeLoadException e) { types = e.Types; } // a plug-in's WPF pages can't load without WPF
+            foreach (Type type in types)
+                if (type != null && !type.IsAbstract && typeof(IProfileDevice).IsAssignableFrom(type))
                     return (IProfileDevice)Activator.CreateInstance(type);
             throw new ArgumentException(dll + " has no device class");
         }

@@ -9,7 +9,6 @@ using System.Windows.Controls;
 using System.Collections.ObjectModel;
 using System.Linq;
 using Zalvazo.Interfaces;
-using Zalvazo.Extensions;
 using Zalvazo.Branding.BaseBrands.Galrazo;
 using Zalvazo.Branding.BaseBrands.Cyborg;
 using Zalvazo.Helpers;
@@ -78,9 +77,9 @@ namespace GM2400
 			//What skin ID to return the message for
 			switch ( skinID )
 			{
-			// This case matches only this exact ID, including its one underscore; any other skin,
+			// This case matches only this exact ID; any other skin,
 			// null included, takes the Cyborg branch.
-			case "601a4842-0fe2-4a66-a24f_a2acde70d011":
+			case "601a4842-0fe2-4a66-a24f-a2acde70d011":
 				Message = Namespace;
 				break;
 			default:
@@ -99,7 +98,7 @@ namespace GM2400
 			Stream imageStream;
 			switch ( skinID )
 			{
-			case "601a4842-0fe2-4a66-a24f_a2acde70d011":
+			case "601a4842-0fe2-4a66-a24f-a2acde70d011":
 				stream = "GM2400._" + skinID.Replace( '-', '_' );
 				imageStream = Reflection.OpenAssemblyStream( stream + ".gm2400_main.png", Assembly.GetExecutingAssembly() );
 				break;
@@ -121,7 +120,7 @@ namespace GM2400
 			UserControl Brand = new Quadanor();
 			switch ( skinID )
 			{
-			case "601a4842-0fe2-4a66-a24f_a2acde70d011":
+			case "601a4842-0fe2-4a66-a24f-a2acde70d011":
 				Brand = new Quadanor();
 				break;
 			default:

@@ -79,9 +79,9 @@ namespace P880_P2500_P3000
 			if (ib == null) 
 				return null; 
 
-			// IDs are matched in their underscored form, not hyphenated; any other value,
-			// including null, is titled P3000.
-			switch(skinID) 
+			// IDs are matched in the underscored form Views uses, null or empty being the default
+			// skin; any other skin is titled P3000.
+			switch(string.IsNullOrEmpty(skinID) ? defaultSkinID : "_" + skinID.Replace('-', '_')) 
 			{ 
 				case defaultSkinID: 
 					ib.ProductTitle.Content = "P880"; 

@@ -35,7 +35,7 @@ namespace ProFlightCessnaYoke
             // skin's folder.
             if ( !viewer.IsValidResource)
             {
-                resourcePath = Namespace + "." + defaultSkinId;
+                resourcePath = Namespace + "." + Zalvazo.Alias.Aliases.SkinIdToResourceName(defaultSkinId);
             }
             
             // We need to clear the content of our views list, so that the controller class 

@@ -44,7 +44,7 @@ namespace RudderPedals
             ViewInterface skinIDchecker = new ViewInterface(Assembly.GetExecutingAssembly(), resourcePath);
             if (!skinIDchecker.IsValidResource)
             {
-                resourcePath = Namespace + "." + defaultSkinID;
+                resourcePath = Namespace + "." + Aliases.SkinIdToResourceName(defaultSkinID);
             }
 
             viewList.Clear();

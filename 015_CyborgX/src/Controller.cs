@@ -66,9 +66,7 @@ namespace CyborgX
             // resource, so the product image page always has an image to show.
             if (!viewInterface.IsValidResource)
             {
-                // This bypasses the alias lookup and uses the raw default skin id as the resource
-                // name, so the default resource must exist under that name.
-                resourceName = Controller.Namespace + "." + Controller.DefaultSkinId;
+                resourceName = Controller.Namespace + "." + Aliases.SkinIdToResourceName(Controller.DefaultSkinId);
             }
 
             // Clear the list and re-add the models.

@@ -12,9 +12,6 @@ using System.Windows.Interop;
 using Zalvazo.Interfaces;
 using Zalvazo.Helpers;
 using Zalvazo.Branding;
-using Zalvazo.Branding.BaseBrands.Gamestop;
-using Zalvazo.Branding.BaseBrands.Future;
-using Zalvazo.Branding.BaseBrands.Logitech;
 using Zalvazo.Branding.BaseBrands.Galrazo;
 
 

@@ -40,7 +40,7 @@ namespace TrimWheel
             // path.
             if (!tempView.IsValidResource)
             {
-                theResourcePath = Namespace + "." + defaultSkinId;
+                theResourcePath = Namespace + "." + Aliases.SkinIdToResourceName(defaultSkinId);
             }
 
             views.Clear();

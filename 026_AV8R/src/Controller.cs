@@ -5,7 +5,6 @@ using System.Drawing;
 using System.IO;
 using System.Reflection;
 using System.Windows.Controls;
-using Zalvazo.Common;
 using Zalvazo.Branding;
 using Zalvazo.Helpers;
 using Zalvazo.Interfaces;

@@ -42,7 +42,7 @@ namespace ThrottlePitchMixture
             // skin's resource path.
             if (!viewInterface.IsValidResource)
             {
-                resourcePath = Namespace + '.' + defaultSkinID;
+                resourcePath = Namespace + '.' + Zalvazo.Alias.Aliases.SkinIdToResourceName(defaultSkinID);
             }
             views.Clear();
 

@@ -1,6 +1,4 @@
 using Zalvazo.Interfaces;
-using Zalvazo.Alias.Panels;
-using Zalvazo.Alias.Keys;
 using Zalvazo.Helpers;
 using System;
 using System.Collections.Generic;
