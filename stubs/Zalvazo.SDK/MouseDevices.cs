@@ -1,6 +1,6 @@
 // Stand-in for the maker's SDK (not in this project): what the DPI mice use of it: the mouse's alias,
 // variant code and DPI modes (kept in the plugged-in Device, so a read after a write gives it back),
-// the host's events for HID devices opening and closing, the skin resource names and the page strings.
+// the host's events for HID devices opening and closing, and the page strings.
 using System;
 using System.Collections.Generic;
 using System.Drawing;
@@ -106,18 +106,6 @@ namespace Zalvazo.ProfileEvents
         {
             public ProfileEvent<HidDeviceOpenedArgs> HidDeviceOpened { get; } = new ProfileEvent<HidDeviceOpenedArgs>();
             public ProfileEvent<HidDeviceClosedArgs> HidDeviceClosed { get; } = new ProfileEvent<HidDeviceClosedArgs>();
-        }
-    }
-}
-
-namespace Zalvazo.Alias
-{
-    public static partial class Aliases
-    {
-        /// <summary>The resource folder of a skin: its id with underscores, e.g. "_a8020a45_78a7_...".</summary>
-        public static string SkinIdToResourceName(string skinId)
-        {
-            return "_" + skinId.Replace('-', '_');
         }
     }
 }
