@@ -73,8 +73,10 @@ namespace CyborgRAT_15Button
         private IApplicationView m_applicationView;
         private IBrand m_brand;
         private string m_name;
-        private BitmapSource m_deviceImage;
-        private System.Windows.Controls.UserControl m_nameUserControl;
+        // A BitmapSource and a UserControl, held as objects: no field of the class may need WPF, so that the views'
+        // static helpers below also load where WPF can't.
+        private object m_deviceImage;
+        private object m_nameUserControl;
         private IWPFSettingsPage m_settingsPage;
         #endregion
 
@@ -330,7 +332,7 @@ namespace CyborgRAT_15Button
                 m_nameUserControl = new MMO7_Name();
                 // ProductName must be set before its Margin, because the margin is applied through
                 // the brand's property.
-                m_brand.ProductName = m_nameUserControl;
+                m_brand.ProductName = (UserControl)m_nameUserControl;
                 m_brand.ProductName.Margin = new System.Windows.Thickness(20, 40, 0, 0);
  
                 // Remove the ProductName (non graphical) text
@@ -420,12 +422,12 @@ namespace CyborgRAT_15Button
 
             if (m_deviceImage != null)
             {
-                m_brand.ProductImage1.Source = m_deviceImage;
+                m_brand.ProductImage1.Source = (BitmapSource)m_deviceImage;
             }
 
             // A null name control falls back to the plain text title m_name. Otherwise the text
             // title is blanked so only the graphic shows.
-            m_brand.ProductName = m_nameUserControl;
+            m_brand.ProductName = (UserControl)m_nameUserControl;
            
             if (m_brand.ProductName == null)
             {

@@ -11,6 +11,9 @@ using Zalvazo.Branding.BaseBrands.Cyborg.Interfaces;
 using Zalvazo.Branding.BaseBrands.Cyborg;
 using Zalvazo.Branding.BaseBrands.CyborgRAT;
 using Pr0fileEditorForms;
+using CyborgMouse_V5;
+using ReadMouseMode = CyborgRAT_5Button.ReadMouseMode;
+using MouseModeEventArgs = CyborgRAT_5Button.MouseModeEventArgs;
 
 namespace CyborgRAT_15Button
 {
@@ -334,7 +337,7 @@ namespace CyborgRAT_15Button
                         w_galraZo_GlossRed_MouseButtons.Visibility = Visibility.Visible;
                         w_setActionLockOn.Visibility = Visibility.Visible;
                         w_setActionLockOff.Visibility = Visibility.Visible;
-                        w_dpiLed.Type = DpiLed.DpiType.GlossRed;
+                        w_dpiLed.Type = DpiLed.DpiType.Red;
                         w_precisionAimControl.Type = PrecisionAim.TypeEnum.White;
                          break;
                       default:

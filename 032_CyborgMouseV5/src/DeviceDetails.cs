@@ -7,7 +7,6 @@ using CyborgMouse_V5;
 using Zalvazo;
 using Zalvazo.Alias;
 using Zalvazo.Branding;
-using Zalvazo.Common;
 using Zalvazo.Devices;
 using Zalvazo.DeviceSeeds;
 using Zalvazo.Helpers;
@@ -58,8 +57,10 @@ namespace CyborgMouse_V5
         private IBrand m_brand;
         private IWPFSettingsPage m_settingsPage;
 
-        private BitmapSource m_deviceImage;
-        private UserControl m_nameUserControl;
+        // A BitmapSource and a UserControl, held as objects: no field of the class may need WPF, so that the views'
+        // static helpers below also load where WPF can't.
+        private object m_deviceImage;
+        private object m_nameUserControl;
 
         public IApplicationView ApplicationView
         {
@@ -288,12 +289,12 @@ namespace CyborgMouse_V5
             // With no image chosen, the brand keeps whatever ProductImage1 already shows.
             if (m_deviceImage != null)
             {
-                m_brand.ProductImage1.Source = m_deviceImage;
+                m_brand.ProductImage1.Source = (BitmapSource)m_deviceImage;
             }
 
             // The name graphic and the text title are used one at a time. When the graphic is
             // present the title is cleared to an empty string so the two are not both shown.
-            m_brand.ProductName = m_nameUserControl;
+            m_brand.ProductName = (UserControl)m_nameUserControl;
             if (m_brand.ProductName == null)
             {
                 m_brand.ProductTitle.Content = m_name;

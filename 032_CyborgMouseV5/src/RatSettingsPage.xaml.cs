@@ -14,6 +14,8 @@ using Zalvazo.CustomArgs;
 using Zalvazo.Branding.BaseBrands.CyborgRAT;
 using System.Runtime.InteropServices;
 using System.Drawing;
+using ReadMouseMode = CyborgRAT_5Button.ReadMouseMode;
+using MouseModeEventArgs = CyborgRAT_5Button.MouseModeEventArgs;
 
 namespace CyborgMouse_V5
 {

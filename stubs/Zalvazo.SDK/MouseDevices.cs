@@ -1,6 +1,6 @@
 // Stand-in for the maker's SDK (not in this project): what the DPI mice use of it: the mouse's alias,
-// variant code and DPI modes (kept in the plugged-in Device, so a read after a write gives it back),
-// the host's events for HID devices opening and closing, and the page strings.
+// variant code, DPI modes and precision aim (kept in the plugged-in Device, so a read after a write gives it
+// back), the host's events for HID devices opening and closing, and the page strings.
 using System;
 using System.Collections.Generic;
 using System.Drawing;
@@ -19,6 +19,10 @@ namespace Zalvazo.Devices
 
         /// <summary>The DPI mode chosen with the mouse's mode button (1..4), 0 for none.</summary>
         public int DpiMode { get; set; }
+
+        /// <summary>The precision aim of each axis; -1 (no reading) until written.</summary>
+        public int PrecisionX { get; set; } = -1;
+        public int PrecisionY { get; set; } = -1;
 
         internal readonly Dictionary<int, DpiPair> DpiSlots = new Dictionary<int, DpiPair>();
     }
@@ -43,10 +47,12 @@ namespace Zalvazo.Devices
         }
     }
 
-    /// <summary>A mouse with four DPI slots (0..3) and a mode button.</summary>
+    /// <summary>A mouse with four DPI slots (0..3, modes 1..4), a mode button and precision aim.</summary>
     public class DpiDevice : ZalvazoDevice
     {
         public DpiDevice(Device device) : base(device.LinkName) { }
+
+        public DpiDevice(string linkName) : base(linkName) { }
 
         /// <summary>The pair written to the slot, or null when the slot was never written.</summary>
         public DpiPair Dpi(int slot)
@@ -60,6 +66,35 @@ namespace Zalvazo.Devices
             m_device.DpiSlots[slot] = new DpiPair(pair.X, pair.Y);
         }
 
+        /// <summary>The pair of DPI mode 1..4, in slot mode - 1.</summary>
+        public DpiPair MouseDpi(int mode)
+        {
+            return Dpi(mode - 1);
+        }
+
+        public void MouseDpi(int mode, DpiPair pair)
+        {
+            Dpi(mode - 1, pair);
+        }
+
+        public int PrecisionX
+        {
+            get { return m_device.PrecisionX; }
+            set { m_device.PrecisionX = value; }
+        }
+
+        public int PrecisionY
+        {
+            get { return m_device.PrecisionY; }
+            set { m_device.PrecisionY = value; }
+        }
+
+        /// <summary>Puts the slots back to the mouse's own values, which the stand-in doesn't know: they read as never written.</summary>
+        public void Reset()
+        {
+            m_device.DpiSlots.Clear();
+        }
+
         /// <summary>Stores the slots in the mouse; the stand-in keeps each write at once.</summary>
         public void Commit()
         {
@@ -68,6 +103,11 @@ namespace Zalvazo.Devices
         public int GetCurrentDpiMode()
         {
             return m_device.DpiMode;
+        }
+
+        public void SetCurrentDpiMode(int mode)
+        {
+            m_device.DpiMode = mode;
         }
     }
 }
@@ -115,6 +155,13 @@ namespace Pr0fileEditorForms
     public static partial class Localize
     {
         public static string Mode { get { return "Mode"; } }
+        public static string Default { get { return "Default"; } }
+        public static string ActionLockOn { get { return "Action lock on"; } }
+        public static string ActionLockOff { get { return "Action lock off"; } }
+        public static string EnableActionLockSystem { get { return "Enable action lock system"; } }
+        public static string DisableActionLockSystem { get { return "Disable action lock system"; } }
+        public static string ConfigureDPIPrecisionAimAndLighting { get { return "Configure DPI, precision aim and lighting"; } }
+        public static string PresisionAim { get { return "Precision aim"; } }
         public static Bitmap Image_SingleDpiSlider { get { return Picture(); } }
     }
 }

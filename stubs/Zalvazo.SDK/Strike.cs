@@ -1,5 +1,5 @@
 // Stand-in for the maker's SDK (not in this project) and the keyboards behind it, as the Strike 5 and Strike 7
-// pages call them: the editor's folders, the program launch item, image resizing, the keyboards' vendor
+// pages call them: the editor's folders, the program launch item, image resizing, the keyboards' (and mice's) vendor
 // requests (kept in the plugged-in Device, so what is written can be read back), the device aliases, the
 // keyboard's file channel (MadCommLib.Mcp: files sent are kept in the plugged-in Device) and the
 // GenericViewButton channel of the hub.
@@ -235,9 +235,24 @@ namespace Zalvazo.Devices
             return true;
         }
 
+        const ushort Colours = 0xB8, ColoursReset = 0x1B8;
+
+        /// <summary>
+        /// A request without data carries its one byte in the value's high byte, for the value's low byte (the mice's
+        /// action lock: 0x100 at 0x76 sets byte 0 there to 1). At 0x1B8 it puts the colours at 0xB8 back to the
+        /// device's own, which the stand-in doesn't know: they read as never written.
+        /// </summary>
         public bool VendorCommandOut(byte request, ushort value, ushort index)
         {
-            return VendorCommandOut(request, value, index, new byte[0]);
+            if (index == ColoursReset)
+            {
+                lock (m_device.VendorData)
+                    foreach (KeyValuePair<ushort, ushort> key in new List<KeyValuePair<ushort, ushort>>(m_device.VendorData.Keys))
+                        if (key.Value == Colours)
+                            m_device.VendorData.Remove(key);
+                return true;
+            }
+            return VendorCommandOut(request, (ushort)(value & 0xFF), index, new byte[] { (byte)(value >> 8) });
         }
 
         /// <summary>Reads into data what the device keeps under value and index; false when it keeps nothing of that size.</summary>

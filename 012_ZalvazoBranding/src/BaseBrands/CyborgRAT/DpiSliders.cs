@@ -13,8 +13,10 @@ namespace Zalvazo.Branding.BaseBrands.CyborgRAT {
     /// <summary>
     /// none leaves the slider range and the defaults as they were, because the Dpi setter's switch
     /// ignores it.
+    /// The mice's pages name the ranges by their place in this list (Two to Four); the M.M.O.7's Mmo7 is
+    /// the 6400 range, the control's own.
     /// </summary>
-    public enum SliderDpi { none, dpi6400, dpi5600, dpi4000}
+    public enum SliderDpi { none, dpi6400, dpi5600, dpi4000, Two = dpi6400, Three = dpi5600, Four = dpi4000, Mmo7 = dpi6400 }
     private bool m_templatesApplied = false;
     private int m_mode1defaultDpi;
     private int m_mode2defaultDpi;

@@ -14,7 +14,9 @@ namespace Zalvazo.Branding.BaseBrands.CyborgRAT
         public enum TypeEnum
         {
             Cyborg = 0,
-            GalraZo
+            GalraZo,
+            // The mice's pages: the plain look of the Cyborg brand, the other of the GalraZo brand.
+            Black = Cyborg, Simple = Cyborg, White = GalraZo, Complex = GalraZo
         }
 
         #region Public Events
