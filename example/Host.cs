@@ -54,13 +54,15 @@ namespace ZalvazoHost
             ListenToEvents();
             Device = LoadDevice(dll);
             Views = skinId == null ? Device.Views() : Device.Views(skinId);
+            // Name and picture of the skin shown; with no skin given, an empty id, which the devices take as their default.
+            object[] skin = { skinId ?? string.Empty };
             MethodInfo getName = Device.GetType().GetMethod("GetName", new Type[] { typeof(string) });
             if (getName != null)
-                Log.WriteLine("Device: " + getName.Invoke(Device, new object[] { skinId }));
+                Log.WriteLine("Device: " + getName.Invoke(Device, skin));
             MethodInfo getImage = Device.GetType().GetMethod("GetImage", new Type[] { typeof(string) });
             if (getImage != null)
             {
-                System.Drawing.Image image = (System.Drawing.Image)getImage.Invoke(Device, new object[] { skinId });
+                System.Drawing.Image image = (System.Drawing.Image)getImage.Invoke(Device, skin);
                 Log.WriteLine("Image: " + (image == null ? "none" : image.Width + "x" + image.Height));
             }
             foreach (IProfileView view in Views)

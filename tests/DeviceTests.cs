@@ -91,7 +91,7 @@ namespace Tests
             Assert.Equal(!trimWheel, views[0].ViewIcon != null);
             Assert.Equal(backColor, ColorTranslator.ToHtml(views[0].BackColor));
             if (name != null)
-                Assert.Equal(name, device.GetType().GetMethod("GetName").Invoke(device, new object[] { skin }));
+                Assert.Equal(name, device.GetType().GetMethod("GetName").Invoke(device, new object[] { skin ?? string.Empty }));
         }
     }
 }

@@ -66,8 +66,8 @@ namespace CyborgEvo
         {
             string name = string.Empty;
 
-            // A null skinID is the default skin, as in Views.
-            switch ((skinID ?? string.Empty).ToLower())
+            // Throws on a null skinID, unlike Views, which treats null as the default skin.
+            switch (skinID.ToLower())
             {
                 case "c0793304-7a8c-47d1-8ee2-975fff656c2f":         //evo Force
                     name = "Cyborg Evo Force";
@@ -91,7 +91,7 @@ namespace CyborgEvo
             // switch to their own.
             string assemblyNamespace = Namespace + "." + defaultSkinID;
             Stream bitmapStream;
-            switch ((skinID ?? string.Empty).ToLower())
+            switch (skinID.ToLower())
             {
                 case "c0793304-7a8c-47d1-8ee2-975fff656c2f":         //evo Force
                     assemblyNamespace = Namespace + "._" + skinID.Replace('-', '_');
