@@ -1,13 +1,11 @@
 // Stand-in for the maker's SDK (not in this project) and the keyboards behind it, as the Strike 5 and Strike 7
 // pages call them: the editor's folders, the program launch item, image resizing, the keyboards' (and mice's) vendor
-// requests (kept in the plugged-in Device, so what is written can be read back), the device aliases, the
-// keyboard's file channel (MadCommLib.Mcp: files sent are kept in the plugged-in Device) and the
-// GenericViewButton channel of the hub.
+// requests (kept in the plugged-in Device, so what is written can be read back), the seed's alias and the
+// keyboard's file channel (MadCommLib.Mcp: files sent are kept in the plugged-in Device).
 using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
-using Zalvazo.CustomArgs;
 using Zalvazo.Devices;
 
 namespace Zalvazo
@@ -266,7 +264,6 @@ namespace Zalvazo.Devices
             return true;
         }
     }
-
 }
 
 namespace MadCommLib
