@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.IO;
 using System.Reflection;
@@ -78,26 +79,40 @@ namespace ZalvazoHost
                 view.InitData(Profile, Controller);
         }
 
+        /// <summary>Closes the views and stops listening to the hub.</summary>
+        public void Close()
+        {
+            foreach (IProfileView view in Views)
+                view.Close();
+            foreach (Action unregister in m_unregister)
+                unregister();
+            m_unregister.Clear();
+        }
+
+        readonly List<Action> m_unregister = new List<Action>();
+
+        void Listen<T>(ProfileEvent<T> channel, Handler<T> handler)
+        {
+            channel.Register(handler);
+            m_unregister.Add(() => channel.Unregister(handler));
+        }
+
         void ListenToEvents()
         {
             IProfileEvents events = EventsInstance.Events;
-            events.SetViewById.Register(args => { if (ViewRequested != null) ViewRequested(args.ViewId); });
-            events.ToolStripVisible.Register(args => { if (ToolStripRequested != null) ToolStripRequested(args.Visible); });
-            events.Command_SaveProfile.Register(args => Profile.Save(ProfilePath));
+            Listen(events.SetViewById, args => { if (ViewRequested != null) ViewRequested(args.ViewId); });
+            Listen(events.ToolStripVisible, args => { if (ToolStripRequested != null) ToolStripRequested(args.Visible); });
+            Listen(events.Command_SaveProfile, args => Profile.Save(ProfilePath));
 
             // One line for every event of the hub.
-            MethodInfo printer = GetType().GetMethod("Printer", BindingFlags.NonPublic | BindingFlags.Instance);
+            MethodInfo printer = GetType().GetMethod("Print", BindingFlags.NonPublic | BindingFlags.Instance);
             foreach (PropertyInfo channel in typeof(IProfileEvents).GetProperties())
-            {
-                Type args = channel.PropertyType.GetGenericArguments()[0];
-                object handler = printer.MakeGenericMethod(args).Invoke(this, new object[] { channel.Name });
-                channel.PropertyType.GetMethod("Register").Invoke(channel.GetValue(events, null), new object[] { handler });
-            }
+                printer.MakeGenericMethod(channel.PropertyType.GetGenericArguments()[0]).Invoke(this, new object[] { channel.GetValue(events, null), channel.Name });
         }
 
-        Handler<T> Printer<T>(string name)
+        void Print<T>(ProfileEvent<T> channel, string name)
         {
-            return args => Log.WriteLine("Event: " + name);
+            Listen(channel, args => Log.WriteLine("Event: " + name));
         }
     }
 }

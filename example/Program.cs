@@ -59,7 +59,7 @@ namespace ZalvazoHost
 
             form.Controls.Add(tabs);
             form.Controls.Add(toolStrip);
-            form.FormClosed += (s, e) => { foreach (IProfileView view in host.Views) view.Close(); };
+            form.FormClosed += (s, e) => host.Close();
             Application.Run(form);
             return 0;
         }

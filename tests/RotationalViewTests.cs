@@ -36,7 +36,7 @@ namespace Tests
 
         public void Dispose()
         {
-            TestHost.Close(m_host);
+            m_host.Close();
             m_form.Dispose();
         }
 

@@ -23,12 +23,6 @@ namespace Tests
             host.Start(dll, skin, SampleProfile);
             return host;
         }
-
-        public static void Close(Host host)
-        {
-            foreach (IProfileView view in host.Views)
-                view.Close();
-        }
     }
 
     /// <summary>The start (job 1) and the grid view (job 5), through the host's own code.</summary>
@@ -58,7 +52,7 @@ namespace Tests
                 Assert.Contains("Device: ST290 Pro", host.Log.ToString());
                 Assert.Equal("Fire", Cell(Table(host.Views[1]), "Button 1", "Unshifted"));
             }
-            finally { TestHost.Close(host); }
+            finally { host.Close(); }
         }
 
         [Fact]
@@ -86,7 +80,7 @@ namespace Tests
                 EventsInstance.Events.ShiftStateDeleted.Broadcast(new ShiftStateDeletedArgs(shift.Guid));
                 Assert.DoesNotContain("Shift 2", table.Columns.Cast<DataGridViewColumn>().Select(c => c.HeaderText));
             }
-            finally { TestHost.Close(host); }
+            finally { host.Close(); }
         }
 
         [Fact]
@@ -102,7 +96,7 @@ namespace Tests
                 EventsInstance.Events.Command_SaveProfile.Broadcast(new NoArgs());
                 Assert.Equal(3, Profile.Load(path).FindChildRecursive(ShiftList.StaticTag).NChildren);
             }
-            finally { TestHost.Close(host); File.Delete(path); }
+            finally { host.Close(); File.Delete(path); }
         }
     }
 }

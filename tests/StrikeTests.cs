@@ -21,7 +21,7 @@ namespace Tests
             {
                 Assert.All(host.Views, v => Assert.Equal(Color.Black.ToArgb(), v.BackColor.ToArgb()));
             }
-            finally { TestHost.Close(host); }
+            finally { host.Close(); }
         }
 
         [Fact]

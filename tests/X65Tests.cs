@@ -19,7 +19,7 @@ namespace Tests
                 Assert.Equal(new[] { "bmp_stick", "bmp_throttle", "bmp_panel" }, host.Views.Take(3).Select(v => v.Id));
                 Assert.All(host.Views.Take(3), v => { Assert.NotNull(v.ViewIcon); Assert.Equal(Color.FromArgb(0, 0, 77), v.BackColor); });
             }
-            finally { TestHost.Close(host); }
+            finally { host.Close(); }
         }
 
         [Theory]
