@@ -55,7 +55,8 @@ namespace ZalvazoHost
             ListenToEvents();
             Device = LoadDevice(dll);
             Views = skinId == null ? Device.Views() : Device.Views(skinId);
-            // Name and picture of the skin shown; with no skin given, an empty id, which the devices take as their default.
+            // Name and picture of the skin shown; with no skin given, an empty id, which most devices take as their
+            // default (013 and 027 know only exact ids, and give no name or picture for it).
             object[] skin = { skinId ?? string.Empty };
             MethodInfo getName = Device.GetType().GetMethod("GetName", new Type[] { typeof(string) });
             if (getName != null)

@@ -1,4 +1,5 @@
 using System;
+using System.Diagnostics;
 using System.IO;
 using System.Runtime.CompilerServices;
 using System.Windows.Forms;
@@ -49,12 +50,12 @@ namespace ZalvazoHost
             try
             {
                 TabPage page = new TabPage("Application");
-                page.Controls.Add(ApplicationView(host, skinId));
+                page.Controls.Add(ApplicationView(host, skinId ?? string.Empty, form));
                 tabs.TabPages.Add(page);
             }
             catch (Exception e)
             {
-                Console.WriteLine("Application view: needs WPF, which this runtime lacks (" + e.GetType().Name + ")");
+                Console.WriteLine("Application view: " + e.Message);
             }
 
             form.Controls.Add(tabs);
@@ -66,11 +67,38 @@ namespace ZalvazoHost
 
         /// <summary>The device's branded WPF page in an ElementHost; kept apart so that a runtime without WPF fails here alone.</summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        static Control ApplicationView(Host host, string skinId)
+        static Control ApplicationView(Host host, string skinId, Form form)
         {
             IApplicationView view = host.Device.ApplicationView(skinId);
             view.Initialize(host.Controller, host.Profile);
+            Listen(view, form, host.Log);
             return new System.Windows.Forms.Integration.ElementHost { Dock = DockStyle.Fill, Child = (System.Windows.UIElement)view };
+        }
+
+        /// <summary>Acts on the page's window buttons and links, printing one line for each.</summary>
+        static void Listen(IApplicationView view, Form form, TextWriter log)
+        {
+            view.Close_Clicked += (s, e) => { log.WriteLine("Page: Close_Clicked"); form.Close(); };
+            view.Minimize_Clicked += (s, e) => { log.WriteLine("Page: Minimize_Clicked"); form.WindowState = FormWindowState.Minimized; };
+            view.Maximize_Clicked += (s, e) =>
+            {
+                log.WriteLine("Page: Maximize_Clicked");
+                form.WindowState = form.WindowState == FormWindowState.Maximized ? FormWindowState.Normal : FormWindowState.Maximized;
+            };
+            view.ShowTips_Clicked += (s, e) => log.WriteLine("Page: ShowTips_Clicked");
+            view.ProgrammingVisible_Changed += (s, e) => log.WriteLine("Page: ProgrammingVisible_Changed");
+            view.DownloadProfiles_Clicked += (s, e) => Open(log, "DownloadProfiles_Clicked", e.Url);
+            view.DownloadSoftware_Clicked += (s, e) => Open(log, "DownloadSoftware_Clicked", e.Url);
+            view.ContactUs_Clicked += (s, e) => Open(log, "ContactUs_Clicked", e.Url);
+            // The manual's file where it is there, else its address.
+            view.ViewManual_Clicked += (s, e) => Open(log, "ViewManual_Clicked", File.Exists(e.Filename) ? e.Filename : e.Url);
+        }
+
+        static void Open(TextWriter log, string name, string target)
+        {
+            log.WriteLine("Page: " + name + " " + target);
+            if (!string.IsNullOrEmpty(target))
+                Process.Start(target);
         }
     }
 }

@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using CyborgRAT_5Button;
 using Xunit;
-using Zalvazo.DeviceSeeds;
 using Zalvazo.Devices;
 using Zalvazo.Interfaces;
 using ZalvazoHost;
@@ -17,7 +16,6 @@ namespace Tests
         {
             Device mouse = new Device("rat3-red") { Alias = new Guid("a8020a45-78a7-4a6f-9a6b-ab51793091dd"), TypeInMemory = 3 };
             Device.PlugIn(mouse);
-            Seeds.Instance.PluggedInSeed = mouse;
             try
             {
                 IProfileView view = Host.LoadDevice("CyborgRAT_5Button.dll").Views().Single();
@@ -26,7 +24,6 @@ namespace Tests
             }
             finally
             {
-                Seeds.Instance.PluggedInSeed = null;
                 Device.Unplug(mouse);
             }
         }

@@ -1,9 +1,14 @@
 // Stand-in for the maker's SDK device classes (not in this project) and the USB devices behind them. No
 // device is plugged in unless a caller plugs one in with Device.PlugIn; opening one that isn't throws
-// DeviceException, as the pages expect of an unplugged device.
+// DeviceException, as the pages expect of an unplugged device. A device plugged in becomes the plugged-in
+// seed and is announced on the hub; unplugged, it is announced gone.
 using System;
 using System.Collections.Generic;
+using Zalvazo.CustomArgs;
+using Zalvazo.DeviceSeeds;
+using Zalvazo.Events;
 using Zalvazo.Exceptions;
+using Zalvazo.ProfileEvents;
 
 namespace Zalvazo.Exceptions
 {
@@ -28,6 +33,9 @@ namespace Zalvazo.Devices
                 s_pluggedIn.Add(device);
             if (Plugged != null)
                 Plugged(device);
+            Seeds.Instance.PluggedInSeed = device;
+            EventsInstance.Events.HidDeviceOpened.Broadcast(new HidDeviceOpenedArgs(device));
+            EventsInstance.Events.DeviceChanged.Broadcast(new DeviceChangedArgs(device));
         }
 
         public static void Unplug(Device device)
@@ -36,6 +44,13 @@ namespace Zalvazo.Devices
                 s_pluggedIn.Remove(device);
             if (Unplugged != null)
                 Unplugged(device);
+            bool wasSeed = Seeds.Instance.PluggedInSeed == device;
+            if (wasSeed)
+                Seeds.Instance.PluggedInSeed = null;
+            EventsInstance.Events.HidDeviceClosed.Broadcast(new HidDeviceClosedArgs(device.LinkName));
+            // A null device: the seed is gone.
+            if (wasSeed)
+                EventsInstance.Events.DeviceChanged.Broadcast(new DeviceChangedArgs(null));
         }
 
         /// <summary>The plugged-in device with the link name, or null.</summary>

@@ -7,6 +7,7 @@ using System.Drawing;
 using System.IO;
 using System.Reflection;
 using SaiNode.Schema.SD;
+using Zalvazo.CustomArgs;
 
 namespace Zalvazo.Interfaces
 {
@@ -46,9 +47,18 @@ namespace Zalvazo.Interfaces
         Stream OpenStream(string name);
     }
 
-    /// <summary>The branded WPF page of a device.</summary>
+    /// <summary>The branded WPF page of a device: its window buttons and links are the host's to act on.</summary>
     public interface IApplicationView
     {
+        event EventHandler Close_Clicked;
+        event EventHandler Maximize_Clicked;
+        event EventHandler Minimize_Clicked;
+        event EventHandler ShowTips_Clicked;
+        event DownloadProfilesEventHandler DownloadProfiles_Clicked;
+        event DownloadSoftwareEventHandler DownloadSoftware_Clicked;
+        event ViewManualEventHandler ViewManual_Clicked;
+        event ContactUsEventHandler ContactUs_Clicked;
+        event EventHandler ProgrammingVisible_Changed;
         void Initialize(Controller Controller, Profile Profile);
         void Uninitialize();
     }

@@ -271,12 +271,22 @@ namespace MadCommLib
     /// <summary>The file channel of one application to the plugged-in keyboard (the current seed's device).</summary>
     public class Mcp
     {
-        public Mcp(int appId) { AppId = appId; }
+        /// <summary>The channel connects to the device the hub announces and drops when the hub says it is gone.</summary>
+        public Mcp(int appId)
+        {
+            AppId = appId;
+            Zalvazo.ProfileEvents.EventsInstance.Events.DeviceChanged.Register(args =>
+            {
+                EventHandler handler = args.Device != null ? Connected : Disconnected;
+                if (handler != null)
+                    handler(this, EventArgs.Empty);
+            });
+        }
 
         public int AppId { get; private set; }
 
-        // The stand-in has no hot plug: these are never raised.
         public event EventHandler Connected;
+        // The stand-in refuses no channel: this is never raised.
         public event EventHandler Rejected;
         public event EventHandler Disconnected;
 
