@@ -1,3 +1,4 @@
+using System.Collections;
 using System.Linq;
 using Xunit;
 using Zalvazo.Branding.BaseBrands.CyborgRAT;
@@ -9,8 +10,8 @@ using ZalvazoHost;
 namespace Tests
 {
     /// <summary>
-    /// The M.M.O.7 (009) and R.A.T. 5 to 9 (032) mice: the view of each skin and finish (job 2), and the DPI modes of
-    /// their settings pages (job 8) as far as they run without WPF; the pages themselves are WPF.
+    /// The M.M.O.7 (009) and R.A.T. 5 to 9 (032) mice: the view of each skin and finish (job 2), its hot-spots (job 6),
+    /// and the DPI modes of their settings pages (job 8) as far as they run without WPF; the pages themselves are WPF.
     /// </summary>
     public class MiceTests
     {
@@ -57,6 +58,23 @@ namespace Tests
                 if (finish != 0)
                     Device.Unplug(mouse);
             }
+        }
+
+        /// <summary>Started by the host over the sample profile, the mouse's first hot-spot shows its control's command.</summary>
+        [Theory]
+        [InlineData(Mmo7)]
+        [InlineData(Rat)]
+        public void HotSpotShowsTheProfilesCommand(string dll)
+        {
+            Host host = TestHost.Start(dll);
+            try
+            {
+                IProfileView view = host.Views.Single();
+                object page = ((IDictionary)RotationalViewTests.Get(view, "m_activeImage"))[0];
+                object section = ((IList)RotationalViewTests.Get(page, "activeSection"))[0];
+                Assert.Equal("Fire", RotationalViewTests.Call(view, "GetCommandName", RotationalViewTests.Get(section, "hid")));
+            }
+            finally { host.Close(); }
         }
 
         /// <summary>The pages cast the mouse's mode (0: none or its user mode, 1..4) to and from each of these names.</summary>
