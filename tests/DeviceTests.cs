@@ -14,7 +14,6 @@ namespace Tests
 
         // Per plug-in: no skin (its default), a named skin, an unknown skin (falls back to the default);
         // the bitmap view's back colour tells the skin apart, and the name is what GetName gives the host.
-        // AV8R gives an unknown id the other skin's icon, so it is shown the all-zero id instead.
         [Theory]
         [InlineData("Cyborg_V1_Keyboard.dll", null, "#B8BABC", null)]
         [InlineData("Cyborg_V1_Keyboard.dll", "a3acac5d-573c-412e-b7fe-42b1ee5437c2", "#002949", null)]
@@ -92,6 +91,18 @@ namespace Tests
             Assert.Equal(backColor, ColorTranslator.ToHtml(views[0].BackColor));
             if (name != null)
                 Assert.Equal(name, device.GetType().GetMethod("GetName").Invoke(device, new object[] { skin ?? string.Empty }));
+        }
+
+        [Fact]
+        public void AV8RFallbackSkinGivesAPictureAndAViewIcon()
+        {
+            Host host = TestHost.Start("AV8R.dll", Unknown);
+            try
+            {
+                Assert.Contains("Image: 64x64", host.Log.ToString());
+                Assert.NotNull(host.Views[0].ViewIcon);
+            }
+            finally { host.Close(); }
         }
     }
 }

@@ -66,10 +66,10 @@ namespace AV8R
             // Just in case a null or empty string is passed in
             // we will load the default skin for this device
 
-            if (skinID == string.Empty || skinID == null || Guid.Empty == new Guid(skinID))
+            if (resourcePath == AssembleResourcePath(defaultSkinID))
             {
-                // After this, null, empty and all-zero IDs take the same path as the default skin
-                // in the switch below.
+                // After this, null, empty, all-zero and unknown IDs take the same path as the default
+                // skin in the switch below, whose files the resource path holds.
                 skinID = defaultSkinID;
             }
 
@@ -88,8 +88,8 @@ namespace AV8R
                     break;
                 // Everything else gets the following representation.
                 case "1f1967c3-2852-4312-9ee7-2b2144b14457":
-                // The second known skin has no case of its own. It shares this branch with every
-                // unknown ID, so it uses the plain AV8R icon and a black background.
+                // The second known skin has no case of its own; it uses the plain AV8R icon and a
+                // black background.
                 default:
                     IProfileView profileView = ViewHelpers.GetInitializedView("BmpView.dll", resourcePath, null, String.Format("{0}.AV8R.ico", resourcePath));
                     profileView.BackColor = Color.Black;
@@ -161,6 +161,9 @@ namespace AV8R
 
             //Assemble resource path.
             string resourcePath = GetResourcePath(skinID);
+            // An ID whose files are missing picks the default skin's, as the resource path does.
+            if (resourcePath == AssembleResourcePath(defaultSkinID))
+                skinID = defaultSkinID;
             Stream DesiredImage;
 
 
