@@ -2,7 +2,6 @@ using System.Collections;
 using System.Linq;
 using Xunit;
 using Zalvazo.Branding.BaseBrands.CyborgRAT;
-using Zalvazo.DeviceSeeds;
 using Zalvazo.Devices;
 using Zalvazo.Interfaces;
 using ZalvazoHost;
@@ -41,10 +40,7 @@ namespace Tests
         {
             Device mouse = new Device("mouse") { TypeInMemory = (ushort)finish };
             if (finish != 0)
-            {
-                Device.PlugIn(mouse);
-                Seeds.Instance.PluggedInSeed = mouse;
-            }
+                Device.PlugIn(mouse);   // which makes it the plugged-in seed the Controller reads
             try
             {
                 IProfileDevice device = Host.LoadDevice(dll);
@@ -54,7 +50,6 @@ namespace Tests
             }
             finally
             {
-                Seeds.Instance.PluggedInSeed = null;
                 if (finish != 0)
                     Device.Unplug(mouse);
             }

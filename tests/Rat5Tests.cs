@@ -28,6 +28,17 @@ namespace Tests
             }
         }
 
+        /// <summary>A mouse plugged in becomes the plugged-in seed, whose type the Controller reads; unplugged, it is gone.</summary>
+        [Fact]
+        public void PluggedInMouseIsTheSeedTheControllerReads()
+        {
+            Device mouse = new Device("rat3-white") { TypeInMemory = 4 };
+            Device.PlugIn(mouse);
+            try { Assert.Equal((ushort)Controller.GalraZoRat3Types.GlossWhite, Controller.GetDeviceType()); }
+            finally { Device.Unplug(mouse); }
+            Assert.Equal((ushort)Controller.GalraZoRat3Types.Rat3, Controller.GetDeviceType());
+        }
+
         /// <summary>The page writes mode N to the mouse's slot N - 1 and reads mode N back from it.</summary>
         [Fact]
         public void DpiModesNumberTheMouseSlotsFromOne()

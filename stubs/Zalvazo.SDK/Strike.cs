@@ -271,16 +271,20 @@ namespace MadCommLib
     /// <summary>The file channel of one application to the plugged-in keyboard (the current seed's device).</summary>
     public class Mcp
     {
-        /// <summary>The channel connects to the device the hub announces and drops when the hub says it is gone.</summary>
         public Mcp(int appId)
         {
             AppId = appId;
-            Zalvazo.ProfileEvents.EventsInstance.Events.DeviceChanged.Register(args =>
-            {
-                EventHandler handler = args.Device != null ? Connected : Disconnected;
-                if (handler != null)
-                    handler(this, EventArgs.Empty);
-            });
+            Zalvazo.ProfileEvents.EventsInstance.Events.DeviceChanged.Register(Event_DeviceChanged);
+        }
+
+        /// <summary>The channel connects to the device the hub announces; when the hub says it is gone, the channel is done.</summary>
+        void Event_DeviceChanged(Zalvazo.CustomArgs.DeviceChangedArgs args)
+        {
+            if (args.Device == null)
+                Zalvazo.ProfileEvents.EventsInstance.Events.DeviceChanged.Unregister(Event_DeviceChanged);
+            EventHandler handler = args.Device != null ? Connected : Disconnected;
+            if (handler != null)
+                handler(this, EventArgs.Empty);
         }
 
         public int AppId { get; private set; }
