@@ -1,5 +1,7 @@
+using System;
 using System.Collections.ObjectModel;
 using System.Drawing;
+using System.IO;
 using System.Linq;
 using Xunit;
 using Zalvazo.Interfaces;
@@ -91,6 +93,26 @@ namespace Tests
             Assert.Equal(backColor, ColorTranslator.ToHtml(views[0].BackColor));
             if (name != null)
                 Assert.Equal(name, device.GetType().GetMethod("GetName").Invoke(device, new object[] { skin ?? string.Empty }));
+        }
+
+        // A bitmap view that can't be loaded (BmpView.dll not in the host's folder; tests run one at a time)
+        // is left out of each skin's views, and the grid view is still given.
+        [Theory]
+        [InlineData("AV8R.dll", null)]
+        [InlineData("AV8R.dll", "1f1967c3-2852-4312-9ee7-2b2144b14457")]
+        [InlineData("CyborgKeyboard.dll", null)]
+        [InlineData("CyborgKeyboard.dll", "18d74164-8b1d-4ddd-b9ce-28239d1c8dc9")]
+        public void MissingBitmapViewIsLeftOut(string dll, string skin)
+        {
+            IProfileDevice device = Host.LoadDevice(dll);
+            string bmpView = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "BmpView.dll");
+            File.Move(bmpView, bmpView + ".aside");
+            try
+            {
+                ReadOnlyCollection<IProfileView> views = skin == null ? device.Views() : device.Views(skin);
+                Assert.Equal(new[] { "Grid View" }, views.Select(v => v.ViewName));
+            }
+            finally { File.Move(bmpView + ".aside", bmpView); }
         }
 
         [Fact]

@@ -44,6 +44,7 @@ namespace Cyborg_V1_Keyboard
 
             // Load Profile Editors
             IProfileView bitmapView               = ViewHelpers.GetInitializedView("BmpView.dll", resourceLocation, null, resourceLocation + ".Cyborg_V1_Keyboard.ico");
+            if (bitmapView == null) break; // a bitmap view that can't be loaded is left out
             // Each skin sets its own editor background colour; the default and silver skins share
             // the same grey.
             bitmapView.BackColor                  = System.Drawing.Color.FromArgb(0, 41, 73);
@@ -55,6 +56,7 @@ namespace Cyborg_V1_Keyboard
 
             // Load Profile Editors
             bitmapView                            = ViewHelpers.GetInitializedView("BmpView.dll", resourceLocation, null, resourceLocation + ".Cyborg_V5_Keyboard.ico");
+            if (bitmapView == null) break;
             bitmapView.BackColor                  = System.Drawing.Color.FromArgb(184, 186, 188);
 
             views.Add(bitmapView);
@@ -64,6 +66,7 @@ namespace Cyborg_V1_Keyboard
             
             // Load Profile Editors
             bitmapView                            = ViewHelpers.GetInitializedView("BmpView.dll", resourceLocation, null, resourceLocation + ".Cyborg_V5_Keyboard.ico");
+            if (bitmapView == null) break;
             bitmapView.BackColor                  = System.Drawing.Color.FromArgb(184, 186, 188);
 
             views.Add(bitmapView);

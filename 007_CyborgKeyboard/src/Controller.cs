@@ -56,6 +56,7 @@ namespace CyborgKeyboard
                     // Both skins use the same bitmap view and icon; only the resource path
                     // differs.
                     bitmapView = ViewHelpers.GetInitializedView("BmpView.dll", resourcePath, null, resourcePath + ".cyborg_keyboard.ico");
+                    if (bitmapView == null) break; // a bitmap view that can't be loaded is left out
 
                     // The background is grey (153, 154, 158) so it matches the keyboard picture.
                     bitmapView.BackColor = Color.FromArgb(153, 154, 158);
@@ -65,6 +66,7 @@ namespace CyborgKeyboard
                 case DefaultSkinId: // For default skinId == "67d281e3-6a23-4aa5-8551-cc66e26db6ef" (V7)
 
                     bitmapView = ViewHelpers.GetInitializedView("BmpView.dll", resourcePath, null, resourcePath + ".cyborg_keyboard.ico");
+                    if (bitmapView == null) break;
 
                     bitmapView.BackColor = Color.FromArgb(153, 154, 158);
 

@@ -80,9 +80,9 @@ namespace AV8R
                 // Generic AV8R skin.
                 case "c47931ce-e58a-4c54-aadb-ba2f3e5659a5":
                     IProfileView profileViewOfAv8r = ViewHelpers.GetInitializedView("BmpView.dll", resourcePath, null, String.Format("{0}.pacific_AV8R.ico", resourcePath));
-                    profileViewOfAv8r.BackColor = Color.FromArgb(255, 0, 0, 77);
                     if (profileViewOfAv8r != null)
                     {
+                        profileViewOfAv8r.BackColor = Color.FromArgb(255, 0, 0, 77);
                         viewList.Add(profileViewOfAv8r); // add it to our list of views
                     }
                     break;
@@ -92,9 +92,9 @@ namespace AV8R
                 // black background.
                 default:
                     IProfileView profileView = ViewHelpers.GetInitializedView("BmpView.dll", resourcePath, null, String.Format("{0}.AV8R.ico", resourcePath));
-                    profileView.BackColor = Color.Black;
                     if (profileView != null)
                     {
+                        profileView.BackColor = Color.Black;
                         viewList.Add(profileView); // add it to our list of views
                     }
                     break;
