@@ -153,6 +153,7 @@ namespace Cyborg_V1_Keyboard
         }
 
         brand.ProductImage1.Source = ImageHelpers.ConvertToBitmapSource(deviceImage);
+        deviceImage.Dispose();
         brand.ProductTitle.Content = productName;
 
         // Only the two silver skins set a logo; in that case the logo replaces the product name

@@ -133,6 +133,7 @@ namespace CyborgKeyboard
             // A null image reaches the converter when no case matched, but that path has already
             // returned.
             iBrand.ProductImage1.Source = ImageHelpers.ConvertToBitmapSource(image);
+            image.Dispose();
             iBrand.ProductTitle.Content = title;
 
             if (productName != null)

@@ -107,7 +107,10 @@ namespace OfficeLaserMouse_M100V
             {
                 return null;
             }
-            brand.ProductImage1.Source = ImageHelpers.ConvertToBitmapSource(this.GetImage(skinID));
+            using (Bitmap image = this.GetImage(skinID))
+            {
+                brand.ProductImage1.Source = ImageHelpers.ConvertToBitmapSource(image);
+            }
             brand.ProductTitle.Content = this.GetName(skinID);
             return retVal as IApplicationView;
         }

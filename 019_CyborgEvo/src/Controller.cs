@@ -125,7 +125,10 @@ namespace CyborgEvo
                 return null;
             }
 
-            brandView.ProductImage1.Source = ImageHelpers.ConvertToBitmapSource(this.GetImage(skinID));
+            using (Bitmap image = this.GetImage(skinID))
+            {
+                brandView.ProductImage1.Source = ImageHelpers.ConvertToBitmapSource(image);
+            }
             brandView.ProductTitle.Content = this.GetName(skinID);
             return view as IApplicationView;
         }

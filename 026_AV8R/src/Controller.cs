@@ -239,7 +239,10 @@ namespace AV8R
 
             // The image is loaded with the already normalised skinID, so a missing ID picks the
             // default skin's picture.
-            branding.ProductImage1.Source = ImageHelpers.ConvertToBitmapSource(GetImage(skinID));
+            using (Bitmap image = GetImage(skinID))
+            {
+                branding.ProductImage1.Source = ImageHelpers.ConvertToBitmapSource(image);
+            }
             branding.ProductTitle.Content = product; // product naming convention
 
             // This is null if the brand control does not implement IApplicationView.

@@ -155,6 +155,8 @@ namespace Cyborg_V3_Pad
             {
                 bmp = new Bitmap(stream);
                 branding.ProductImage1.Source = ImageHelpers.ConvertToBitmapSource(bmp);
+                bmp.Dispose();
+                stream.Dispose();
             }
 
             branding.ProductTitle.Content = title;

@@ -104,7 +104,10 @@ namespace ProFlightYokeSystem
             {
                 return null;
             }
-            brand.ProductImage1.Source = ImageHelpers.ConvertToBitmapSource(GetImage(skinID));
+            using (Bitmap image = GetImage(skinID))
+            {
+                brand.ProductImage1.Source = ImageHelpers.ConvertToBitmapSource(image);
+            }
             brand.ProductTitle.Content = GetName(skinID);
 
             return userControl as IApplicationView;

@@ -124,7 +124,10 @@ namespace X65
                 return null;
 
             //Product Details Images
-            (brand as IBrand).ProductImage1.Source = ImageHelpers.ConvertToBitmapSource(this.GetImage(skinID));
+            using (System.Drawing.Bitmap image = this.GetImage(skinID))
+            {
+                (brand as IBrand).ProductImage1.Source = ImageHelpers.ConvertToBitmapSource(image);
+            }
 
             //Product Title Text
             (brand as IBrand).ProductTitle.Content = "X65F";
