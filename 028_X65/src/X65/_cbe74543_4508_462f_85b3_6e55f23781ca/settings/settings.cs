@@ -152,11 +152,12 @@ namespace X65._cbe74543_4508_462f_85b3_6e55f23781ca.settings
 
         /// <summary>
         /// A thread is started only if none exists or the previous one has stopped, so repeated
-        /// activations never run two pollers at once.
+        /// activations never run two pollers at once; one still sleeping after a stop polls on.
         /// </summary>
         private void StartForceSettingReadThread()
         {
             bool startThread = false;
+            m_forceSettingThreadRun = true;
 
             if (m_forceSettingThread == null)
             {
@@ -175,8 +176,6 @@ namespace X65._cbe74543_4508_462f_85b3_6e55f23781ca.settings
 
                 // As a background thread it does not keep the process alive on exit.
                 m_forceSettingThread.IsBackground = true;
-
-                m_forceSettingThreadRun = true;
 
                 m_forceSettingThread.Start();
             }
