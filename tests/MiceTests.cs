@@ -29,6 +29,7 @@ namespace Tests
         [InlineData(Mmo7, null, 9)]                                     // an unknown finish is matt black
         [InlineData(Mmo7, "2f3358ae-43c4-4a02-9f10-c812f41d72e9", 3)]   // a skin that ignores the finish
         [InlineData(Mmo7, Unknown, 0)]
+        [InlineData(Mmo7, "not-a-guid", 0)]                             // a skin id that is no GUID: the default skin
         [InlineData(Rat, null, 0)]                                      // GalraZo R.A.T. 9
         [InlineData(Rat, null, 4)]
         [InlineData(Rat, "02a0db55-b1eb-4b83-b5bd-3050fa2eca54", 3)]    // GalraZo R.A.T. 5 gloss red
@@ -36,6 +37,7 @@ namespace Tests
         [InlineData(Rat, "eb42c7f6-6dbf-4697-a334-ddd114ef50f5", 9)]
         [InlineData(Rat, "7748f4b5-3f39-48b0-aaa0-cd862ac8a98f", 2)]    // shown with the Cyborg R.A.T. 5's skin
         [InlineData(Rat, Unknown, 2)]
+        [InlineData(Rat, "not-a-guid", 0)]
         public void MouseGivesTheViewOfItsSkinAndFinish(string dll, string skin, int finish)
         {
             Device mouse = new Device("mouse") { TypeInMemory = (ushort)finish };

@@ -11,14 +11,17 @@ namespace Tests
     /// <summary>The RAT 5 mouse's skins (job 2) and the DPI modes of its settings page (job 8) that run without WPF.</summary>
     public class Rat5Tests
     {
-        [Fact]
-        public void ColouredMouseGetsTheDefaultSkinsView()
+        [Theory]
+        [InlineData(null)]
+        [InlineData("not-a-guid")]  // a skin id that is no GUID gets the default skin too
+        public void ColouredMouseGetsTheDefaultSkinsView(string skin)
         {
             Device mouse = new Device("rat3-red") { Alias = new Guid("a8020a45-78a7-4a6f-9a6b-ab51793091dd"), TypeInMemory = 3 };
             Device.PlugIn(mouse);
             try
             {
-                IProfileView view = Host.LoadDevice("CyborgRAT_5Button.dll").Views().Single();
+                IProfileDevice device = Host.LoadDevice("CyborgRAT_5Button.dll");
+                IProfileView view = (skin == null ? device.Views() : device.Views(skin)).Single();
                 Assert.Equal("Rotational View", view.ViewName);
                 view.Close();
             }

@@ -527,7 +527,7 @@ namespace CyborgRAT_15Button
             string skinIdFound = skinId;
 
             // Can be blank
-            if((skinId == string.Empty) || (skinId == null) || (Guid.Empty == new Guid(skinId)))
+            if((skinId == string.Empty) || (skinId == null) || !Guid.TryParse(skinId, out Guid parsed) || (Guid.Empty == parsed))
             {
                 skinIdFound = defaultSkinId; 
             }

@@ -227,9 +227,8 @@ namespace CyborgRAT_5Button
         {
             string id = skinId;
 
-            // The null and empty tests must come first, since new Guid throws on both; any other
-            // string must parse as a GUID or this throws.
-            if (skinId == string.Empty || skinId == null || Guid.Empty == new Guid(skinId))
+            // The null and empty tests come first; a string that is not a GUID also gets the default.
+            if (skinId == string.Empty || skinId == null || !Guid.TryParse(skinId, out Guid parsed) || Guid.Empty == parsed)
             {
                 id = defaultSkinId;
             }

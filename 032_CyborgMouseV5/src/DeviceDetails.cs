@@ -354,15 +354,15 @@ namespace CyborgMouse_V5
 
 		/// <summary>
 		/// Returns skinId only if it is one of the listed ids; otherwise it returns defaultSkinId.
-		/// defaultSkinId itself is not checked against the list. A non-empty skinId that is not in
-		/// Guid format makes the Guid constructor throw FormatException.
+		/// defaultSkinId itself is not checked against the list. A skinId that is not in Guid
+		/// format gets the default too.
 		/// </summary>
 		public static string ResolveSkinId(string skinId, string defaultSkinId)
 		{
 			string resolveSkinId = skinId;
 			// The string checks run before the Guid parse, so an empty or null id never reaches
-			// the Guid constructor.
-			if (skinId == string.Empty || skinId == null || Guid.Empty == new Guid(skinId))
+			// it.
+			if (skinId == string.Empty || skinId == null || !Guid.TryParse(skinId, out Guid parsed) || Guid.Empty == parsed)
 			{
 				resolveSkinId = defaultSkinId;
 			}
