@@ -349,11 +349,12 @@ namespace Zalvazo.Branding.OtherBrands
 
         /// <summary>
         /// Clearing Items first matters only while the combo box still holds direct items; once
-        /// ItemsSource is bound, Items.Clear throws.
+        /// ItemsSource is bound, Items.Clear throws, so a later call only rebinds.
         /// </summary>
         private void populateProductList()
         {
-            home_ProductList.Items.Clear();
+            if (home_ProductList.ItemsSource == null)
+                home_ProductList.Items.Clear();
             Binding bind = new Binding();
             bind.Source = m_seedList;
             home_ProductList.SetBinding(ComboBox.ItemsSourceProperty, bind);

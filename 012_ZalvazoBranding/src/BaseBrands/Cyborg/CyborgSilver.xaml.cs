@@ -59,8 +59,8 @@ namespace Zalvazo.Branding.BaseBrands.Cyborg
             set
             {
                 // Setting the same value again is ignored, so re-enabling does not reset a running
-                // gauge to 0. Turning it on does not start polling. That happens in
-                // OnApplyTemplate or on the next device change.
+                // gauge to 0. Turning it on starts polling a mouse already plugged in; otherwise
+                // that happens in OnApplyTemplate or on the next device change.
                 if (m_useBattery == value)
                     return;
                 m_useBattery = value;
@@ -68,6 +68,8 @@ namespace Zalvazo.Branding.BaseBrands.Cyborg
 			    {
                     Battery.Visibility = Visibility.Visible;
 				    Battery.Value = 0;
+				    if (DeviceSeeds.Seeds.Instance.PluggedInSeed != null)
+					    StartBatteryReadThread(DeviceSeeds.Seeds.Instance.PluggedInSeed.LinkName);
 			    }
 			    else
 			    {
@@ -422,8 +424,9 @@ namespace Zalvazo.Branding.BaseBrands.Cyborg
 
         private void populateProductList()
         {
-            //clear the box
-            home_ProductList.Items.Clear();
+            //clear the box; Items.Clear throws once the ItemsSource below is bound
+            if (home_ProductList.ItemsSource == null)
+                home_ProductList.Items.Clear();
             Binding b = new Binding();
             b.Source = m_seedList;
             home_ProductList.SetBinding(ComboBox.ItemsSourceProperty, b);

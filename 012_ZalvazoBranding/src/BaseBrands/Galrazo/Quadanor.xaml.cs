@@ -306,7 +306,9 @@ namespace Zalvazo.Branding.BaseBrands.Galrazo {
 		#region Product List Stuff
 
 		private void populateProductList() {
-			home_ProductList.Items.Clear();
+			// Items.Clear throws once the ItemsSource below is bound.
+			if (home_ProductList.ItemsSource == null)
+				home_ProductList.Items.Clear();
 
 			System.Windows.Data.Binding b = new System.Windows.Data.Binding();
 

@@ -388,13 +388,15 @@ namespace Zalvazo.Branding.BaseBrands.ProFlightCessna
         }
 
         /// <summary>
-        /// Clears items first because ItemsSource cannot be set while Items holds direct entries.
+        /// Clears items first because ItemsSource cannot be set while Items holds direct entries;
+        /// once bound, Items.Clear would throw, so a later call only rebinds.
         /// The current seed is then reselected, which raises SelectionChanged and writes the same
         /// seed back.
         /// </summary>
         private void populateProductList()
         {
-            home_ProductList.Items.Clear();
+            if (home_ProductList.ItemsSource == null)
+                home_ProductList.Items.Clear();
 
             Binding SeedsBinding = new Binding();
             SeedsBinding.Source = m_seedList;

@@ -354,12 +354,13 @@ namespace Zalvazo.Branding.BaseBrands.ProFlightCombat
         #endregion
         #region List Handling
         /// <summary>
-        /// Items are cleared before ItemsSource is bound, because a ComboBox cannot take an items
-        /// source while it still holds direct items.
+        /// Items are cleared before ItemsSource is first bound, because a ComboBox cannot take an
+        /// items source while it still holds direct items; once bound, Items.Clear would throw.
         /// </summary>
         private void populateProductList()
         {
-            home_ProductList.Items.Clear();
+            if (home_ProductList.ItemsSource == null)
+                home_ProductList.Items.Clear();
             var binding = new System.Windows.Data.Binding();
             binding.Source = m_seedList;
             home_ProductList.SetBinding(ComboBox.ItemsSourceProperty, binding);
