@@ -34,12 +34,13 @@ namespace CyborgRAT_5Button
         public void Start()
         {
             bool createThread = false;
-            // A new thread is made only if none exists or the last one has stopped.
+            // A new thread is made if none exists or Stop was called, even while the last one
+            // still sleeps; that one then ends after its current read.
             if (m_modeThread == null)
             {
                 createThread = true;
             }
-            else if (m_modeThread.ThreadState == ThreadState.Stopped)
+            else if (!m_modeThreadRun)
             {
                 createThread = true;
             }
@@ -70,7 +71,7 @@ namespace CyborgRAT_5Button
             if (m_dpiDevice == null)
                 m_modeThreadRun = false;
 
-            while (m_modeThreadRun)
+            while (m_modeThreadRun && (m_modeThread == Thread.CurrentThread))
             {
                 System.Threading.Thread.Sleep(500);
 

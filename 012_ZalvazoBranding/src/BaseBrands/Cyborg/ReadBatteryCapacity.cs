@@ -80,8 +80,8 @@ namespace Zalvazo.Branding.BaseBrands.Cyborg
 
         #region Methods
         /// <summary>
-        /// A new thread is started only when none exists or the old one has fully stopped. Calling
-        /// Start while a previous thread is still sleeping out its interval does nothing.
+        /// A new thread is started when none runs or Stop was called, even while the old one is
+        /// still sleeping out its interval; that one then ends after its current read.
         /// </summary>
         public void Start()
         {
@@ -90,7 +90,7 @@ namespace Zalvazo.Branding.BaseBrands.Cyborg
             {
                 createThread = true;
             }
-            else if (m_readThread.ThreadState == ThreadState.Stopped)
+            else if (!m_readThreadRun)
             {
                 createThread = true;
             }
@@ -126,7 +126,7 @@ namespace Zalvazo.Branding.BaseBrands.Cyborg
                 m_readThreadRun = false;
             }
 
-            while (m_readThreadRun)
+            while (m_readThreadRun && (m_readThread == Thread.CurrentThread))
             {
                 Thread.Sleep(m_pollInterval);
                 charge = GetBatteryChrageLevel(m_batteryDevice);
