@@ -73,12 +73,14 @@ namespace Zalvazo.Branding
         {
             InitializeComponent();
 
-            ProfileEventsRegister();
+            // Registered only while in a window, so the shared registry lets a removed grid go.
+            Loaded += delegate { ProfileEventsRegister(); };
+            Unloaded += delegate { ProfileEventsUnregister(); };
         }
 
         /// <summary>
-        /// Unregistering from the finalizer runs on the finalizer thread, and only once the shared
-        /// event registry no longer keeps this control reachable.
+        /// Unloaded has unregistered the grid already, as the shared registry would otherwise keep
+        /// it reachable and this would never run.
         /// </summary>
         ~FlagGrid()
         {
@@ -89,9 +91,9 @@ namespace Zalvazo.Branding
         {
             base.OnApplyTemplate();
 
-            // OnApplyTemplate can run more than once; each run appends a fresh set of flags
-            // without clearing LayoutRoot, so the grid would then hold duplicates.
+            // OnApplyTemplate can run more than once; each run replaces the flags of the last.
             m_languages = Zalvazo.Localization.Language.SupportedLanguages();
+            LayoutRoot.Children.Clear();
 
             foreach (LanguageInfo li in m_languages)
             {

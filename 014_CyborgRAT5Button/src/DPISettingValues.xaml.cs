@@ -114,7 +114,10 @@ namespace CyborgRAT_5Button
 		}
 		public override string ToString()
 		{
-			return (m_rat3_3500Dpi[((int)m_dpiValue) - 1].ToString());
+			// What the label shows: the rounded DPI for Rat3, else the DPI at the clamped index.
+			if (m_ratEdition == RAT3Settings.RatEdition.Rat3)
+				return Dpi_Value.ToString("0");
+			return (m_rat3_3500Dpi[Math.Max(1, Math.Min((int)m_dpiValue, m_rat3_3500Dpi.Count)) - 1].ToString());
 		}
 
         /// <summary>
@@ -171,10 +174,13 @@ namespace CyborgRAT_5Button
         public DPISettingValues()
         {
             InitializeComponent();
+            Loaded += new RoutedEventHandler(DPISettingValues_Loaded);
+            Unloaded += new RoutedEventHandler(DPISettingValues_Unloaded);
         }
 
 		/// <summary>
-		/// We need a destructor to unregister the language changed event
+		/// Unloaded has unregistered the language changed event already, as the shared event
+		/// source would otherwise keep the control reachable and this would never run.
 		/// </summary>
 		~DPISettingValues()
 		{
@@ -188,10 +194,23 @@ namespace CyborgRAT_5Button
 
 			// Apply any localization strings
 			ApplyLocalizationStrings();
+		}
 
-			// Register for language changed events
+		/// <summary>
+		/// Registered for language changed events only while loaded, so a control removed from
+		/// the UI can go; a change missed meanwhile is applied here.
+		/// </summary>
+		private void DPISettingValues_Loaded(object sender, RoutedEventArgs e)
+		{
+			ApplyLocalizationStrings();
 			if (EventsInstance.Events != null)
                 EventsInstance.Events.LanguageChanged.Register(new Handler<NoArgs>(Event_LanguageChanged));
+		}
+
+		private void DPISettingValues_Unloaded(object sender, RoutedEventArgs e)
+		{
+			if (EventsInstance.Events != null)
+                EventsInstance.Events.LanguageChanged.Unregister(new Handler<NoArgs>(Event_LanguageChanged));
 		}
 
         /// <summary>
@@ -201,6 +220,8 @@ namespace CyborgRAT_5Button
         public DPISettingValues(DPI_Mode mode)
         {
             InitializeComponent();
+            Loaded += new RoutedEventHandler(DPISettingValues_Loaded);
+            Unloaded += new RoutedEventHandler(DPISettingValues_Unloaded);
             // Mode is set after InitializeComponent because its setter writes to Title.
             Mode = mode;
         }

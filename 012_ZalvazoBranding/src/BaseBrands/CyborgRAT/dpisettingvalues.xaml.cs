@@ -82,10 +82,12 @@ namespace Zalvazo.Branding.BaseBrands.CyborgRAT
         public DPISettingValues()
         {
             this.InitializeComponent();
-
+            Loaded += new RoutedEventHandler(DPISettingValues_Loaded);
+            Unloaded += new RoutedEventHandler(DPISettingValues_Unloaded);
         }
         /// <summary>
-        /// Destructor
+        /// Destructor; Unloaded has unregistered already, as the shared event source would
+        /// otherwise keep the control reachable and this would never run.
         /// </summary>
         ~DPISettingValues()
         {
@@ -98,15 +100,29 @@ namespace Zalvazo.Branding.BaseBrands.CyborgRAT
         {
             base.OnApplyTemplate();
             ApplyLocalizationStrings();
-            // Registers on every template application, and a null Events means language changes
-            // are never picked up.
+        }
+
+        /// <summary>
+        /// Registered only while loaded, so a control removed from the UI can go. A null Events
+        /// means language changes are never picked up.
+        /// </summary>
+        void DPISettingValues_Loaded(object sender, RoutedEventArgs e)
+        {
             if (Zalvazo.ProfileEvents.EventsInstance.Events != null)
                 Zalvazo.ProfileEvents.EventsInstance.Events.LanguageChanged.Register(Event_LanguageChanged);
+        }
+
+        void DPISettingValues_Unloaded(object sender, RoutedEventArgs e)
+        {
+            if (Zalvazo.ProfileEvents.EventsInstance.Events != null)
+                Zalvazo.ProfileEvents.EventsInstance.Events.LanguageChanged.Unregister(Event_LanguageChanged);
         }
 
         public DPISettingValues(DPI_Mode mode) : base()
         {
             this.InitializeComponent();
+            Loaded += new RoutedEventHandler(DPISettingValues_Loaded);
+            Unloaded += new RoutedEventHandler(DPISettingValues_Unloaded);
             // Going through the property also refreshes the mode images.
             Mode = mode;
         }
