@@ -196,7 +196,7 @@ namespace CyborgRAT_15Button
 
             // Ensure the colour picker is in the top left
             m_colourPicker.HorizontalAlignment = HorizontalAlignment.Left;
-            m_colourPicker.VerticalContentAlignment = VerticalAlignment.Top;
+            m_colourPicker.VerticalAlignment = VerticalAlignment.Top;
             m_colourPicker.Margin = new Thickness(100, 75, 0, 0);
 
             // Register colour picker button events
@@ -403,6 +403,7 @@ namespace CyborgRAT_15Button
         public void Uninitialize()
         {
             UnregisterEvents();
+            DestroyReadMouseModeThread();
         }
         private void UnregisterEvents()
         {

@@ -215,7 +215,7 @@ namespace CyborgMouse_V5
 			    break;
 		
 		    case "81ccb64c-cf54-431c-886d-d101762fdc62": // Cyborg RAT 7 CM_BU_REDFLASH
-			    Rat9Image.Visibility = Visibility.Visible;     
+			    Rat7Image.Visibility = Visibility.Visible;     
 			    DpiControl.Dpi = DpiSliders.SliderDpi.Two;
 			    DpiBigDisplay.Type = DpiLed.DpiType.Black; 
 			    break;

@@ -155,6 +155,8 @@ namespace Zalvazo.Branding.BaseBrands.Cyborg
                 {
                     this.Battery.Visibility = Visibility.Visible;
                     this.Battery.Value = 0;
+                    if (DeviceSeeds.Seeds.Instance.PluggedInSeed != null)
+                        StartBatteryReadThread(DeviceSeeds.Seeds.Instance.PluggedInSeed.LinkName);
                 }
                 else
                 {

@@ -65,6 +65,9 @@ namespace Zalvazo.Branding.BaseBrands.CyborgRAT {
         }
 
         m_sliderDpi = value;
+        // The value-change handlers skip these thumb moves, as they do animation frames.
+        bool animRunningLeft = m_animRunningLeft, animRunningRight = m_animRunningRight;
+        m_animRunningLeft = m_animRunningRight = true;
         switch (m_sliderDpi) {
           case SliderDpi.dpi6400:
             mainSlider.Style = (Style)this.FindResource("Cyborg_6400DPI_DoubleSlider");
@@ -111,6 +114,8 @@ namespace Zalvazo.Branding.BaseBrands.CyborgRAT {
           default:
             break;
         }
+        m_animRunningLeft = animRunningLeft;
+        m_animRunningRight = animRunningRight;
       }
     }
 

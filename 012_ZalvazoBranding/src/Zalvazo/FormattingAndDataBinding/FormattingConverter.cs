@@ -13,15 +13,15 @@ namespace Zalvazo.FormattingAndDataBinding {
   [ValueConversion(typeof(object), typeof(string))]
   public class FormattingConverter : IValueConverter {
     /// <summary>
-    /// When no format string is passed, this returns value.ToString(). Otherwise the value is
-    /// formatted with the binding culture, so "{0:C}" with 3.5 in the en-US culture gives "$3.50".
+    /// When no format string is passed, this returns value.ToString() ("" for null). Otherwise the
+    /// value is formatted with the binding culture, so "{0:C}" with 3.5 in the en-US culture gives "$3.50".
     /// </summary>
     public object Convert(object value, Type targetType, object parameter, CultureInfo culture) {
       string stringFormat = parameter as string;
       if (stringFormat != null) {
         return string.Format(culture, stringFormat, value);
       }
-      return value.ToString();
+      return (value == null) ? string.Empty : value.ToString();
     }
 
     /// <summary>
