@@ -364,7 +364,9 @@ namespace BIP
         /// </summary>
         private void ShowProgrammingThread(object arg)
         {
-            if (m_device == null)
+            // The device is read once: the UI thread may set Device to null while the fade runs.
+            BipDevice device = m_device;
+            if (device == null)
             {
                 return;
             }
@@ -377,7 +379,7 @@ namespace BIP
             {
                 for (double i = showParams.From; i < showParams.To; i += stepSize)
                 {
-                    m_device.SendLedBrightness((int)i);
+                    device.SendLedBrightness((int)i);
                     Thread.Sleep(25);
                 }
             }
@@ -385,13 +387,13 @@ namespace BIP
             {
                 for (double i = showParams.From; i > showParams.To; i += stepSize)
                 {
-                    m_device.SendLedBrightness((int)i);
+                    device.SendLedBrightness((int)i);
                     Thread.Sleep(25);
                 }
             }
             // The final send makes sure the exact target is reached, since the loops stop short of
             // it.
-            m_device.SendLedBrightness(showParams.To);
+            device.SendLedBrightness(showParams.To);
         }
 
         private void LedBrightness_ValueChanged(object sender, RoutedEventArgs e)

@@ -47,7 +47,7 @@ namespace BIP
         }
         /// <summary>
         /// The finalizer unregisters the language handler. While it stays registered, the event
-        /// source keeps a reference to this instance.
+        /// source keeps a reference to this instance, so Setup registers it only while loaded.
         /// </summary>
         ~BipListElement()
         {
@@ -79,7 +79,8 @@ namespace BIP
 
             ContextMenu = m_contextMenu;
 
-            EventsInstance.Events.LanguageChanged.Register(Event_LanguageChanged);
+            Loaded += (sender, e) => { EventsInstance.Events.LanguageChanged.Register(Event_LanguageChanged); Event_LanguageChanged(null); };
+            Unloaded += (sender, e) => EventsInstance.Events.LanguageChanged.Unregister(Event_LanguageChanged);
         }
 
         private void Event_LanguageChanged(Zalvazo.CustomArgs.NoArgs args)

@@ -71,7 +71,9 @@ namespace BIP
             WarningLine2.Text = string.Empty;
             WarningLine3.Text = string.Empty;
             
-            EventsInstance.Events.LanguageChanged.Register(Event_LanguageChanged);
+            // Registered only while loaded, so the event source does not keep a removed lens alive.
+            Loaded += (sender, e) => { EventsInstance.Events.LanguageChanged.Register(Event_LanguageChanged); Event_LanguageChanged(null); };
+            Unloaded += (sender, e) => EventsInstance.Events.LanguageChanged.Unregister(Event_LanguageChanged);
             // Calling the handler once right away sets the initial menu headers.
             Event_LanguageChanged(new Zalvazo.CustomArgs.NoArgs());
         }

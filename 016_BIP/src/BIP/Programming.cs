@@ -157,6 +157,8 @@ namespace BIP
             try
             {
                 // Will end up with all the ones plugged in and all the ones in the config
+                foreach (BipLayout l in ProgrammingPanel.Items)
+                    ProgrammingPanel.ItemSelected -= l.Listelement.NewSelectedItem;
                 ProgrammingPanel.Clear();
                 ProfileStack.Children.Clear();
 
@@ -323,6 +325,7 @@ namespace BIP
                 return;
 
             ProfileStack.Children.Remove(layout.Listelement);
+            ProgrammingPanel.ItemSelected -= layout.Listelement.NewSelectedItem;
             
             // If removed the last one then show plug
             if (ProgrammingPanel.Count == 0)
@@ -366,9 +369,12 @@ namespace BIP
 
         private void Event_EditorLostFocus(EventArgs args)
         {
-            // Every loss of editor focus saves the programming, then blanks the LEDs without a
-            // fade.
-            m_bipsConfig.XmlSaveProgramming();
+            // Every loss of editor focus saves the programming (once the template has made it),
+            // then blanks the LEDs without a fade.
+            if (m_bipsConfig != null)
+            {
+                m_bipsConfig.XmlSaveProgramming();
+            }
 
             TurnOffLeds(false);
         }

@@ -211,7 +211,14 @@ namespace BIP
                     return;
                 }
 
+                // The grid shows the new element in place of the old one.
+                RemoveFromLayout(m_items[index]);
                 m_items[index] = element;
+                AddToLayout(element);
+                if (index == m_selectedIndex)
+                {
+                    BringToFront(index);
+                }
             }
 
         }

@@ -152,6 +152,7 @@ namespace Zalvazo.Dragging
                             pngEncoder.Frames.Add(BitmapFrame.Create(renderTargetBitmap));
                             memstream = new MemoryStream();
                             pngEncoder.Save(memstream);
+                            memstream.Position = 0;
 
 
                             if (memstream.CanRead)
@@ -191,6 +192,8 @@ namespace Zalvazo.Dragging
 
                                 System.Windows.Input.Cursor dragCurs = CursorHelper.CreateCursor(bm, hotSpotx, hotSpoty);
                                 Mouse.OverrideCursor = dragCurs;
+                                gr.Dispose();
+                                bm.Dispose();
                             }
                             memstream.Close();
                         }
