@@ -316,6 +316,7 @@ namespace Strike7
                 int y = (ImageHeight - m_displayIcon.Height) >> 1;
                 graphics.DrawImage(m_displayIcon, x, y, m_displayIcon.Width, m_displayIcon.Height);
             }
+            graphics.Dispose();
 
             return finishedBitmap;
         }

@@ -202,7 +202,9 @@ namespace Strike7
 										byte[] buffer = System.Convert.FromBase64String(node2.InnerText);
 										stream.Write(buffer,0,buffer.Length);
 										stream.Seek(0L,SeekOrigin.Begin);
-										bitmap = new Bitmap(stream);
+										// A copy, since a bitmap needs its stream for as long as it lives.
+										using	(Bitmap image = new Bitmap(stream))
+											bitmap = new Bitmap(image);
 									}
 								}
 							}
@@ -340,6 +342,8 @@ namespace Strike7
 		private void Thread_SendFile()
 		{
 			Thread.CurrentThread.IsBackground = true;
+			// Read once: a Rejected or Disconnected event may set the field to null meanwhile.
+			Mcp fileTransfer = m_fileTransfer;
 			// The lock makes the wait and reset one step, so only one send thread holds the event
 			// at a time; others block until Set.
 			lock(m_okToSendLock)
@@ -349,8 +353,8 @@ namespace Strike7
 			}
 			m_sendOnConnect = false;
 			// The connection can drop while waiting, so it is checked again just before sending.
-			if (m_fileTransfer.IsConnected)
-				m_fileTransfer.SendFile(AppLaunchXmlFilename, FileTransferTo);
+			if (fileTransfer != null && fileTransfer.IsConnected)
+				fileTransfer.SendFile(AppLaunchXmlFilename, FileTransferTo);
 
 			m_okToSend.Set();
 

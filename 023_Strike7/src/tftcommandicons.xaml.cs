@@ -192,6 +192,8 @@ namespace Strike7
             iconButton.ShowReset = true;
             iconButton.Reset_Click += new System.EventHandler(Event_RemoveImportedIcon);
             iconButton.Icon = IconButton.Resize(image);
+            // Disposed so the file is not kept locked, since the reset control deletes it.
+            image.Dispose();
             // The Tag holds the image's file path. Event_RemoveImportedIcon casts it back to a
             // string to delete the file, so only imported buttons get the reset handler.
             iconButton.Tag = file;
@@ -790,7 +792,8 @@ namespace Strike7
 
             SD.Command command = menuItem.Tag as SD.Command;
 
-            if (command == null)
+            // Nothing is programmed until a grid button has been selected.
+            if (command == null || m_selectedButtonInfo == null)
             {
                 return;
             }
@@ -811,12 +814,18 @@ namespace Strike7
 
         private void Event_ContextMenuItemUnprogrammed_Click(object sender, RoutedEventArgs e)
         {
-            ProfileOperations.SetControlToUnprogrammed((SD.ControlProgrammable)m_selectedButtonInfo.HidButton);
+            if (m_selectedButtonInfo != null)
+            {
+                ProfileOperations.SetControlToUnprogrammed((SD.ControlProgrammable)m_selectedButtonInfo.HidButton);
+            }
         }
 
         private void Event_ContextMenuItemFallback_Click(object sender, RoutedEventArgs e)
         {
-            ProfileOperations.SetControlToFallback((SD.ControlProgrammable)m_selectedButtonInfo.HidButton);
+            if (m_selectedButtonInfo != null)
+            {
+                ProfileOperations.SetControlToFallback((SD.ControlProgrammable)m_selectedButtonInfo.HidButton);
+            }
         }
         #endregion
 

@@ -146,8 +146,7 @@ namespace Strike5
 				int y = ImageHeight - m_displayIcon.Height;
 				g.DrawImage(m_displayIcon, x >> 1, y >> 1, m_displayIcon.Width, m_displayIcon.Height);
 			}
-			// The Graphics object is not disposed here, so the caller gets a bitmap whose drawing
-			// context is still open.
+			g.Dispose();
 			return bitmap;
 		}
 

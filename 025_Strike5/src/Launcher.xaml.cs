@@ -181,9 +181,10 @@ namespace Strike5
 										decodeStream.Write(decode, 0, decode.Length);
 										decodeStream.Seek(0, SeekOrigin.Begin);
 										// The decode stream is disposed when the using block ends,
-										// so this relies on the Bitmap having fully read its
-										// pixels before then.
-										image = new System.Drawing.Bitmap(decodeStream);
+										// and a bitmap needs its stream for as long as it lives,
+										// so a copy is kept.
+										using (System.Drawing.Bitmap decoded = new System.Drawing.Bitmap(decodeStream))
+											image = new System.Drawing.Bitmap(decoded);
 									}
 									break;
 							}

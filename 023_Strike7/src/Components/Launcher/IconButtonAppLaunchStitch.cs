@@ -54,11 +54,12 @@ namespace Strike7.Components.Launcher
 
         private void UpdateAppLaunch(Zalvazo.AppLaunchItem appLaunch)
         {
-            // Unhooks the old item's Update before the swap so an item that was replaced can no
-            // longer redraw this button.
+            // Unhooks the old item's Update and SetDefaultIcon before the swap so an item that was
+            // replaced can no longer redraw this button.
             if (m_appLaunch != null)
             {
                 m_appLaunch.Update -= Event_AppLaunch_Update;
+                m_appLaunch.SetDefaultIcon -= Event_AppLaunch_SetDefaultIcon;
             }
 
             m_appLaunch = appLaunch;
@@ -85,6 +86,7 @@ namespace Strike7.Components.Launcher
             m_button.ToolTip = m_appLaunch.Name;
             // Hooked last, after the button shows the current state.
             m_appLaunch.Update += Event_AppLaunch_Update;
+            m_appLaunch.SetDefaultIcon += Event_AppLaunch_SetDefaultIcon;
         }
 
         /// <summary>

@@ -17,8 +17,6 @@ namespace Strike5.Components.Launcher
         public IconButtonAppLaunchStitch(IconButton button, AppLaunchItem appLaunch)
         {
             this.m_appLaunch = appLaunch;
-            // SetDefaultIcon is hooked only for the item passed in here; items assigned later
-            // through AppLaunch get Update but not SetDefaultIcon.
             this.m_appLaunch.SetDefaultIcon += this.Event_AppLaunch_SetDefaultIcon;
 
             this.m_button = button;
@@ -30,11 +28,12 @@ namespace Strike5.Components.Launcher
 
         private void UpdateAppLaunch(AppLaunchItem appLaunch)
         {
-            // Unhooks Update from the previous item first so a replaced item can no longer repaint
-            // this button.
+            // Unhooks Update and SetDefaultIcon from the previous item first so a replaced item can
+            // no longer repaint this button.
             if (this.m_appLaunch != null)
             {
                 this.m_appLaunch.Update -= this.Event_AppLaunch_Update;
+                this.m_appLaunch.SetDefaultIcon -= this.Event_AppLaunch_SetDefaultIcon;
             }
             
 
@@ -59,6 +58,7 @@ namespace Strike5.Components.Launcher
 
             this.m_button.ToolTip = this.m_appLaunch.Name;
             this.m_appLaunch.Update += this.Event_AppLaunch_Update;
+            this.m_appLaunch.SetDefaultIcon += this.Event_AppLaunch_SetDefaultIcon;
         }
 
         public string Programming

@@ -79,7 +79,7 @@ namespace Strike5.Components.Lighting
             Panel.SetZIndex(this.m_colourPicker, 65535);
             this.m_colourPicker.Visibility = Visibility.Collapsed;
             this.m_colourPicker.HorizontalAlignment = HorizontalAlignment.Left;
-            this.m_colourPicker.VerticalContentAlignment = VerticalAlignment.Top;
+            this.m_colourPicker.VerticalAlignment = VerticalAlignment.Top;
             this.m_colourPicker.Margin = new Thickness(100, 75, 0, 0);
             this.m_colourPicker.OK += this.Event_ColourPicker_OK;
             this.m_colourPicker.Cancel += this.Event_ColourPicker_Cancel;
