@@ -1,11 +1,14 @@
 using System;
 using System.Collections;
 using System.Drawing;
+using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
+using System.Xml;
 using SaiInplaceEdit;
+using SaiNode;
 using SaiNode.Schema.SD;
 using Xunit;
 using Zalvazo.CustomArgs;
@@ -22,8 +25,8 @@ namespace Tests
     {
         readonly Host m_host = TestHost.Start("CyborgRAT_5Button.dll");
         readonly Form m_form = new Form { Width = 700, Height = 500 };
-        readonly IProfileView m_view;
-        readonly Control m_panel;
+        IProfileView m_view;
+        Control m_panel;
 
         public RotationalViewTests()
         {
@@ -36,6 +39,7 @@ namespace Tests
 
         public void Dispose()
         {
+            m_view.Close();
             m_host.Close();
             m_form.Dispose();
         }
@@ -67,6 +71,64 @@ namespace Tests
         Control[] Buttons(string type)
         {
             return m_panel.Controls.Cast<Control>().Where(c => c.GetType().Name == type).ToArray();
+        }
+
+        /// <summary>A device's view skin, as the device hands it to its view, with the config less the nodes an XPath finds.</summary>
+        internal class SkinWithout : IGetStreamData
+        {
+            readonly ViewInterface m_skin;
+            readonly string m_xpath;
+
+            public SkinWithout(string device, string skin, string xpath)
+            {
+                m_skin = new ViewInterface(Assembly.LoadFrom(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, device)), skin);
+                m_xpath = xpath;
+            }
+
+            public Stream OpenStream(string name)
+            {
+                Stream stream = m_skin.OpenStream(name);
+                if (!name.EndsWith("View.xml"))
+                    return stream;
+                XmlDocument config = new XmlDocument();
+                config.Load(stream);
+                foreach (XmlNode node in config.SelectNodes(m_xpath).Cast<XmlNode>().ToArray())
+                {
+                    if (node is XmlAttribute)
+                        ((XmlAttribute)node).OwnerElement.RemoveAttributeNode((XmlAttribute)node);
+                    else
+                        node.ParentNode.RemoveChild(node);
+                }
+                MemoryStream edited = new MemoryStream();
+                config.Save(edited);
+                edited.Position = 0;
+                return edited;
+            }
+        }
+
+        /// <summary>Shows, in place of the device's view, one over its skin less the config's nodes <paramref name="xpath"/> finds.</summary>
+        void ShowWithout(string xpath)
+        {
+            m_view.Close();
+            m_form.Controls.Clear();
+            m_view = new RotationalView.View();
+            m_view.Initialize(new SkinWithout("CyborgRAT_5Button.dll", "CyborgRAT_5Button._a8020a45_78a7_4a6f_9a6b_ab51793091dd.Rotational", xpath));
+            m_form.Controls.Add((Control)m_view);
+            m_view.InitData(m_host.Profile, m_host.Controller);
+            m_panel = ((Control)m_view).Controls["BmpPanel"];
+            WaitFor(() => false, 20, false);
+        }
+
+        /// <summary>Puts a node that is not saved first in the shift list, so that no shift state is shown at first.</summary>
+        internal static void PutUnsavedNodeFirst(Controller controller)
+        {
+            ShiftList shifts = (ShiftList)controller.FindChildRecursive(ShiftList.StaticTag);
+            Base[] saved = shifts.Children.ToArray();
+            foreach (Base shift in saved)
+                shifts.RemoveChild(shift);
+            shifts.AddChild(new NotSavedNode());
+            foreach (Base shift in saved)
+                shifts.AddChild(shift);
         }
 
         int Frame { get { return (int)Get(m_view, "m_rotation"); } }
@@ -143,6 +205,27 @@ namespace Tests
         }
 
         [Fact]
+        public void ShiftButtonSelectsWhenNoShiftStateIsShown()
+        {
+            PutUnsavedNodeFirst(m_host.Controller);
+            EventsInstance.Events.NewProfileData.Broadcast(new NewProfileDataArgs(m_host.Profile, m_host.Controller));
+            Click(Buttons("FlatButtonShift")[1]);
+            Assert.Equal("Crouch", Command(0x1));
+        }
+
+        [Fact]
+        public void DeletingTheShownShiftStateShowsTheFirstOneLeft()
+        {
+            Control cell = (Control)Get(Section(0, 0), "cellData");
+            ShiftList shifts = (ShiftList)m_host.Controller.FindChildRecursive(ShiftList.StaticTag);
+            Shift shown = shifts.Shifts.First();
+            shifts.RemoveChild(shown);
+            EventsInstance.Events.ShiftStateDeleted.Broadcast(new ShiftStateDeletedArgs(shown.Guid));
+            Assert.Equal("Crouch", Command(0x1));
+            Assert.Equal("Shift 1", ((Shift)Get(cell, "CurrentDisplayedShift")).Name);
+        }
+
+        [Fact]
         public void LatchToggleFlipsTheControlAndBroadcastsIt()
         {
             object changed = null;
@@ -193,11 +276,23 @@ namespace Tests
         [Fact]
         public void ClosedViewNoLongerFollowsTheProfileCommands()
         {
+            Control cell = (Control)Get(Section(0, 0), "cellData");
             m_view.Close();
             m_host.Profile.Name = "Renamed";
             EventsInstance.Events.Command_SaveasProfile.Broadcast(new NoArgs());
             EventsInstance.Events.Command_ActivateProfile.Broadcast(new NoArgs());
+            EventsInstance.Events.ShiftStateSelectionChange.Broadcast(new ShiftStateSelectionChangeArgs(m_host.Controller.Descendants<Shift>().Last()));
             Assert.Equal("Sample profile", ((Control)Get(m_view, "m_profileTextSection")).Text);
+            Assert.Equal("Unshifted", ((Shift)Get(cell, "CurrentDisplayedShift")).Name);
+        }
+
+        [Fact]
+        public void ViewRunsWithoutTheConfigsOptionalParts()
+        {
+            // No profile text area, a latch toggle with no hid, hot-spots with a static piece alone.
+            ShowWithout("//profiletextarea | //latchtoggle/@hid | //active");
+            EventsInstance.Events.Command_ActivateProfile.Broadcast(new NoArgs());
+            Hover(30, 110, Section(0, 0));
         }
     }
 }

@@ -1,7 +1,9 @@
 using System;
 using System.Collections;
+using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
+using System.Threading;
 using System.Windows.Forms;
 using SaiNode.Schema.SD;
 using Xunit;
@@ -23,14 +25,17 @@ namespace Tests
         IProfileView m_view;
         Control m_panel;
 
-        /// <summary>Loads the profile into the host's profile parts, as the host does, and shows the device's view over it.</summary>
-        void Show(string device)
+        /// <summary>Loads the profile into the host's profile parts, as the host does, and shows the device's view over it
+        /// (over <paramref name="skin"/> where given).</summary>
+        void Show(string device, IGetStreamData skin = null)
         {
             Controller controller = (Controller)m_profile.FindChildRecursive(Controller.StaticTag);
             ProfileParts.Instance.Profile = m_profile;
             ProfileParts.Instance.ShiftList = (ShiftList)controller.FindChildRecursive(ShiftList.StaticTag);
             ProfileParts.Instance.ControlList = (ControlList)controller.FindChildRecursive(ControlList.StaticTag);
-            m_view = ZalvazoHost.Host.LoadDevice(device).Views()[0];
+            m_view = skin == null ? ZalvazoHost.Host.LoadDevice(device).Views()[0] : new StarView.View();
+            if (skin != null)
+                m_view.Initialize(skin);
             m_form.Controls.Add((Control)m_view);
             m_view.InitData(m_profile, controller);
             m_form.Show();
@@ -85,6 +90,35 @@ namespace Tests
             Play(0);
             Assert.Equal(new[] { -1, -1 }, Frame);
             Assert.Equal(new uint[] { 0x1, 0x2, 0x3 }, HotSpots);
+        }
+
+        [Fact]
+        public void AnimationStepsOnTheUiThread()
+        {
+            Show("Strike5.dll");
+            List<int> threads = new List<int>();
+            m_panel.Invalidated += (sender, e) => { lock (threads) threads.Add(Thread.CurrentThread.ManagedThreadId); };
+            Play(2);
+            Assert.NotEmpty(threads);
+            Assert.All(threads, thread => Assert.Equal(Thread.CurrentThread.ManagedThreadId, thread));
+        }
+
+        [Fact]
+        public void ViewRunsWithoutTheConfigsOptionalParts()
+        {
+            Show("Strike5.dll", new SkinWithout("Strike5.dll", "Strike5._Strike5.StarView", "//profiletextarea | //viewicon"));
+            EventsInstance.Events.Command_ActivateProfile.Broadcast(new NoArgs());
+            Assert.Equal(new uint[] { 0x1, 0x2, 0x3 }, HotSpots);
+        }
+
+        [Fact]
+        public void ShiftButtonSelectsWhenNoShiftStateIsShown()
+        {
+            PutUnsavedNodeFirst((Controller)m_profile.FindChildRecursive(Controller.StaticTag));
+            Show("Strike5.dll");
+            m_panel.Refresh();
+            Click(Buttons("FlatButtonShift")[1]);
+            Assert.Equal("Crouch", Call(m_view, "GetCommandName", 0x1u));
         }
 
         [Fact]

@@ -27,6 +27,7 @@ namespace RotationalView
 			activeSection = new List<ActiveSection>();
 			ActiveSection newActiveSection;
 			Bitmap imageParts = null;
+			System.IO.Stream imagePartsStream = null;
 			Font newFont = null;
 			m_fonts = fonts;
 
@@ -53,7 +54,8 @@ namespace RotationalView
 						{
 							// A later imageparts node replaces an earlier one; only the last is
 							// cut into pieces.
-							imageParts = new Bitmap(resources.OpenStream(node.InnerText));
+							imagePartsStream = resources.OpenStream(node.InnerText);
+							imageParts = new Bitmap(imagePartsStream);
 							if (imageParts == null) { throw new GeneralException("error reading imageparts 'image' from the resources"); }
 						}
 						else { throw new GeneralException("error imageparts does not contain any text"); }
@@ -106,6 +108,9 @@ namespace RotationalView
 						}
 					}
 				}
+				// The pieces are copies, so the parts bitmap and its stream are done with.
+				imageParts.Dispose();
+				imagePartsStream.Close();
 			}
 			else { throw new GeneralException("Page: " + m_pageId + " ,Missing imageparts node."); }
 

@@ -209,19 +209,19 @@ namespace RotationalView
 			// See if the it's in the header part of the active
 			// section. If it's not set it to cell and continue 
 			// around
-			int mousex = testPoint.X - m_activeSection.to.X;
-			// Offsets are relative to the active image origin; the active piece must exist or this
-			// throws.
-			int mousey = testPoint.Y - m_activeSection.to.Y;
+			int mousex = testPoint.X - m_hitRectangle.X;
+			// Offsets are relative to the header's origin: the active piece, else the static one
+			// (the hit rectangle is empty without either).
+			int mousey = testPoint.Y - m_hitRectangle.Y;
 			if ((mousex >= 0) && (mousey >= 0))
 			{
-				if (mousex < m_activeSection.size.Width)
+				if (mousex < m_hitRectangle.Width)
 				{
-					if (mousey < m_activeSection.size.Height)
+					if (mousey < m_hitRectangle.Height)
 					{
 						// Test for image pixel alpha to determine if it is a non-rectangular button
 						// We assume that the button will be a rectangle with a transparent corner
-						if (m_activeSection.image.GetPixel(mousex, mousey).A == 0)
+						if ((m_activeSection ?? m_staticSection).image.GetPixel(mousex, mousey).A == 0)
 						{
 							result = false;
 						}
@@ -344,12 +344,6 @@ namespace RotationalView
 			}
 
 			StringFormat sf = new StringFormat();
-			// Labels narrower than the rectangle are centred; wider ones stay left-aligned so
-			// their start stays visible.
-			if (TextRenderer.MeasureText(commandName, m_font).Width < m_commandRect.Width)
-			{
-				sf.Alignment = StringAlignment.Center;
-			}
 			sf.Trimming = StringTrimming.None;
 			sf.LineAlignment = StringAlignment.Center;
 			sf.FormatFlags = StringFormatFlags.FitBlackBox | (StringFormatFlags.DisplayFormatControl | StringFormatFlags.NoWrap);
@@ -376,12 +370,19 @@ namespace RotationalView
 						break;
 				}
 			}
+			// Labels narrower than the rectangle are centred; wider ones stay left-aligned so
+			// their start stays visible.
+			if (TextRenderer.MeasureText(command, m_font).Width < m_commandRect.Width)
+			{
+				sf.Alignment = StringAlignment.Center;
+			}
 			graphics.DrawString(
 					command,
 					m_font, 
 					Brushes.Black, 
 					m_commandRect, 
 					sf);
+			sf.Dispose();
 
 			// Reset on each paint so HitTest only reacts to a cell that was drawn this time.
 			m_cellDataPainted = false;

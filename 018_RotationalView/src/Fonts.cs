@@ -3,6 +3,7 @@ using System.IO;
 using System.Xml;
 using System.Drawing;
 using System.Drawing.Text;
+using System.Runtime.InteropServices;
 
 using Zalvazo.Interfaces;
 
@@ -21,7 +22,7 @@ namespace RotationalView
 		/// Registers every embeddedfont resource with the private collection; resources that cannot
 		/// be opened are skipped.
 		/// </summary>
-		public unsafe void XmlReadFonts(XmlDocument xmlDoc, IGetStreamData resources)
+		public void XmlReadFonts(XmlDocument xmlDoc, IGetStreamData resources)
 		{
 			XmlNodeList embeddedFonts = xmlDoc.GetElementsByTagName("embeddedfont");
 			if (embeddedFonts != null && embeddedFonts.Count > 0)
@@ -32,16 +33,21 @@ namespace RotationalView
 					fontFile = resources.OpenStream(embeddedFonts[index].InnerText);
 					if (fontFile != null)
 					{
-						byte[] fontdata = new byte[fontFile.Length];
-						// A single Read is trusted to fill the whole buffer, and fonts larger than
-						// int.MaxValue bytes cannot be loaded.
-						fontFile.Read(fontdata, 0, (int)fontFile.Length);
-						fixed (byte* pFont = fontdata)
+						try
 						{
-							// The pointer is only pinned inside this block.
-							m_fonts.AddMemoryFont((IntPtr)pFont, (int)fontFile.Length);
+							byte[] fontdata = new byte[fontFile.Length];
+							// A single Read is trusted to fill the whole buffer, and fonts larger than
+							// int.MaxValue bytes cannot be loaded.
+							fontFile.Read(fontdata, 0, (int)fontFile.Length);
+							// The collection reads the font from this memory for as long as it lives,
+							// so the buffer stays pinned.
+							GCHandle pFont = GCHandle.Alloc(fontdata, GCHandleType.Pinned);
+							m_fonts.AddMemoryFont(pFont.AddrOfPinnedObject(), (int)fontFile.Length);
 						}
-						fontFile.Close();
+						finally
+						{
+							fontFile.Close();
+						}
 					}
 				}
 			}

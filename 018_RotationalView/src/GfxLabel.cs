@@ -95,12 +95,15 @@ namespace RotationalView
 		}
 		void DrawString(Graphics graphics, Rectangle rectangle, string text, Font font, StringAlignment alignment)
 		{
-			StringFormat sf = new StringFormat();
-			sf.Trimming = StringTrimming.None;
-			sf.LineAlignment = StringAlignment.Center;
-			sf.Alignment = alignment;
-			sf.FormatFlags = StringFormatFlags.FitBlackBox | StringFormatFlags.DisplayFormatControl | StringFormatFlags.NoWrap;
-			graphics.DrawString(text, font, new SolidBrush(ForeColor), rectangle, sf);
+			using (StringFormat sf = new StringFormat())
+			using (SolidBrush brush = new SolidBrush(ForeColor))
+			{
+				sf.Trimming = StringTrimming.None;
+				sf.LineAlignment = StringAlignment.Center;
+				sf.Alignment = alignment;
+				sf.FormatFlags = StringFormatFlags.FitBlackBox | StringFormatFlags.DisplayFormatControl | StringFormatFlags.NoWrap;
+				graphics.DrawString(text, font, brush, rectangle, sf);
+			}
 		}
 		protected override void OnSizeChanged(System.EventArgs e)
 		{

@@ -204,6 +204,7 @@ namespace RotationalView
             // Rotation
             m_timer = new System.Timers.Timer();
             m_timer.Interval = m_rotationInterval;
+            m_timer.SynchronizingObject = this;
             m_timer.Elapsed += new ElapsedEventHandler(timer_Elapsed);
 
             // Hover
@@ -376,8 +377,8 @@ namespace RotationalView
         }
 
         /// <summary>
-        /// This runs on a System.Timers.Timer thread pool thread rather than the UI thread. The
-        /// timer stops only when the frame index lands exactly on m_rotationToPage.
+        /// The timer raises this on the UI thread, through its SynchronizingObject. The timer
+        /// stops only when the frame index lands exactly on m_rotationToPage.
         /// </summary>
         private void timer_Elapsed(object sender, ElapsedEventArgs e)
         {
@@ -498,8 +499,8 @@ namespace RotationalView
         }
 
         /// <summary>
-        /// Unregisters the handlers that were registered in InitEvents and stops the rotation
-        /// timer.
+        /// Unregisters the handlers that were registered in InitEvents, and the cells' handlers,
+        /// and stops the rotation timer.
         /// </summary>
         public void Close()
         {
@@ -514,6 +515,20 @@ namespace RotationalView
             m_profileEvents.Command_SaveProfile.Unregister(Event_SaveProfile);
             m_profileEvents.Command_ActivateProfile.Unregister(Event_ActivateProfile);
             m_profileEvents.ViewButtonActivatedChanged.Unregister(Event_ViewButtonState);
+
+            if (m_activeImage != null)
+            {
+                foreach (ActiveImage image in m_activeImage.Values)
+                {
+                    foreach (ActiveSection section in image.activeSection)
+                    {
+                        if (section.cellData != null)
+                        {
+                            section.cellData.Close();
+                        }
+                    }
+                }
+            }
 
             if (m_timer != null)
             {
@@ -627,18 +642,30 @@ namespace RotationalView
 
         private void Event_SaveAsProfile(NoArgs args)
         {
+            if (m_profileTextSection == null)
+            {
+                return;
+            }
             m_profileTextSection.Text = m_profileName;
             m_profileTextSection.Invalidate();
         }
 
         private void Event_SaveProfile(NoArgs args)
         {
+            if (m_profileTextSection == null)
+            {
+                return;
+            }
             m_profileTextSection.Text = m_profileName;
             m_profileTextSection.Invalidate();
         }
 
         private void Event_ActivateProfile(NoArgs args)
         {
+            if (m_profileTextSection == null)
+            {
+                return;
+            }
             m_profileTextSection.Text = m_profileName;
             m_profileTextSection.Invalidate();
         }
@@ -687,6 +714,11 @@ namespace RotationalView
 
             foreach (FlatToggleButton t in m_latchToggleButtons)
             {
+                // A latchtoggle node without a hid left its slot empty.
+                if (t == null)
+                {
+                    continue;
+                }
                 SaiNode.Schema.SD.ControlButton button = GetControlButton(t.Hid);
                 if (button != null)
                 {
@@ -862,9 +894,9 @@ namespace RotationalView
                 return;
             }
 
-            // Broadcasts only when the state actually changes. Selecting the current state does
-            // nothing.
-            if (shiftButton.shiftState.Guid != m_shiftstate.Guid)
+            // Broadcasts only when the state actually changes, or when none is selected. Selecting
+            // the current state does nothing.
+            if (m_shiftstate == null || shiftButton.shiftState.Guid != m_shiftstate.Guid)
             {
                 m_profileEvents.ShiftStateSelectionChange.Broadcast(new ShiftStateSelectionChangeArgs(shiftButton.shiftState));
             }
@@ -880,6 +912,13 @@ namespace RotationalView
 
         private void Event_ShiftStateDeleted(ShiftStateDeletedArgs e)
         {
+            // A deleted shown shift state gives way to the first saved one left, as in the cells.
+            if (m_shiftstate != null && m_shiftstate.Guid == e.ShiftState)
+            {
+                m_shiftstate = null;
+                InitShiftState();
+                BmpPanel.Invalidate();
+            }
             SetActivePageSectionState();
             UpdateShiftstateButtons(m_shiftList);
         }
@@ -908,7 +947,10 @@ namespace RotationalView
 
         private void Event_ControlDataChanged(ControlDataChangeArgs args)
         {
-            m_profileTextSection.Text = m_profileName;
+            if (m_profileTextSection != null)
+            {
+                m_profileTextSection.Text = m_profileName;
+            }
             if (Visible)
             {
                 BmpPanel.Invalidate();

@@ -233,8 +233,7 @@ namespace RotationalView
         }
 
         /// <summary>
-        /// These events are the ones Close unregisters, except ShiftStateSelectionChange, which
-        /// Close leaves registered.
+        /// These events are the ones Close unregisters.
         /// </summary>
         public void InitEvents(Zalvazo.Interfaces.IProfileEvents events)
         {
@@ -445,6 +444,9 @@ namespace RotationalView
             }
             if (oldColumn != null)
                 m_grid.Columns.Remove(oldColumn);
+            // A deleted displayed shift gives way to the first saved one left.
+            if (sCurrentDisplayedShift != null && sCurrentDisplayedShift.Guid == oldShift)
+                ProfileChanged();
 
             OnResize(null);
             Invalidate(true);
@@ -475,6 +477,7 @@ namespace RotationalView
             ProfileEvents.ShiftStateAdded.Unregister(new Handler<ShiftStateAddedArgs>(NewShift));
             ProfileEvents.ShiftStateDeleted.Unregister(new Handler<ShiftStateDeletedArgs>(DelShift));
             ProfileEvents.ControlDataChange.Unregister(new Handler<ControlDataChangeArgs>(ControlDataChanged));
+            ProfileEvents.ShiftStateSelectionChange.Unregister(new Handler<ShiftStateSelectionChangeArgs>(ShifttStateSelectionChange));
         }
 
         private void InitializeComponent()

@@ -229,9 +229,10 @@ namespace StarView
             MouseMove += View_MouseMove;
             MouseDown += View_MouseDown;
 
-            // System.Timers.Timer raises Elapsed on a worker thread, not the UI thread.
+            // Elapsed is marshalled onto the UI thread, not raised on a worker thread.
             m_timer = new System.Timers.Timer();
             m_timer.Interval = m_frameInterval;
+            m_timer.SynchronizingObject = this;
             m_timer.Elapsed += Event_TimerElapsed;
 
             m_hoverTimer = new System.Timers.Timer();
@@ -411,6 +412,10 @@ namespace StarView
         /// </summary>
         private void DisableSelectedViewButton(int animation, int frame)
         {
+            // This is null when the config has no viewicon nodes.
+            if (m_viewButtons == null)
+                return;
+
             // Enable all other buttons
             foreach (FlatButtonView button in m_viewButtons)
             {
@@ -550,6 +555,13 @@ namespace StarView
             m_profileEvents.Command_ActivateProfile.Unregister(Event_ActivateProfile);
             m_profileEvents.ViewButtonActivatedChanged.Unregister(Event_ViewButtonState);
 
+            // The cells InitData made for the sections listen to the hub too.
+            if (m_activeImage != null)
+                foreach (ActiveImage image in m_activeImage.Values)
+                    foreach (ActiveSection section in image.activeSection)
+                        if (section.cellData != null)
+                            section.cellData.Close();
+
             if (m_timer != null)
                 m_timer.Stop();
 
@@ -669,18 +681,24 @@ namespace StarView
 
         private void Event_SaveAsProfile(NoArgs args)
         {
+            if (m_profileTextSection == null)
+                return;
             m_profileTextSection.Text = m_profileName;
             m_profileTextSection.Invalidate();
         }
 
         private void Event_SaveProfile(NoArgs args)
         {
+            if (m_profileTextSection == null)
+                return;
             m_profileTextSection.Text = m_profileName;
             m_profileTextSection.Invalidate();
         }
 
         private void Event_ActivateProfile(NoArgs args)
         {
+            if (m_profileTextSection == null)
+                return;
             m_profileTextSection.Text = m_profileName;
             m_profileTextSection.Invalidate();
         }
@@ -743,6 +761,9 @@ namespace StarView
             ControlButton button;
             foreach (FlatToggleButton latchButton in m_latchToggleButtons)
             {
+                // A latchtoggle node without a hid left its slot empty.
+                if (latchButton == null)
+                    continue;
                 button = GetControlButton(latchButton.Hid);
                 if (button != null)
                 {
@@ -919,8 +940,8 @@ namespace StarView
                 return;
 
             // The selection is not changed here directly. It changes when the broadcast comes back
-            // through Event_ShiftstateSelectionChange.
-            if (button.shiftState.Guid != m_shiftstate.Guid)
+            // through Event_ShiftstateSelectionChange. With none selected, any button selects.
+            if (m_shiftstate == null || button.shiftState.Guid != m_shiftstate.Guid)
             {
                 m_profileEvents.ShiftStateSelectionChange.Broadcast(new ShiftStateSelectionChangeArgs(button.shiftState));
             }
@@ -941,6 +962,13 @@ namespace StarView
         /// <param name="e">Contains the deleted shiftstate guid.</param>
         private void Event_ShiftStateDeleted(ShiftStateDeletedArgs e)
         {
+            // A deleted shown shift state gives way to the first saved one left, as in the cells.
+            if (m_shiftstate != null && m_shiftstate.Guid == e.ShiftState)
+            {
+                m_shiftstate = null;
+                InitShiftState();
+                BmpPanel.Invalidate();
+            }
             SetActivePageSectionState();
             UpdateShiftstateButtons(m_shiftList);
         }
@@ -974,7 +1002,8 @@ namespace StarView
         {
             // The label is prefixed here, but the save and activate handlers set the bare profile
             // name.
-            m_profileTextSection.Text = Localize.Profile + ":" + m_profileName;
+            if (m_profileTextSection != null)
+                m_profileTextSection.Text = Localize.Profile + ":" + m_profileName;
             // Hidden views skip the repaint; the latch toggles are resynced either way.
             if (this.Visible)
             {
@@ -1156,8 +1185,9 @@ namespace StarView
 
             String commandName = string.Empty;
 
-            // Looks up the control in the selected shift state, so a shift must be selected before
-            // painting.
+            // Looks up the control in the selected shift state; with none selected, no name.
+            if (m_shiftstate == null)
+                return (commandName);
             control = m_shiftstate.FindControl(hid) as ControlProgrammable;
             if (control == null)
             {
