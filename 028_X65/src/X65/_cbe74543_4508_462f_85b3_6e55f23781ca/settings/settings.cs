@@ -151,19 +151,18 @@ namespace X65._cbe74543_4508_462f_85b3_6e55f23781ca.settings
 
 
         /// <summary>
-        /// A thread is started only if none exists or the previous one has stopped, so repeated
-        /// activations never run two pollers at once; one still sleeping after a stop polls on.
+        /// A thread is started when none runs or the last was stopped, even while it still sleeps;
+        /// that one then ends, so repeated activations never run two pollers at once.
         /// </summary>
         private void StartForceSettingReadThread()
         {
             bool startThread = false;
-            m_forceSettingThreadRun = true;
 
             if (m_forceSettingThread == null)
             {
                 startThread = true;
             }
-            else if (m_forceSettingThread.ThreadState == System.Threading.ThreadState.Stopped)
+            else if (!m_forceSettingThreadRun)
             {
                 startThread = true;
             }
@@ -177,6 +176,8 @@ namespace X65._cbe74543_4508_462f_85b3_6e55f23781ca.settings
                 // As a background thread it does not keep the process alive on exit.
                 m_forceSettingThread.IsBackground = true;
 
+                m_forceSettingThreadRun = true;
+
                 m_forceSettingThread.Start();
             }
         }
@@ -188,7 +189,7 @@ namespace X65._cbe74543_4508_462f_85b3_6e55f23781ca.settings
         /// </summary>
         void ForceSettingReadThread()
         {
-            while (m_forceSettingThreadRun)
+            while (m_forceSettingThreadRun && (m_forceSettingThread == System.Threading.Thread.CurrentThread))
             {
                 System.Threading.Thread.Sleep(500);
 
