@@ -127,6 +127,15 @@ namespace RotationalView
 			else { throw new GeneralException("Page: " + m_pageId + " ,Missing font node."); }
 		}
 
+		/// <summary>Closes the cells the view made for the sections, since they listen to the hub too.</summary>
+		public void CloseCells()
+		{
+			foreach (ActiveSection section in activeSection)
+			{
+				if (section.cellData != null) { section.cellData.Close(); }
+			}
+		}
+
 		/// <summary>One key per animation and frame, each -1 or more (-1, -1: the still frame).</summary>
 		public static int GenerateId(int animation, int frame)
 		{

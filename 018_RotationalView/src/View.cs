@@ -520,13 +520,7 @@ namespace RotationalView
             {
                 foreach (ActiveImage image in m_activeImage.Values)
                 {
-                    foreach (ActiveSection section in image.activeSection)
-                    {
-                        if (section.cellData != null)
-                        {
-                            section.cellData.Close();
-                        }
-                    }
+                    image.CloseCells();
                 }
             }
 

@@ -555,12 +555,9 @@ namespace StarView
             m_profileEvents.Command_ActivateProfile.Unregister(Event_ActivateProfile);
             m_profileEvents.ViewButtonActivatedChanged.Unregister(Event_ViewButtonState);
 
-            // The cells InitData made for the sections listen to the hub too.
             if (m_activeImage != null)
                 foreach (ActiveImage image in m_activeImage.Values)
-                    foreach (ActiveSection section in image.activeSection)
-                        if (section.cellData != null)
-                            section.cellData.Close();
+                    image.CloseCells();
 
             if (m_timer != null)
                 m_timer.Stop();
