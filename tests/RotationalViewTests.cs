@@ -276,6 +276,7 @@ namespace Tests
         [Fact]
         public void ClosedViewNoLongerFollowsTheProfileCommands()
         {
+            ShowWithout("//activesection[@hid='0x5']");
             Control cell = (Control)Get(Section(0, 0), "cellData");
             m_view.Close();
             m_host.Profile.Name = "Renamed";
@@ -284,6 +285,8 @@ namespace Tests
             EventsInstance.Events.ShiftStateSelectionChange.Broadcast(new ShiftStateSelectionChangeArgs(m_host.Controller.Descendants<Shift>().Last()));
             Assert.Equal("Sample profile", ((Control)Get(m_view, "m_profileTextSection")).Text);
             Assert.Equal("Unshifted", ((Shift)Get(cell, "CurrentDisplayedShift")).Name);
+            // Nor does the cell of a control that has no hot-spot.
+            Assert.DoesNotContain(((IEnumerable)Get(EventsInstance.Events.ShiftStateSelectionChange, "m_handlers")).Cast<Delegate>(), h => h.Target is Control);
         }
 
         [Fact]

@@ -171,5 +171,14 @@ namespace Tests
             WaitFor(() => false, 20, false);
             Assert.Equal(new[] { 0, 1 }, Frame);
         }
+
+        [Fact]
+        public void ClosedViewLeavesNoCellListening()
+        {
+            // The Strike 7 skin has no hot-spot for some of the profile's controls.
+            Show("Strike7.dll");
+            m_view.Close();
+            Assert.DoesNotContain(((IEnumerable)Get(EventsInstance.Events.ShiftStateSelectionChange, "m_handlers")).Cast<Delegate>(), h => h.Target is Control);
+        }
     }
 }

@@ -90,7 +90,12 @@ namespace OfficeLaserMouse_M100V
             if (iconStream != null)
             {
                 // Returns null when the resource is absent; callers receive that null.
-                retVal = new Bitmap(iconStream);
+                // The picture is copied off its stream, so the stream can be closed.
+                using (iconStream)
+                using (Bitmap resource = new Bitmap(iconStream))
+                {
+                    retVal = new Bitmap(resource);
+                }
             }
             return retVal;
         }

@@ -52,8 +52,9 @@ namespace RotationalView
 					{
 						if (node.InnerText != string.Empty)
 						{
-							// A later imageparts node replaces an earlier one; only the last is
-							// cut into pieces.
+							// A later imageparts node replaces an earlier one, which is released; only
+							// the last is cut into pieces.
+							if (imageParts != null) { imageParts.Dispose(); imagePartsStream.Close(); }
 							imagePartsStream = resources.OpenStream(node.InnerText);
 							imageParts = new Bitmap(imagePartsStream);
 							if (imageParts == null) { throw new GeneralException("error reading imageparts 'image' from the resources"); }

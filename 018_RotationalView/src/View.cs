@@ -556,6 +556,8 @@ namespace RotationalView
                         }
                     }
                 }
+                // A cell that no section shows is closed at once, since Close reaches only shown cells.
+                if (cell.parent == null) { cell.Close(); }
             }
         }
 

@@ -88,7 +88,12 @@ namespace ProFlightYokeSystem
             Stream stream = Reflection.OpenAssemblyStream(name+".pf_yoke.png", Assembly.GetExecutingAssembly());
             if (stream != null)
             {
-                image = new Bitmap(stream);
+                // The picture is copied off its stream, so the stream can be closed.
+                using (stream)
+                using (Bitmap resource = new Bitmap(stream))
+                {
+                    image = new Bitmap(resource);
+                }
             }
 
             return image;

@@ -591,6 +591,9 @@ namespace StarView
                         }
                     }
                 }
+                // A cell that no section shows is closed at once, since Close reaches only shown cells.
+                if (viewCell.parent == null)
+                    viewCell.Close();
             }
         }
 
