@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.IO;
 using System.Threading;
 using Strike5.Components.Launcher;
@@ -44,7 +43,7 @@ namespace Strike5
         private void PopulateApplicationSelectionThread()
         {
             String[]
-                filesInDir = GetFiles(this.m_path, this.m_searchPattern, this.m_option);
+                filesInDir = Strike7.Components.Launcher.ProgramFiles.GetFiles(this.m_path, this.m_searchPattern, this.m_option);
 
             if (filesInDir.Length < 1)
             {
@@ -60,36 +59,6 @@ namespace Strike5
             }
 
             this.m_threadHelper.MakeThreadSafe(this.ThreadSafe_Finished);
-        }
-
-        /// <summary>
-        /// Lists the matching files as Directory.GetFiles does, but skips a folder that can't be
-        /// read (missing, protected or a bad path) instead of throwing on this thread.
-        /// </summary>
-        private static String[] GetFiles(string path, string searchPattern, SearchOption option)
-        {
-            List<string> files = new List<string>();
-            try
-            {
-                files.AddRange(Directory.GetFiles(path, searchPattern));
-                if (option == SearchOption.AllDirectories)
-                {
-                    foreach (string directory in Directory.GetDirectories(path))
-                    {
-                        files.AddRange(GetFiles(directory, searchPattern, option));
-                    }
-                }
-            }
-            catch (UnauthorizedAccessException)
-            {
-            }
-            catch (IOException)
-            {
-            }
-            catch (ArgumentException)
-            {
-            }
-            return files.ToArray();
         }
 
         private void ThreadSafe_PopulateApplicationSelection(object[] args)

@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.Windows.Controls;
 using System.Threading;
 using System.Windows;
@@ -51,7 +50,7 @@ namespace Strike7.Components.Launcher
         {
             string[] files;
             // Load matching program files             
-            files = GetFiles(m_path, m_searchPattern, m_option);
+            files = ProgramFiles.GetFiles(m_path, m_searchPattern, m_option);
             // With no matches the method returns early and the sort never runs.
             if (files.Length < 1)
             {
@@ -69,36 +68,6 @@ namespace Strike7.Components.Launcher
 
             // The list is sorted once, after every file has been queued.
             m_threadHelper.MakeThreadSafe(new Zalvazo.Helpers.Threading.ThreadSafeDelegateNoArgs(ThreadSafe_Finished));
-        }
-
-        /// <summary>
-        /// Lists the matching files as Directory.GetFiles does, but skips a folder that can't be
-        /// read (missing, protected or a bad path) instead of throwing on this thread.
-        /// </summary>
-        private static string[] GetFiles(string path, string searchPattern, SearchOption option)
-        {
-            List<string> files = new List<string>();
-            try
-            {
-                files.AddRange(Directory.GetFiles(path, searchPattern));
-                if (option == SearchOption.AllDirectories)
-                {
-                    foreach (string directory in Directory.GetDirectories(path))
-                    {
-                        files.AddRange(GetFiles(directory, searchPattern, option));
-                    }
-                }
-            }
-            catch (UnauthorizedAccessException)
-            {
-            }
-            catch (IOException)
-            {
-            }
-            catch (ArgumentException)
-            {
-            }
-            return files.ToArray();
         }
 
         private void ThreadSafe_PopulateApplicationSelection(object[] args)
