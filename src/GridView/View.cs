@@ -83,9 +83,9 @@ namespace GridView
         /// <summary>
         /// Explicit interface members route to the ViewBase members.
         /// </summary>
-        void Zalvazo.Interfaces.IDeviceView.SetId(string a)
+        void Zalvazo.Interfaces.IDeviceView.SetId(string id)
         {
-            base.SetId(a);
+            base.SetId(id);
         }
 
         #endregion
