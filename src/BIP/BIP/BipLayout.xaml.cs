@@ -204,7 +204,7 @@ namespace BIP
 
             Point p;
             Lens existingLens = null;
-            Lens dragLens;
+            Lens candidateLens;
 
             double largestArea = 0;
             double currentArea;
@@ -250,11 +250,11 @@ namespace BIP
                     // to currentArea.
                     if ((currentArea == largestArea) && (element is Lens))
                     {
-                        dragLens = element as Lens;
+                        candidateLens = element as Lens;
                         largestArea = currentArea;
 
-                        if (dragLens.Home != null)
-                            existingLens = dragLens;
+                        if (candidateLens.Home != null)
+                            existingLens = candidateLens;
                     }
                 }
             }

@@ -100,7 +100,7 @@ namespace BIP
         private XmlNodeList XmlLoadLenses(string file, Assembly resourceAsm)
         {
             XmlDocument xmlDoc = new XmlDocument();
-            XmlNodeList gamingDevices = null;
+            XmlNodeList lenses = null;
             try
             {
                 if (resourceAsm != null)
@@ -114,14 +114,14 @@ namespace BIP
                     xmlDoc.Load(file);
                 }
                 // Returns only Lense elements, at any depth in the document.
-                gamingDevices = xmlDoc.GetElementsByTagName(LenseData.XmlLenseTag);
+                lenses = xmlDoc.GetElementsByTagName(LenseData.XmlLenseTag);
 
             }
             catch (Exception e)
             {
                 Console.WriteLine("XmlLoadLenses: " + e.Message);
             }
-            return gamingDevices;
+            return lenses;
         }
         #endregion
 

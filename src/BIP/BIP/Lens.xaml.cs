@@ -152,9 +152,9 @@ namespace BIP
             {
                 Grid grid = Parent as Grid;
 
-                int children = grid.Children.IndexOf(this);
+                int index = grid.Children.IndexOf(this);
 
-                if (children >= 0)
+                if (index >= 0)
                 {
                     int r = Grid.GetRow(this);
                     int c = Grid.GetColumn(this);

@@ -69,7 +69,7 @@ namespace Zalvazo.Devices
             // mask 0x400, so rgbIndex 1, bits 0x04, touching data[2] and data[5].
             byte[] rgbBits = { 0, 0, 0 };
             byte rgbIndex = 0;
-            byte rgbShift = 0;
+            byte rgbClearMask = 0;
             int rgbMask = 1 << index;
             rgbBits[0] = (byte)(rgbMask);
             rgbBits[1] = (byte)(rgbMask >> 8);
@@ -80,7 +80,7 @@ namespace Zalvazo.Devices
 
             // Clearing mask for the lens bit, e.g. bits 0x04 gives 0xFB, so the other lenses in
             // the same byte keep their colour.
-            rgbShift = (byte)~rgbBits[rgbIndex];
+            rgbClearMask = (byte)~rgbBits[rgbIndex];
 
             byte bits = rgbBits[rgbIndex];
 
@@ -89,7 +89,7 @@ namespace Zalvazo.Devices
             switch (colour)
             {
                 case LensColour.Red:
-                    data[rgbIndex + 1] &= rgbShift;
+                    data[rgbIndex + 1] &= rgbClearMask;
                     data[rgbIndex + 4] |= bits;
                     break;
                 case LensColour.Amber:
@@ -98,11 +98,11 @@ namespace Zalvazo.Devices
                     break;
                 case LensColour.Green:
                     data[rgbIndex + 1] |= bits;
-                    data[rgbIndex + 4] &= rgbShift;
+                    data[rgbIndex + 4] &= rgbClearMask;
                     break;
                 default:
-                    data[rgbIndex + 1] &= rgbShift;
-                    data[rgbIndex + 4] &= rgbShift;
+                    data[rgbIndex + 1] &= rgbClearMask;
+                    data[rgbIndex + 4] &= rgbClearMask;
                     break;
             }
         }

@@ -148,10 +148,10 @@ namespace Zalvazo.Dragging
                             renderTargetBitmap.Render(fe);
 
                             // Save the data.
-                            BitmapEncoder pngEncoder = new BmpBitmapEncoder();
-                            pngEncoder.Frames.Add(BitmapFrame.Create(renderTargetBitmap));
+                            BitmapEncoder bmpEncoder = new BmpBitmapEncoder();
+                            bmpEncoder.Frames.Add(BitmapFrame.Create(renderTargetBitmap));
                             memstream = new MemoryStream();
-                            pngEncoder.Save(memstream);
+                            bmpEncoder.Save(memstream);
                             memstream.Position = 0;
 
 
