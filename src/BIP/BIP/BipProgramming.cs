@@ -122,7 +122,7 @@ namespace BIP
         internal XmlNode XmlSaveProgramming(XmlDocument xmlDoc)
         {
             XmlNode buff;
-            XmlElement programChannel = (XmlElement)xmlDoc.CreateElement(XmlBipProgrammingTag);
+            XmlElement programChannel = xmlDoc.CreateElement(XmlBipProgrammingTag);
             XmlAttribute idAttr = xmlDoc.CreateAttribute(XmlProgram_AttributeId);
             idAttr.Value = m_id;
             programChannel.Attributes.Append(idAttr);

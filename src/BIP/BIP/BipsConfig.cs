@@ -186,7 +186,7 @@ namespace BIP
         public void XmlSaveProgramming(string file)
         {
             XmlDocument xmlDoc = new XmlDocument();
-            XmlElement root = (XmlElement)xmlDoc.CreateElement(XmlRootTag);
+            XmlElement root = xmlDoc.CreateElement(XmlRootTag);
             xmlDoc.AppendChild(root);
 
             XmlNode progamming;

@@ -293,7 +293,7 @@ namespace Zalvazo.Dragging
                 }
                 else if (dragger != null && droparea != null)
                 {
-                    IDroppable newDropArea = droparea as IDroppable;
+                    IDroppable newDropArea = droparea;
                     if (newDropArea.CanAdd(m_dragObject))
                     {
                         // Removes from the source first and then adds to the target; CanAdd is
