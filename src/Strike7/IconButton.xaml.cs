@@ -344,7 +344,7 @@ namespace Strike7
             // allow it; leaving hides it again.
             if (m_showReset && m_enabled)
             {
-                this.w_resetButton.Visibility = System.Windows.Visibility.Visible; ;
+                this.w_resetButton.Visibility = System.Windows.Visibility.Visible;
             }
         }
 
