@@ -129,11 +129,11 @@ namespace Strike7
 
 		private void Event_BrowseApps_Click(object sender,RoutedEventArgs e)
 		{
-			string str = PickImportFile();
-			if	(!string.IsNullOrEmpty(str))
+			string fileName = PickImportFile();
+			if	(!string.IsNullOrEmpty(fileName))
 			{
-				m_selectedProgramStitch.SetProgramming(str);
-				w_programEditString.Text = str;
+				m_selectedProgramStitch.SetProgramming(fileName);
+				w_programEditString.Text = fileName;
 			}
 		}
 
@@ -149,10 +149,10 @@ namespace Strike7
 			dialog.InitialDirectory = Zalvazo.Folders.GetFolder(Zalvazo.SafeNativeMethods.FolderID.ProgramFiles);
 			dialog.DefaultExt = ".EXE";
 			dialog.Filter = "Program Files(*.EXE)|*.EXE|All files(*.*)|*.*";
-			bool? nullable = dialog.ShowDialog();
+			bool? result = dialog.ShowDialog();
 			// ShowDialog returns null or false on cancel; only an explicit true yields a path,
 			// otherwise null is returned.
-			if ((nullable.GetValueOrDefault() && nullable.HasValue))
+			if ((result.GetValueOrDefault() && result.HasValue))
 			{
 				path = dialog.FileName;
 			}
@@ -171,14 +171,14 @@ namespace Strike7
 				document.XmlResolver = null;
 				document.Load(AppLaunchXmlFilename);
 				System.Xml.XmlNodeList elementsByTagName = document.GetElementsByTagName("LaunchItem");
-				string str2;
-				string str = string.Empty;
+				string elementName;
+				string programming = string.Empty;
 				Bitmap bitmap = null;
 
 				foreach (System.Xml.XmlNode node in elementsByTagName)
 				{
 					bitmap = null;
-					str = string.Empty;
+					programming = string.Empty;
 					int index = -1;
 					System.Xml.XmlAttribute attribute = node.Attributes["Index"];
 					if (attribute != null)
@@ -186,20 +186,20 @@ namespace Strike7
 						// A non-numeric Index throws here and the catch below abandons every
 						// remaining item, so one bad entry leaves later slots unloaded.
 						index = int.Parse(attribute.Value);
-						foreach (System.Xml.XmlNode node2 in node.ChildNodes)
+						foreach (System.Xml.XmlNode childNode in node.ChildNodes)
 						{
-							str2 = node2.Name.ToLower();
-							if	(str2 != null)
+							elementName = childNode.Name.ToLower();
+							if	(elementName != null)
 							{
-								if	(str2 == "launchstring")
+								if	(elementName == "launchstring")
 								{
-									str = node2.InnerText;
+									programming = childNode.InnerText;
 								}
-								else if	(str2 == "image")
+								else if	(elementName == "image")
 								{
 									using	(System.IO.MemoryStream stream = new System.IO.MemoryStream())
 									{
-										byte[] buffer = System.Convert.FromBase64String(node2.InnerText);
+										byte[] buffer = System.Convert.FromBase64String(childNode.InnerText);
 										stream.Write(buffer,0,buffer.Length);
 										stream.Seek(0L,SeekOrigin.Begin);
 										// A copy, since a bitmap needs its stream for as long as it lives.
@@ -214,10 +214,10 @@ namespace Strike7
 						// silently.
 						if	(((index != -1)
 						&&	(bitmap != null))
-						&&	(str != string.Empty))
+						&&	(programming != string.Empty))
 						{
 							AppLaunchItem item = new AppLaunchItem();
-							item.SetLaunchString(str, bitmap);
+							item.SetLaunchString(programming, bitmap);
 							IconButton button = w_iconButtonGrid.GetButton(index);
 							if	(button != null)
 								new Strike7.Components.Launcher.IconButtonAppLaunchStitch(button, item);
@@ -233,8 +233,8 @@ namespace Strike7
 		private void SaveProgramming()
 		{
 			System.Xml.XmlDocument doc = new System.Xml.XmlDocument();
-			System.Xml.XmlDeclaration newChild = doc.CreateXmlDeclaration("1.0", null, null);
-			doc.AppendChild(newChild);
+			System.Xml.XmlDeclaration declaration = doc.CreateXmlDeclaration("1.0", null, null);
+			doc.AppendChild(declaration);
 			System.Xml.XmlElement root = doc.CreateElement("Launch");
 			doc.AppendChild(root);
 
@@ -275,10 +275,10 @@ namespace Strike7
 			System.Xml.XmlElement child = doc.CreateElement("LaunchItem");
 			root.AppendChild(child);
 			child.SetAttribute("Index", index.ToString());
-			System.Xml.XmlElement newChild = doc.CreateElement("LaunchString");
-			newChild.InnerText = item.Programming;
-			child.AppendChild(newChild);
-			System.Xml.XmlElement element3 = doc.CreateElement("Image");
+			System.Xml.XmlElement programmingElement = doc.CreateElement("LaunchString");
+			programmingElement.InnerText = item.Programming;
+			child.AppendChild(programmingElement);
+			System.Xml.XmlElement imageElement = doc.CreateElement("Image");
 			byte[] buffer;
 			using	(System.IO.MemoryStream stream = new MemoryStream())
 			{
@@ -289,8 +289,8 @@ namespace Strike7
 				buffer = new byte[stream.Length];
 				stream.Read(buffer,0,(int)stream.Length);
 			}
-			element3.InnerText = Convert.ToBase64String(buffer,Base64FormattingOptions.None);
-			child.AppendChild(element3);
+			imageElement.InnerText = Convert.ToBase64String(buffer,Base64FormattingOptions.None);
+			child.AppendChild(imageElement);
 		}
 
 		void Event_ProgramString_KeyDown(object sender, System.Windows.Input.KeyEventArgs e)
