@@ -78,8 +78,8 @@ namespace Strike7.Components.Launcher
 
             if (m_container != null)
             {
-                IconButtonAppLaunchStitch icons = new IconButtonAppLaunchStitch(button, new AppLaunchItem(), true);
-                icons.SetProgramming(path);
+                IconButtonAppLaunchStitch launchStitch = new IconButtonAppLaunchStitch(button, new AppLaunchItem(), true);
+                launchStitch.SetProgramming(path);
                 button.Click += m_clickHandler;
                 m_container.AddIconButton(button);
             }
