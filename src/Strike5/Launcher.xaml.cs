@@ -285,7 +285,7 @@ namespace Strike5
 				// under 2 GB.
 				imageStream.Read(imageBytes, 0, (int)imageStream.Length);
 			}
-			imageElement.InnerText = System.Convert.ToBase64String(imageBytes, Base64FormattingOptions.None); ;
+			imageElement.InnerText = System.Convert.ToBase64String(imageBytes, Base64FormattingOptions.None);
 
 			launchElement.AppendChild(imageElement);
 		}
