@@ -41,15 +41,15 @@ namespace Strike7
             ReadOnlyCollection<IProfileView> views = new ReadOnlyCollection<IProfileView>(m_views);
 
             // resolve
-            string resourceAssembly = ResolveResourcePath(skinId);
+            string resourcePath = ResolveResourcePath(skinId);
 
             // Does skin have a resource we can load?
-            ViewInterface viewInterface = new ViewInterface(System.Reflection.Assembly.GetExecutingAssembly(), resourceAssembly);
+            ViewInterface viewInterface = new ViewInterface(System.Reflection.Assembly.GetExecutingAssembly(), resourcePath);
             // Falls back to the default skin's resources when the requested skin has none.
             if (viewInterface.IsValidResource == false)
             {
                 // Just use the default skin.
-                resourceAssembly = ResolveResourcePath(defaultSkinID);
+                resourcePath = ResolveResourcePath(defaultSkinID);
             }
 
             // Cleared so that repeated calls do not pile up views; if no view loads, the caller
@@ -57,7 +57,7 @@ namespace Strike7
             m_views.Clear();
 
             // create tft view
-            IProfileView tftView = ViewHelpers.GetInitializedView("StarView.dll", resourceAssembly + ".StarView", null, null);
+            IProfileView tftView = ViewHelpers.GetInitializedView("StarView.dll", resourcePath + ".StarView", null, null);
             if (tftView != null)
             {
                 tftView.BackColor = System.Drawing.Color.Black;
