@@ -154,7 +154,7 @@ namespace Zalvazo.Branding.BaseBrands.CyborgRAT
             // The storyboard fill is set to Stop so the margin drops its animated value when a
             // cycle finishes. The next cycle then starts from the element's own margin.
             m_animSBCrosshair.FillBehavior = FillBehavior.Stop;
-            Storyboard.SetTargetName(m_animCrosshair_Step1, w_precisionCrosshair.Name); ;
+            Storyboard.SetTargetName(m_animCrosshair_Step1, w_precisionCrosshair.Name);
             Storyboard.SetTargetProperty(m_animCrosshair_Step1, new PropertyPath(MarginProperty));
 
             // The three steps run back to back: 0-150 ms, 150-450 ms, then 450-600 ms. Each
@@ -162,13 +162,13 @@ namespace Zalvazo.Branding.BaseBrands.CyborgRAT
             m_animCrosshair_Step2.BeginTime = TimeSpan.FromMilliseconds(150);
             m_animCrosshair_Step2.Duration = new Duration(TimeSpan.FromMilliseconds(300));
             m_animSBCrosshair.FillBehavior = FillBehavior.Stop;
-            Storyboard.SetTargetName(m_animCrosshair_Step2, w_precisionCrosshair.Name); ;
+            Storyboard.SetTargetName(m_animCrosshair_Step2, w_precisionCrosshair.Name);
             Storyboard.SetTargetProperty(m_animCrosshair_Step2, new PropertyPath(MarginProperty));
 
             m_animCrosshair_Step3.BeginTime = TimeSpan.FromMilliseconds(450);
             m_animCrosshair_Step3.Duration = new Duration(TimeSpan.FromMilliseconds(150));
             m_animSBCrosshair.FillBehavior = FillBehavior.Stop;
-            Storyboard.SetTargetName(m_animCrosshair_Step3, w_precisionCrosshair.Name); ;
+            Storyboard.SetTargetName(m_animCrosshair_Step3, w_precisionCrosshair.Name);
             Storyboard.SetTargetProperty(m_animCrosshair_Step3, new PropertyPath(MarginProperty));
 
             m_animSBCrosshair.Children.Add(m_animCrosshair_Step1);
