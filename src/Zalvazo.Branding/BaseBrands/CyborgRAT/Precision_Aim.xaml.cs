@@ -32,7 +32,7 @@ namespace Zalvazo.Branding.BaseBrands.CyborgRAT
             {
                 w_galrazo_slider_background.Visibility = Visibility.Hidden;
                 w_cyborg_slider_background.Visibility = Visibility.Hidden;
-                switch ((TypeEnum)value)
+                switch (value)
                 {
                     case TypeEnum.GalraZo:
                         w_galrazo_slider_background.Visibility = Visibility.Visible;
