@@ -95,8 +95,8 @@ namespace X65._cbe74543_4508_462f_85b3_6e55f23781ca.settings
         }
 
 
-        // Temporary value
-        double m_tmp = 0;
+        // Dead band around the current axis position
+        double m_deadBand = 0;
 
 
         Zalvazo.Devices.HidDeviceReader m_hidReader = null;
@@ -704,8 +704,8 @@ namespace X65._cbe74543_4508_462f_85b3_6e55f23781ca.settings
                     // This is a dead band that scales with the current position. With X at 1000
                     // and m_jitterValue 0.01 the band is 10, so only readings below 990 or above
                     // 1010 move the pointer. At 0 the band is 0 and any change moves it.
-                    m_tmp = m_axisBox.X * m_jitterValue;
-                    if ((m_axisBox.X - m_tmp > e.Value) || (m_axisBox.X + m_tmp < e.Value))
+                    m_deadBand = m_axisBox.X * m_jitterValue;
+                    if ((m_axisBox.X - m_deadBand > e.Value) || (m_axisBox.X + m_deadBand < e.Value))
                     {
                         m_axisBox.X = e.Value;
                     }
@@ -720,8 +720,8 @@ namespace X65._cbe74543_4508_462f_85b3_6e55f23781ca.settings
                         m_ySet = true;
                     }
 
-                    m_tmp = m_axisBox.Y * m_jitterValue;
-                    if ((m_axisBox.Y - m_tmp > e.Value) || (m_axisBox.Y + m_tmp < e.Value))
+                    m_deadBand = m_axisBox.Y * m_jitterValue;
+                    if ((m_axisBox.Y - m_deadBand > e.Value) || (m_axisBox.Y + m_deadBand < e.Value))
                     {
                         m_axisBox.Y = e.Value;
                     }
@@ -736,8 +736,8 @@ namespace X65._cbe74543_4508_462f_85b3_6e55f23781ca.settings
                         m_zSet = true;
                     }
 
-                    m_tmp = m_axisBar.Value * m_jitterValue;
-                    if ((m_axisBar.Value - m_tmp > e.Value) || (m_axisBar.Value + m_tmp < e.Value))
+                    m_deadBand = m_axisBar.Value * m_jitterValue;
+                    if ((m_axisBar.Value - m_deadBand > e.Value) || (m_axisBar.Value + m_deadBand < e.Value))
                     {
                         m_axisBar.Value = e.Value;
                     }
