@@ -87,7 +87,7 @@ namespace X65._cbe74543_4508_462f_85b3_6e55f23781ca.settings
             /// 1 kgf-m = 9.80665 / 1.3558 ≈ 7.233 lb-ft, so torque uses its own factor instead of
             /// lbf.
             /// </summary>
-            public static double KGM_to_LBF(double Kgm)
+            public static double KGM_to_LB_FT(double Kgm)
             {
                 return Kgm * lb_ft;
             }
@@ -304,7 +304,7 @@ namespace X65._cbe74543_4508_462f_85b3_6e55f23781ca.settings
                         convertedValue = ForceConvert.KGM_to_NM(inputValue);
                         break;
                     case ForceUnit.FootPounds:
-                        convertedValue = ForceConvert.KGM_to_LBF(inputValue);
+                        convertedValue = ForceConvert.KGM_to_LB_FT(inputValue);
                         break;
 
                 }
