@@ -8,7 +8,7 @@ using Pr0fileEditorForms;
 namespace X65._cbe74543_4508_462f_85b3_6e55f23781ca.settings
 {
     /// <summary>
-    /// Interaction logic for PanelDisplay.xaml
+    /// Interaction logic for AxisForceDisplay.xaml
     /// </summary>
     public partial class AxisForceDisplay : UserControl
     {
