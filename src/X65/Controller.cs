@@ -3,7 +3,6 @@ using System.Collections.ObjectModel;
 using System.Collections.Generic;
 using System.Windows.Controls;
 using Zalvazo.Interfaces;
-using n = Zalvazo;
 
 // DLLs required by the skin.
 using Zalvazo.Helpers;
