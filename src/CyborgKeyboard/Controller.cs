@@ -45,7 +45,7 @@ namespace CyborgKeyboard
 
             string resourcePath = Aliases.ResolveResourcePath(GetType().Namespace, skinId);
 
-            IProfileView bitmapView;
+            IProfileView view;
 
             //default skinId == "67d281e3-6a23-4aa5-8551-cc66e26db6ef" (V7)
 
@@ -55,30 +55,30 @@ namespace CyborgKeyboard
 
                     // Both skins use the same bitmap view and icon; only the resource path
                     // differs.
-                    bitmapView = ViewHelpers.GetInitializedView("BmpView.dll", resourcePath, null, resourcePath + ".cyborg_keyboard.ico");
-                    if (bitmapView == null) break; // a bitmap view that can't be loaded is left out
+                    view = ViewHelpers.GetInitializedView("BmpView.dll", resourcePath, null, resourcePath + ".cyborg_keyboard.ico");
+                    if (view == null) break; // a bitmap view that can't be loaded is left out
 
                     // The background is grey (153, 154, 158) so it matches the keyboard picture.
-                    bitmapView.BackColor = Color.FromArgb(153, 154, 158);
+                    view.BackColor = Color.FromArgb(153, 154, 158);
                     
-                    Views.Add(bitmapView);
+                    Views.Add(view);
                     break;
                 case DefaultSkinId: // For default skinId == "67d281e3-6a23-4aa5-8551-cc66e26db6ef" (V7)
 
-                    bitmapView = ViewHelpers.GetInitializedView("BmpView.dll", resourcePath, null, resourcePath + ".cyborg_keyboard.ico");
-                    if (bitmapView == null) break;
+                    view = ViewHelpers.GetInitializedView("BmpView.dll", resourcePath, null, resourcePath + ".cyborg_keyboard.ico");
+                    if (view == null) break;
 
-                    bitmapView.BackColor = Color.FromArgb(153, 154, 158);
+                    view.BackColor = Color.FromArgb(153, 154, 158);
 
-                    Views.Add(bitmapView);
+                    Views.Add(view);
                     break;
                 default:
                     break;
             }
 
             // The grid view is added for every skin, but only when it loads.
-            bitmapView = ViewHelpers.GetInitializedView("GridPlusView.dll", null, null, null);
-            if (bitmapView != null) Views.Add(bitmapView);
+            view = ViewHelpers.GetInitializedView("GridPlusView.dll", null, null, null);
+            if (view != null) Views.Add(view);
 
             return new ReadOnlyCollection<IProfileView>(Views);
         }
