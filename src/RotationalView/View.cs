@@ -1568,8 +1568,8 @@ namespace RotationalView
                 return false;
             }
 
-            XmlNodeList fontNodes = xmlDoc.GetElementsByTagName("gfxsection");
-            if (fontNodes.Count == 0)
+            XmlNodeList sectionNodes = xmlDoc.GetElementsByTagName("gfxsection");
+            if (sectionNodes.Count == 0)
             {
                 return true;
             }
@@ -1577,7 +1577,7 @@ namespace RotationalView
             Rectangle fromRect = Rectangle.Empty;
             Rectangle toRect = Rectangle.Empty;
 
-            foreach (XmlNode parentNode in fontNodes)
+            foreach (XmlNode parentNode in sectionNodes)
             {
                 GfxLabel label = new GfxLabel();
                 label.BackColor = Color.Transparent;
@@ -1723,8 +1723,8 @@ namespace RotationalView
 
             label = new GfxLabel();
 
-            Rectangle gfxPos = Rectangle.Empty;
-            Rectangle gfxSize = Rectangle.Empty;
+            Rectangle gfxFrom = Rectangle.Empty;
+            Rectangle gfxTo = Rectangle.Empty;
 
             for (int i = 0; i < node.ChildNodes.Count; i++)
             {
@@ -1767,10 +1767,10 @@ namespace RotationalView
                         label.BackColor = XmlHelpers.ReadColorCode(childNode);
                         break;
                     case "gfxfrom":
-                        gfxPos = XmlHelpers.ReadRectangle(childNode);
+                        gfxFrom = XmlHelpers.ReadRectangle(childNode);
                         break;
                     case "gfxto":
-                        gfxSize = XmlHelpers.ReadRectangle(childNode);
+                        gfxTo = XmlHelpers.ReadRectangle(childNode);
                         break;
                     case "toupper":
                         label.buttonTextCasing = CustomButton.TextCasing.UPPER;
@@ -1795,14 +1795,14 @@ namespace RotationalView
 
             // The setup image is cut only when gfxfrom and gfxto are both present. In that case
             // gfxto replaces any position set by textrectangle.
-            if (gfxPos != Rectangle.Empty && gfxSize != Rectangle.Empty)
+            if (gfxFrom != Rectangle.Empty && gfxTo != Rectangle.Empty)
             {
-                label.Location = new Point(gfxSize.X, gfxSize.Y);
-                label.Size = new Size(gfxSize.Width, gfxSize.Height);
+                label.Location = new Point(gfxTo.X, gfxTo.Y);
+                label.Size = new Size(gfxTo.Width, gfxTo.Height);
 
                 if (setupImage != null)
                 {
-                    label.background = setupImage.Clone(gfxPos, setupImage.PixelFormat);
+                    label.background = setupImage.Clone(gfxFrom, setupImage.PixelFormat);
                 }
             }
 
@@ -1824,10 +1824,10 @@ namespace RotationalView
             Stream imageStream;
 
             Bitmap bitmap = null;
-            XmlNodeList fontNodes = xmlDoc.GetElementsByTagName(tagName);
-            if (fontNodes != null && fontNodes.Count > 0)
+            XmlNodeList imageNodes = xmlDoc.GetElementsByTagName(tagName);
+            if (imageNodes != null && imageNodes.Count > 0)
             {
-                innerText = fontNodes[0].InnerText;
+                innerText = imageNodes[0].InnerText;
                 if (innerText.Length > 0)
                 {
                     imageStream = (Stream)resources.OpenStream(innerText);
