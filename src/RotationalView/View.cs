@@ -1354,7 +1354,7 @@ namespace RotationalView
             }
 
             String[] files = (String[])e.Data.GetData(DataFormats.FileDrop, false);
-            String path = Path.GetFullPath((String)files[0]);
+            String path = Path.GetFullPath(files[0]);
 
             // Resolves a dropped .lnk shortcut to the path it points to. Other files keep their
             // full path.
@@ -1658,7 +1658,7 @@ namespace RotationalView
 
                     if (innerText.Length > 0)
                     {
-                        imageStream = (Stream)resources.OpenStream(innerText);
+                        imageStream = resources.OpenStream(innerText);
                         if (imageStream != null)
                         {
                             m_rotationImage[imageSequenceId] = new Bitmap(imageStream);
@@ -1830,7 +1830,7 @@ namespace RotationalView
                 innerText = imageNodes[0].InnerText;
                 if (innerText.Length > 0)
                 {
-                    imageStream = (Stream)resources.OpenStream(innerText);
+                    imageStream = resources.OpenStream(innerText);
                     if (imageStream != null)
                     {
                         bitmap = new Bitmap(imageStream);
@@ -1860,7 +1860,7 @@ namespace RotationalView
 
                     if (innerText.Length > 0)
                     {
-                        imageStream = (Stream)resources.OpenStream(innerText);
+                        imageStream = resources.OpenStream(innerText);
                         if (imageStream != null)
                         {
                             image = new Bitmap(imageStream);
@@ -1918,7 +1918,7 @@ namespace RotationalView
                         {
                             case "ondefault":
                                 {
-                                    Stream imageStream = (Stream)resources.OpenStream(node.ChildNodes[j].InnerText);
+                                    Stream imageStream = resources.OpenStream(node.ChildNodes[j].InnerText);
                                     if (imageStream != null)
                                     {
                                         toggle.On = new Bitmap(imageStream);
@@ -1926,7 +1926,7 @@ namespace RotationalView
                                 } break;
                             case "onover":
                                 {
-                                    Stream imageStream = (Stream)resources.OpenStream(node.ChildNodes[j].InnerText);
+                                    Stream imageStream = resources.OpenStream(node.ChildNodes[j].InnerText);
                                     if (imageStream != null)
                                     {
                                         toggle.OnOver = new Bitmap(imageStream);
@@ -1934,7 +1934,7 @@ namespace RotationalView
                                 } break;
                             case "onpressed":
                                 {
-                                    Stream imageStream = (Stream)resources.OpenStream(node.ChildNodes[j].InnerText);
+                                    Stream imageStream = resources.OpenStream(node.ChildNodes[j].InnerText);
                                     if (imageStream != null)
                                     {
                                         toggle.OnPressed = new Bitmap(imageStream);
@@ -1942,7 +1942,7 @@ namespace RotationalView
                                 } break;
                             case "offdefault":
                                 {
-                                    Stream imageStream = (Stream)resources.OpenStream(node.ChildNodes[j].InnerText);
+                                    Stream imageStream = resources.OpenStream(node.ChildNodes[j].InnerText);
                                     if (imageStream != null)
                                     {
                                         toggle.Off = new Bitmap(imageStream);
@@ -1951,7 +1951,7 @@ namespace RotationalView
                                 break;
                             case "offover":
                                 {
-                                    Stream imageStream = (Stream)resources.OpenStream(node.ChildNodes[j].InnerText);
+                                    Stream imageStream = resources.OpenStream(node.ChildNodes[j].InnerText);
                                     if (imageStream != null)
                                     {
                                         toggle.OffOver = new Bitmap(imageStream);
@@ -1960,7 +1960,7 @@ namespace RotationalView
                                 break;
                             case "offpressed":
                                 {
-                                    Stream imageStream = (Stream)resources.OpenStream(node.ChildNodes[j].InnerText);
+                                    Stream imageStream = resources.OpenStream(node.ChildNodes[j].InnerText);
                                     if (imageStream != null)
                                     {
                                         toggle.OffPressed = new Bitmap(imageStream);
@@ -2248,7 +2248,7 @@ namespace RotationalView
                         button.Location = XmlHelpers.ReadPoint(node.ChildNodes[i]);
                         break;
                     case "icon":
-                        imageStream = (Stream)resources.OpenStream(node.ChildNodes[i].InnerText);
+                        imageStream = resources.OpenStream(node.ChildNodes[i].InnerText);
                         if (imageStream == null)
                         {
                             break;
@@ -2256,7 +2256,7 @@ namespace RotationalView
                         button.icon = new Icon(imageStream);
                         break;
                     case "default":
-                        imageStream = (Stream)resources.OpenStream(node.ChildNodes[i].InnerText);
+                        imageStream = resources.OpenStream(node.ChildNodes[i].InnerText);
                         if (imageStream == null)
                         {
                             break;
@@ -2264,7 +2264,7 @@ namespace RotationalView
                         button.imageDefault = new Bitmap(imageStream);
                         break;
                     case "over":
-                        imageStream = (Stream)resources.OpenStream(node.ChildNodes[i].InnerText);
+                        imageStream = resources.OpenStream(node.ChildNodes[i].InnerText);
                         if (imageStream == null)
                         {
                             break;
@@ -2272,7 +2272,7 @@ namespace RotationalView
                         button.imageOver = new Bitmap(imageStream);
                         break;
                     case "pressed":
-                        imageStream = (Stream)resources.OpenStream(node.ChildNodes[i].InnerText);
+                        imageStream = resources.OpenStream(node.ChildNodes[i].InnerText);
                         if (imageStream == null)
                         {
                             break;
@@ -2280,7 +2280,7 @@ namespace RotationalView
                         button.imagePressed = new Bitmap(imageStream);
                         break;
                     case "disabled":
-                        imageStream = (Stream)resources.OpenStream(node.ChildNodes[i].InnerText);
+                        imageStream = resources.OpenStream(node.ChildNodes[i].InnerText);
                         if (imageStream == null)
                         {
                             break;
