@@ -265,10 +265,9 @@ namespace RotationalView
 			// data area to the bottom area for the slider.
 			if (result == true && m_cellData != null)
 			{
-				Point cellDataPoint = m_cellData.Location;
 				// The cell is moved back when its X or Y differs from the spot under the command
 				// rectangle.
-				if (cellDataPoint.X != m_commandRect.Left
+				if (m_cellData.Location.X != m_commandRect.Left
 					|| m_cellData.Location.Y != m_commandRect.Bottom)
 				{
 					m_cellData.Location = new Point(m_commandRect.Left, m_commandRect.Bottom);

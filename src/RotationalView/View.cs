@@ -1696,7 +1696,6 @@ namespace RotationalView
             if (gfxNode != null && gfxNode.Count > 0)
             {
                 label = new GfxLabel();
-                XmlNode parentNode = gfxNode[0];
                 label = XmlReadGfxLabelNode(gfxNode[0], setupImage);
             }
 
@@ -2315,17 +2314,14 @@ namespace RotationalView
                         break;
                     case "fontcolor":
                     case "fontcolour":
-                        Color fntc = XmlHelpers.ReadColorCode(node.ChildNodes[i]);
-                        button.fontColor = fntc;
+                        button.fontColor = XmlHelpers.ReadColorCode(node.ChildNodes[i]);
                         break;
                     case "style":
-                        FontStyle style = XmlHelpers.ReadFontStyle(node.ChildNodes[i]);
-                        button.fontStyle = style;
+                        button.fontStyle = XmlHelpers.ReadFontStyle(node.ChildNodes[i]);
                         break;
                     case "backcolor":
                     case "backcolour":
-                        Color backc = XmlHelpers.ReadColorCode(node.ChildNodes[i]);
-                        button.BackColor = backc;
+                        button.BackColor = XmlHelpers.ReadColorCode(node.ChildNodes[i]);
                         break;
                     case "attachto":
                         // A caller that passes false fixes the control to the window, and attachto
