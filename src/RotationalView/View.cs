@@ -2348,7 +2348,7 @@ namespace RotationalView
                 }
             }
 
-            if (addToDestination && addToDestination != false)
+            if (addToDestination)
             {
                 BmpPanel.Controls.Add(button);
             }
