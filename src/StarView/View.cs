@@ -649,18 +649,18 @@ namespace StarView
                 ShiftList list = ProfileParts.Instance.ShiftList;
                 if (list != null)
                 {
-                    Base t = null;
+                    Base first = null;
                     if (list.NChildren > 0)
                     {
-                        t = m_shiftList.GetChild(0);
-                        if (t != null)
+                        first = m_shiftList.GetChild(0);
+                        if (first != null)
                         {
-                            Type typ = t.GetType();
+                            Type typ = first.GetType();
                             // The type is compared by name, so renaming NotSavedNode would stop
                             // this filter from working.
                             if (typ.Name != "NotSavedNode")
                             {				// ignore nodes not known to XML
-                                m_shiftstate = t as Shift;
+                                m_shiftstate = first as Shift;
                             }
                         }
                     }
@@ -1569,15 +1569,15 @@ namespace StarView
         /// </summary>
         private GfxLabel XmlReadGfxLabel(XmlDocument xmlDoc, Bitmap setupImage, string parentNodeName)
         {
-            GfxLabel rg = null;
+            GfxLabel label = null;
             XmlNodeList nodeList = xmlDoc.GetElementsByTagName(parentNodeName);
             if (nodeList != null && nodeList.Count > 0)
             {
-                rg = new GfxLabel();
+                label = new GfxLabel();
                 XmlNode node = nodeList[0];
-                rg = XmlReadGfxLabelNode(node, setupImage);
+                label = XmlReadGfxLabelNode(node, setupImage);
             }
-            return rg;
+            return label;
         }
 
         private void XmlReadGfxLabels(XmlDocument xmlDoc, Bitmap setupImage)
@@ -1599,10 +1599,10 @@ namespace StarView
         /// </summary>
         private GfxLabel XmlReadGfxLabelNode(XmlNode node, Bitmap setupImage)
         {
-            GfxLabel rg = null;
-            bool youCanPutItInTheWindowMan = true;
+            GfxLabel label = null;
+            bool addToPanel = true;
             FontStyle fontStyle = FontStyle.Regular;
-            rg = new GfxLabel();
+            label = new GfxLabel();
             XmlNode n;
             string lcs;
             Rectangle gfxRect = Rectangle.Empty;
@@ -1614,34 +1614,34 @@ namespace StarView
                 switch (lcs)
                 {
                     case "textrectangle":
-                        rg.textRectangle = XmlHelpers.ReadRectangle(n);
-                        rg.Location = new Point(rg.textRectangle.X, rg.textRectangle.Y);
-                        rg.Size = new Size(rg.textRectangle.Width, rg.textRectangle.Height);
+                        label.textRectangle = XmlHelpers.ReadRectangle(n);
+                        label.Location = new Point(label.textRectangle.X, label.textRectangle.Y);
+                        label.Size = new Size(label.textRectangle.Width, label.textRectangle.Height);
                         break;
                     case "font":
-                        rg.Font = XmlHelpers.ReadFont(n, m_fonts, fontStyle);
+                        label.Font = XmlHelpers.ReadFont(n, m_fonts, fontStyle);
                         break;
                     case "style":
                         fontStyle = XmlHelpers.ReadFontStyle(n);
-                        if (rg.Font != null)
+                        if (label.Font != null)
                         {
-                            fontStyle = GeneralHelpers.CheckAndSetSupportedFontStyle(rg.Font, fontStyle);
-                            rg.Font = new Font(rg.Font, fontStyle);
+                            fontStyle = GeneralHelpers.CheckAndSetSupportedFontStyle(label.Font, fontStyle);
+                            label.Font = new Font(label.Font, fontStyle);
                         }
                         break;
                     case "stringalign":
-                        rg.Alignment = XmlHelpers.ReadStringAlignment(n);
+                        label.Alignment = XmlHelpers.ReadStringAlignment(n);
                         break;
                     case "anchor":
-                        rg.Anchor = XmlHelpers.ReadAnchorNode(n);
+                        label.Anchor = XmlHelpers.ReadAnchorNode(n);
                         break;
                     case "fontcolor":
                     case "fontcolour":
-                        rg.ForeColor = XmlHelpers.ReadColorCode(n);
+                        label.ForeColor = XmlHelpers.ReadColorCode(n);
                         break;
                     case "backcolor":
                     case "backcolour":
-                        rg.BackColor = XmlHelpers.ReadColorCode(n);
+                        label.BackColor = XmlHelpers.ReadColorCode(n);
                         break;
                     case "gfxfrom":
                         gfxRect = XmlHelpers.ReadRectangle(n);
@@ -1650,39 +1650,39 @@ namespace StarView
                         destRect = XmlHelpers.ReadRectangle(n);
                         break;
                     case "toupper":
-                        rg.buttonTextCasing = FlatButton.TextCasing.UPPER;
+                        label.buttonTextCasing = FlatButton.TextCasing.UPPER;
                         break;
                     case "tolower":
-                        rg.buttonTextCasing = FlatButton.TextCasing.LOWER;
+                        label.buttonTextCasing = FlatButton.TextCasing.LOWER;
                         break;
                     case "attachto":
                         // attachto "window" puts the label on the View instead of the model panel.
                         if (node.ChildNodes[i].InnerText.ToLower().Equals("window", StringComparison.CurrentCultureIgnoreCase))
-                            youCanPutItInTheWindowMan = false;
+                            addToPanel = false;
                         break;
                     case "localize":
-                        rg.Text = Localize.ResourceManager.GetString(n.InnerText, CultureInfo.CurrentUICulture);
+                        label.Text = Localize.ResourceManager.GetString(n.InnerText, CultureInfo.CurrentUICulture);
                         break;
                 }
             }
 
             if ((gfxRect != Rectangle.Empty) && (destRect != Rectangle.Empty))
             {
-                rg.Location = new Point(destRect.X, destRect.Y);
-                rg.Size = new Size(destRect.Width, destRect.Height);
+                label.Location = new Point(destRect.X, destRect.Y);
+                label.Size = new Size(destRect.Width, destRect.Height);
                 if (setupImage != null)
-                    rg.background = setupImage.Clone(gfxRect, setupImage.PixelFormat);
+                    label.background = setupImage.Clone(gfxRect, setupImage.PixelFormat);
             }
 
-            if (youCanPutItInTheWindowMan)
+            if (addToPanel)
             {
-                BmpPanel.Controls.Add(rg);
+                BmpPanel.Controls.Add(label);
             }
             else
             {
-                Controls.Add(rg);
+                Controls.Add(label);
             }
-            return rg;
+            return label;
         }
 
         /// <summary>
@@ -1750,8 +1750,8 @@ namespace StarView
                             // background.
                             if (pos != Point.Empty)
                             {
-                                Graphics q = Graphics.FromImage(m_backgroundImage);
-                                q.DrawImage(bm, pos.X, pos.Y, bm.Width, bm.Height);
+                                Graphics g = Graphics.FromImage(m_backgroundImage);
+                                g.DrawImage(bm, pos.X, pos.Y, bm.Width, bm.Height);
                             }
                         }
                     }
@@ -2050,7 +2050,7 @@ namespace StarView
                 XmlNode node;
                 // Set once for the whole list and reset only by an overflow node; shift buttons
                 // place themselves through XmlReadButtonSettings.
-                bool youCanPutItInTheWindowMan = true;
+                bool addToPanel = true;
                 for (int i = 0; i < nodeList.Count; i++)
                 {
                     node = nodeList[i];
@@ -2075,7 +2075,7 @@ namespace StarView
                             m_shiftButtons.Add(btn);
                             break;
                         case "overflow":
-                            youCanPutItInTheWindowMan = true;
+                            addToPanel = true;
                             // Setup the overflow widget
                             for (int inner = 0; inner < node.ChildNodes.Count; inner++)
                             {
@@ -2102,7 +2102,7 @@ namespace StarView
                                         break;
                                     case "attachto":
                                         if (node.ChildNodes[inner].InnerText.ToLower().Equals("window", StringComparison.CurrentCultureIgnoreCase))
-                                            youCanPutItInTheWindowMan = false;
+                                            addToPanel = false;
                                         break;
                                 }
                             }
@@ -2117,7 +2117,7 @@ namespace StarView
                             m_shiftButtonOverflow.DropDownStyle = ComboBoxStyle.DropDownList;
 
                             // Add it to the generic stuff
-                            if (youCanPutItInTheWindowMan)
+                            if (addToPanel)
                             {
                                 BmpPanel.Controls.Add(m_shiftButtonOverflow);
                             }
@@ -2155,7 +2155,7 @@ namespace StarView
             Stream streamImage;
             string lcs;
             string halign = "left";
-            bool youCanPutItInTheWindowMan = true;
+            bool addToPanel = true;
 
             // Normal buttons are always images
             button.type = CustomButton.ButtonType.IMAGE;
@@ -2237,7 +2237,7 @@ namespace StarView
                         break;
                     case "attachto":
                         if (addToDestination && (node.ChildNodes[i].InnerText.ToLower().Equals("window", StringComparison.CurrentCultureIgnoreCase)))
-                            youCanPutItInTheWindowMan = false;
+                            addToPanel = false;
                         break;
 
                     case "localize":
@@ -2247,7 +2247,7 @@ namespace StarView
             }
 
             // Add our new stuff
-            if ((addToDestination) && (youCanPutItInTheWindowMan))
+            if ((addToDestination) && (addToPanel))
             {
                 BmpPanel.Controls.Add(button);
             }
