@@ -995,7 +995,7 @@ namespace StarView
             
             m_shiftList = m_controller.FindChildRecursive(ShiftList.StaticTag) as ShiftList;
 
-            Event_ControlDataChanged(new ControlDataChangeArgs(args.Controller as Base));
+            Event_ControlDataChanged(new ControlDataChangeArgs(args.Controller));
         }
 
         private void Event_ControlDataChanged(ControlDataChangeArgs args)
