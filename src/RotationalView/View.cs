@@ -1354,7 +1354,7 @@ namespace RotationalView
             }
 
             String[] files = (String[])e.Data.GetData(DataFormats.FileDrop, false);
-            String path = Path.GetFullPath((String)files[0]);
+            String path = Path.GetFullPath(files[0]);
 
             // Resolves a dropped .lnk shortcut to the path it points to. Other files keep their
             // full path.
@@ -1568,8 +1568,8 @@ namespace RotationalView
                 return false;
             }
 
-            XmlNodeList fontNodes = xmlDoc.GetElementsByTagName("gfxsection");
-            if (fontNodes.Count == 0)
+            XmlNodeList sectionNodes = xmlDoc.GetElementsByTagName("gfxsection");
+            if (sectionNodes.Count == 0)
             {
                 return true;
             }
@@ -1577,7 +1577,7 @@ namespace RotationalView
             Rectangle fromRect = Rectangle.Empty;
             Rectangle toRect = Rectangle.Empty;
 
-            foreach (XmlNode parentNode in fontNodes)
+            foreach (XmlNode parentNode in sectionNodes)
             {
                 GfxLabel label = new GfxLabel();
                 label.BackColor = Color.Transparent;
@@ -1658,7 +1658,7 @@ namespace RotationalView
 
                     if (innerText.Length > 0)
                     {
-                        imageStream = (Stream)resources.OpenStream(innerText);
+                        imageStream = resources.OpenStream(innerText);
                         if (imageStream != null)
                         {
                             m_rotationImage[imageSequenceId] = new Bitmap(imageStream);
@@ -1696,7 +1696,6 @@ namespace RotationalView
             if (gfxNode != null && gfxNode.Count > 0)
             {
                 label = new GfxLabel();
-                XmlNode parentNode = gfxNode[0];
                 label = XmlReadGfxLabelNode(gfxNode[0], setupImage);
             }
 
@@ -1723,8 +1722,8 @@ namespace RotationalView
 
             label = new GfxLabel();
 
-            Rectangle gfxPos = Rectangle.Empty;
-            Rectangle gfxSize = Rectangle.Empty;
+            Rectangle gfxFrom = Rectangle.Empty;
+            Rectangle gfxTo = Rectangle.Empty;
 
             for (int i = 0; i < node.ChildNodes.Count; i++)
             {
@@ -1767,10 +1766,10 @@ namespace RotationalView
                         label.BackColor = XmlHelpers.ReadColorCode(childNode);
                         break;
                     case "gfxfrom":
-                        gfxPos = XmlHelpers.ReadRectangle(childNode);
+                        gfxFrom = XmlHelpers.ReadRectangle(childNode);
                         break;
                     case "gfxto":
-                        gfxSize = XmlHelpers.ReadRectangle(childNode);
+                        gfxTo = XmlHelpers.ReadRectangle(childNode);
                         break;
                     case "toupper":
                         label.buttonTextCasing = CustomButton.TextCasing.UPPER;
@@ -1795,14 +1794,14 @@ namespace RotationalView
 
             // The setup image is cut only when gfxfrom and gfxto are both present. In that case
             // gfxto replaces any position set by textrectangle.
-            if (gfxPos != Rectangle.Empty && gfxSize != Rectangle.Empty)
+            if (gfxFrom != Rectangle.Empty && gfxTo != Rectangle.Empty)
             {
-                label.Location = new Point(gfxSize.X, gfxSize.Y);
-                label.Size = new Size(gfxSize.Width, gfxSize.Height);
+                label.Location = new Point(gfxTo.X, gfxTo.Y);
+                label.Size = new Size(gfxTo.Width, gfxTo.Height);
 
                 if (setupImage != null)
                 {
-                    label.background = setupImage.Clone(gfxPos, setupImage.PixelFormat);
+                    label.background = setupImage.Clone(gfxFrom, setupImage.PixelFormat);
                 }
             }
 
@@ -1824,13 +1823,13 @@ namespace RotationalView
             Stream imageStream;
 
             Bitmap bitmap = null;
-            XmlNodeList fontNodes = xmlDoc.GetElementsByTagName(tagName);
-            if (fontNodes != null && fontNodes.Count > 0)
+            XmlNodeList imageNodes = xmlDoc.GetElementsByTagName(tagName);
+            if (imageNodes != null && imageNodes.Count > 0)
             {
-                innerText = fontNodes[0].InnerText;
+                innerText = imageNodes[0].InnerText;
                 if (innerText.Length > 0)
                 {
-                    imageStream = (Stream)resources.OpenStream(innerText);
+                    imageStream = resources.OpenStream(innerText);
                     if (imageStream != null)
                     {
                         bitmap = new Bitmap(imageStream);
@@ -1860,7 +1859,7 @@ namespace RotationalView
 
                     if (innerText.Length > 0)
                     {
-                        imageStream = (Stream)resources.OpenStream(innerText);
+                        imageStream = resources.OpenStream(innerText);
                         if (imageStream != null)
                         {
                             image = new Bitmap(imageStream);
@@ -1918,7 +1917,7 @@ namespace RotationalView
                         {
                             case "ondefault":
                                 {
-                                    Stream imageStream = (Stream)resources.OpenStream(node.ChildNodes[j].InnerText);
+                                    Stream imageStream = resources.OpenStream(node.ChildNodes[j].InnerText);
                                     if (imageStream != null)
                                     {
                                         toggle.On = new Bitmap(imageStream);
@@ -1926,7 +1925,7 @@ namespace RotationalView
                                 } break;
                             case "onover":
                                 {
-                                    Stream imageStream = (Stream)resources.OpenStream(node.ChildNodes[j].InnerText);
+                                    Stream imageStream = resources.OpenStream(node.ChildNodes[j].InnerText);
                                     if (imageStream != null)
                                     {
                                         toggle.OnOver = new Bitmap(imageStream);
@@ -1934,7 +1933,7 @@ namespace RotationalView
                                 } break;
                             case "onpressed":
                                 {
-                                    Stream imageStream = (Stream)resources.OpenStream(node.ChildNodes[j].InnerText);
+                                    Stream imageStream = resources.OpenStream(node.ChildNodes[j].InnerText);
                                     if (imageStream != null)
                                     {
                                         toggle.OnPressed = new Bitmap(imageStream);
@@ -1942,7 +1941,7 @@ namespace RotationalView
                                 } break;
                             case "offdefault":
                                 {
-                                    Stream imageStream = (Stream)resources.OpenStream(node.ChildNodes[j].InnerText);
+                                    Stream imageStream = resources.OpenStream(node.ChildNodes[j].InnerText);
                                     if (imageStream != null)
                                     {
                                         toggle.Off = new Bitmap(imageStream);
@@ -1951,7 +1950,7 @@ namespace RotationalView
                                 break;
                             case "offover":
                                 {
-                                    Stream imageStream = (Stream)resources.OpenStream(node.ChildNodes[j].InnerText);
+                                    Stream imageStream = resources.OpenStream(node.ChildNodes[j].InnerText);
                                     if (imageStream != null)
                                     {
                                         toggle.OffOver = new Bitmap(imageStream);
@@ -1960,7 +1959,7 @@ namespace RotationalView
                                 break;
                             case "offpressed":
                                 {
-                                    Stream imageStream = (Stream)resources.OpenStream(node.ChildNodes[j].InnerText);
+                                    Stream imageStream = resources.OpenStream(node.ChildNodes[j].InnerText);
                                     if (imageStream != null)
                                     {
                                         toggle.OffPressed = new Bitmap(imageStream);
@@ -2248,7 +2247,7 @@ namespace RotationalView
                         button.Location = XmlHelpers.ReadPoint(node.ChildNodes[i]);
                         break;
                     case "icon":
-                        imageStream = (Stream)resources.OpenStream(node.ChildNodes[i].InnerText);
+                        imageStream = resources.OpenStream(node.ChildNodes[i].InnerText);
                         if (imageStream == null)
                         {
                             break;
@@ -2256,7 +2255,7 @@ namespace RotationalView
                         button.icon = new Icon(imageStream);
                         break;
                     case "default":
-                        imageStream = (Stream)resources.OpenStream(node.ChildNodes[i].InnerText);
+                        imageStream = resources.OpenStream(node.ChildNodes[i].InnerText);
                         if (imageStream == null)
                         {
                             break;
@@ -2264,7 +2263,7 @@ namespace RotationalView
                         button.imageDefault = new Bitmap(imageStream);
                         break;
                     case "over":
-                        imageStream = (Stream)resources.OpenStream(node.ChildNodes[i].InnerText);
+                        imageStream = resources.OpenStream(node.ChildNodes[i].InnerText);
                         if (imageStream == null)
                         {
                             break;
@@ -2272,7 +2271,7 @@ namespace RotationalView
                         button.imageOver = new Bitmap(imageStream);
                         break;
                     case "pressed":
-                        imageStream = (Stream)resources.OpenStream(node.ChildNodes[i].InnerText);
+                        imageStream = resources.OpenStream(node.ChildNodes[i].InnerText);
                         if (imageStream == null)
                         {
                             break;
@@ -2280,7 +2279,7 @@ namespace RotationalView
                         button.imagePressed = new Bitmap(imageStream);
                         break;
                     case "disabled":
-                        imageStream = (Stream)resources.OpenStream(node.ChildNodes[i].InnerText);
+                        imageStream = resources.OpenStream(node.ChildNodes[i].InnerText);
                         if (imageStream == null)
                         {
                             break;
@@ -2315,17 +2314,14 @@ namespace RotationalView
                         break;
                     case "fontcolor":
                     case "fontcolour":
-                        Color fntc = XmlHelpers.ReadColorCode(node.ChildNodes[i]);
-                        button.fontColor = fntc;
+                        button.fontColor = XmlHelpers.ReadColorCode(node.ChildNodes[i]);
                         break;
                     case "style":
-                        FontStyle style = XmlHelpers.ReadFontStyle(node.ChildNodes[i]);
-                        button.fontStyle = style;
+                        button.fontStyle = XmlHelpers.ReadFontStyle(node.ChildNodes[i]);
                         break;
                     case "backcolor":
                     case "backcolour":
-                        Color backc = XmlHelpers.ReadColorCode(node.ChildNodes[i]);
-                        button.BackColor = backc;
+                        button.BackColor = XmlHelpers.ReadColorCode(node.ChildNodes[i]);
                         break;
                     case "attachto":
                         // A caller that passes false fixes the control to the window, and attachto
@@ -2352,7 +2348,7 @@ namespace RotationalView
                 }
             }
 
-            if (addToDestination && addToDestination != false)
+            if (addToDestination)
             {
                 BmpPanel.Controls.Add(button);
             }
