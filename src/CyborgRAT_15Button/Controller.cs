@@ -36,7 +36,7 @@ namespace CyborgRAT_15Button
         public ReadOnlyCollection<IProfileView> Views(string skinId)
         {
            //Views
-            string theNameSpace = this.GetType().Namespace.ToString();
+            string theNameSpace = this.GetType().Namespace;
             List<IProfileView> viewsList = new List<IProfileView>();
             // The read-only wrapper shares viewsList, so views added below appear in the returned
             // collection.

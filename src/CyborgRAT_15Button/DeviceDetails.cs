@@ -349,7 +349,7 @@ namespace CyborgRAT_15Button
                 // Get the first navigation item
                 object firstNavigationItem = myCyborg.NavigationTab.Items[0];
 
-                m_brand.SettingsPage = sp as IWPFSettingsPage;
+                m_brand.SettingsPage = sp;
 
 
                 // Background image
