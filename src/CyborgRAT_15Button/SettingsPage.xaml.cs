@@ -183,10 +183,9 @@ namespace CyborgRAT_15Button
             m_brandRoot = brandRoot;
 
             // Add the colour picker
-            System.Windows.Controls.Panel RootPanel = m_brandRoot.RootPanel;
             // The picker goes into the brand root panel instead of this control, so it can overlay
             // the whole window. The fade background it uses also belongs to that root.
-            RootPanel.Children.Add(m_colourPicker);
+            m_brandRoot.RootPanel.Children.Add(m_colourPicker);
 
             // Put the colour picker on top
             m_colourPicker.SetValue(System.Windows.Controls.Panel.ZIndexProperty, (int)UInt16.MaxValue);
