@@ -15,7 +15,7 @@ namespace CyborgRAT_15Button
     public class Controller : IProfileDevice
     {
         // Default skin for device
-        private const string DefaultSkinId = DeviceDetails.B_Spec_Silver_Id_2;
+        private const string DefaultSkinId = DeviceDetails.MatteBlackSkinId;
 
         #region Views
         /// <summary>
@@ -61,7 +61,7 @@ namespace CyborgRAT_15Button
                         resourceName += ".MMO7";
                         break;
                     case DeviceDetails.GalraZoMMO7Types.GlossWhite:
-                        resourceName = theNameSpace + "." + Zalvazo.Alias.Aliases.SkinIdToResourceName(DeviceDetails.B_Spec_Silver_Id);
+                        resourceName = theNameSpace + "." + Zalvazo.Alias.Aliases.SkinIdToResourceName(DeviceDetails.GlossBlackSkinId);
                          break;
                     case DeviceDetails.GalraZoMMO7Types.GlossBlack:
                         resourceName += ".GlossBlack";

@@ -27,17 +27,17 @@ namespace CyborgRAT_15Button
         /// <summary>
         /// Silver
         /// </summary>
-        public const string B_Spec_Silver_Id_4 = "2f3358ae-43c4-4a02-9f10-c812f41d72e9";
+        public const string SilverSkinId = "2f3358ae-43c4-4a02-9f10-c812f41d72e9";
 
         /// <summary>
         /// Gloss Black
         /// </summary>
-        public const string B_Spec_Silver_Id = "2490c186-24f0-4415-8386-3ce127668223";
+        public const string GlossBlackSkinId = "2490c186-24f0-4415-8386-3ce127668223";
 
         /// <summary>
         /// Matte Black
         /// </summary>
-        public const string B_Spec_Silver_Id_2 = "49ecc75b-2a50-4fd8-8e85-e724f454c3b1";
+        public const string MatteBlackSkinId = "49ecc75b-2a50-4fd8-8e85-e724f454c3b1";
  
         #region Device Types
          /// <summary>
@@ -129,7 +129,7 @@ namespace CyborgRAT_15Button
             switch (skinId)
             {
                 #region Silver
-                case B_Spec_Silver_Id_4:
+                case SilverSkinId:
                     {
                         // This skin alone uses the CyborgSilver control; every other branch uses
                         // GalraZoSilver.
@@ -158,7 +158,7 @@ namespace CyborgRAT_15Button
 
                 #region Gloss_Black
                 // Same image and margins as the Gloss White case under the Matte Black skin.
-                case B_Spec_Silver_Id:
+                case GlossBlackSkinId:
                     {
                         GalraZoSilver myCyborgSilver = new GalraZoSilver();
 
@@ -184,7 +184,7 @@ namespace CyborgRAT_15Button
                 #endregion
 
                 #region MattBlack
-                case B_Spec_Silver_Id_2:
+                case MatteBlackSkinId:
                     {
 
                         // Only this skin asks the plugged-in device for its colour. With no device
@@ -536,9 +536,9 @@ namespace CyborgRAT_15Button
             // inside braces does not match and becomes defaultSkinId.
             switch (skinIdFound)
             {
-                case B_Spec_Silver_Id_4:
-                case B_Spec_Silver_Id:
-                    case B_Spec_Silver_Id_2:
+                case SilverSkinId:
+                case GlossBlackSkinId:
+                    case MatteBlackSkinId:
                     break;
                 default:
                     // defaultSkinId is returned unchecked, so a null or unknown default comes back
