@@ -149,7 +149,7 @@ namespace CyborgRAT_5Button
 
 			if (theImage != null)
 			{
-                theBrand.ProductImage1.Source = (System.Windows.Media.ImageSource)ImageHelpers.ConvertToBitmapSource(theImage);
+                theBrand.ProductImage1.Source = ImageHelpers.ConvertToBitmapSource(theImage);
 			}
 			theBrand.ProductTitle.Content = "";
 			theBrand.ProductName = new RAT3Name();
