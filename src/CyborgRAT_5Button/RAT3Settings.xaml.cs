@@ -121,13 +121,13 @@ namespace CyborgRAT_5Button
 
 				switch(type)
 				{
-				case 2:
+				case (ushort)Controller.GalraZoRat3Types.GlossBlack:
 					w_galraZoRat3GlossBlackImage.Visibility = Visibility.Visible;
 					break;
-				case 3:
+				case (ushort)Controller.GalraZoRat3Types.GlossRed:
 					w_galraZoRat3GlossRedImage.Visibility   = Visibility.Visible;
 					break;
-				case 4:
+				case (ushort)Controller.GalraZoRat3Types.GlossWhite:
 					w_galraZoRat3GlossWhiteImage.Visibility = Visibility.Visible;
 					break;
 				default:
