@@ -67,13 +67,13 @@ namespace CyborgMouse_V5
                 case "02a0db55-b1eb-4b83-b5bd-3050fa2eca54":
                     switch (DeviceDetails.GetDeviceType())
                     {
-                        case 0x0002: // RAT 5 Gloss Black
+                        case (ushort)DeviceDetails.GalraZoRat5Types.GlossBlack:
                             fullResourceName = nameSpace + ".GalraZo.RAT5GlossBlack";
                             break;
-                        case 0x0003: // RAT 5 Gloss Red
+                        case (ushort)DeviceDetails.GalraZoRat5Types.GlossRed:
                             fullResourceName = nameSpace + ".GalraZo.RAT5GlossRed";
                             break;
-                        case 0x0004:  // RAT 5 Gloss White
+                        case (ushort)DeviceDetails.GalraZoRat5Types.GlossWhite:
                             fullResourceName = nameSpace + ".GalraZo.RAT5GlossWhite";
                             break;
                         default:
@@ -84,13 +84,13 @@ namespace CyborgMouse_V5
                 case "0839b3fa-e3ae-40b3-ba24-2df2e2c9c9f5":
                     switch (DeviceDetails.GetDeviceType())
                     {
-                        case 0x0002: // RAT 9 Gloss Black
+                        case (ushort)DeviceDetails.GalraZoRat9Types.GlossBlack:
                             fullResourceName = nameSpace + ".GalraZo.RAT9GlossBlack";
                             break;
-                        case 0x0003: // RAT 9 Gloss Red
+                        case (ushort)DeviceDetails.GalraZoRat9Types.GlossRed:
                             fullResourceName = nameSpace + ".GalraZo.RAT9GlossRed";
                             break;
-                        case 0x0004:  // RAT 9 Gloss White
+                        case (ushort)DeviceDetails.GalraZoRat9Types.GlossWhite:
                             fullResourceName = nameSpace + ".GalraZo.RAT9GlossWhite";
                             break;
                         default:
@@ -101,19 +101,19 @@ namespace CyborgMouse_V5
                 case "eb42c7f6-6dbf-4697-a334-ddd114ef50f5":
                     switch (DeviceDetails.GetDeviceType())
                     {
-                        case 0x0002: // RAT 7 Albino
+                        case (ushort)DeviceDetails.GalraZoRat7Types.Albino:
                             fullResourceName = nameSpace + ".GalraZo.RAT7Albino";
                             break;
-                        case 0x0003: // RAT 7 Contagion
+                        case (ushort)DeviceDetails.GalraZoRat7Types.Contagion:
                             fullResourceName = nameSpace + ".GalraZo.RAT7Contagion";
                             break;
-                        case 0x0004:  // RAT 7 Infection
+                        case (ushort)DeviceDetails.GalraZoRat7Types.Infection:
                             fullResourceName = nameSpace + ".GalraZo.RAT7Infection";
                             break;
-                        case 0x0005: // RAT 7 Gloss Black
+                        case (ushort)DeviceDetails.GalraZoRat7Types.GlossBlack:
                             fullResourceName = nameSpace + ".GalraZo.RAT7GlossBlack";
                             break;
-                        case 0x0006: // RAT 7 Gloss Red
+                        case (ushort)DeviceDetails.GalraZoRat7Types.GlossRed:
                             fullResourceName = nameSpace + ".GalraZo.RAT7GlossRed";
                             break;
                         default:
