@@ -15,7 +15,7 @@ namespace CyborgRAT_15Button
     public class Controller : IProfileDevice
     {
         // Default skin for device
-        private const string DefaultSkinId = DeviceDetails.B_Spec_Silver_Id_2;
+        private const string DefaultSkinId = DeviceDetails.MatteBlackSkinId;
 
         #region Views
         /// <summary>
@@ -36,7 +36,7 @@ namespace CyborgRAT_15Button
         public ReadOnlyCollection<IProfileView> Views(string skinId)
         {
            //Views
-            string theNameSpace = this.GetType().Namespace.ToString();
+            string theNameSpace = this.GetType().Namespace;
             List<IProfileView> viewsList = new List<IProfileView>();
             // The read-only wrapper shares viewsList, so views added below appear in the returned
             // collection.
@@ -61,7 +61,7 @@ namespace CyborgRAT_15Button
                         resourceName += ".MMO7";
                         break;
                     case DeviceDetails.GalraZoMMO7Types.GlossWhite:
-                        resourceName = theNameSpace + "." + Zalvazo.Alias.Aliases.SkinIdToResourceName(DeviceDetails.B_Spec_Silver_Id);
+                        resourceName = theNameSpace + "." + Zalvazo.Alias.Aliases.SkinIdToResourceName(DeviceDetails.GlossBlackSkinId);
                          break;
                     case DeviceDetails.GalraZoMMO7Types.GlossBlack:
                         resourceName += ".GlossBlack";
