@@ -97,7 +97,7 @@ namespace ST290Pro
             bp.ProductImage1.Source = ImageHelpers.ConvertToBitmapSource(this.GetImage(skinID));
             bp.ProductTitle.Content = this.GetName(skinID);
 
-            return uiBrands as IApplicationView; ;
+            return uiBrands as IApplicationView;
         }
 
         #endregion
