@@ -94,16 +94,16 @@ namespace GM2400
 			Bitmap pBitMap = null;
 
 			//get the profile image from the resource
-			String stream = "GM2400._34584b18_f56a_479c_bd9a_32fb25e84db3";
+			String skinNamespace = "GM2400._34584b18_f56a_479c_bd9a_32fb25e84db3";
 			Stream imageStream;
 			switch ( skinID )
 			{
 			case "601a4842-0fe2-4a66-a24f-a2acde70d011":
-				stream = "GM2400._" + skinID.Replace( '-', '_' );
-				imageStream = Reflection.OpenAssemblyStream( stream + ".gm2400_main.png", Assembly.GetExecutingAssembly() );
+				skinNamespace = "GM2400._" + skinID.Replace( '-', '_' );
+				imageStream = Reflection.OpenAssemblyStream( skinNamespace + ".gm2400_main.png", Assembly.GetExecutingAssembly() );
 				break;
 			default:
-				imageStream = Reflection.OpenAssemblyStream( stream + ".cyb_v3mouse.png", Assembly.GetExecutingAssembly() );
+				imageStream = Reflection.OpenAssemblyStream( skinNamespace + ".cyb_v3mouse.png", Assembly.GetExecutingAssembly() );
 				break;
 			}
 			// A missing resource stream yields a null image rather than an exception.
