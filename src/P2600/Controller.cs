@@ -32,27 +32,27 @@ namespace P2600 {
             // rViews wraps the same list that is filled below, so the views added later show
             // through it; the list must not be replaced after this line.
             ReadOnlyCollection<IProfileView> rViews = new ReadOnlyCollection<IProfileView>(views);
-            string sourceFile;
+            string skinNamespace;
 
             // skinID may be null or empty; the default skin is used then.
             if (skinID == string.Empty || skinID == null ) {
-                sourceFile = Namespace + "." + defaultSkinID;
+                skinNamespace = Namespace + "." + defaultSkinID;
             } else {
                 // Skin IDs are turned into resource names: a leading underscore is added and
                 // hyphens become underscores, so "ab-cd" looks up "P2600._ab_cd".
-                sourceFile = Namespace + "." + "_" + skinID.Replace('-', '_'); 
+                skinNamespace = Namespace + "." + "_" + skinID.Replace('-', '_'); 
             }
 
-            ViewInterface viewInterface = new ViewInterface(Assembly.GetExecutingAssembly(), sourceFile);
+            ViewInterface viewInterface = new ViewInterface(Assembly.GetExecutingAssembly(), skinNamespace);
             
             // An unknown skin falls back to the default skin's resources rather than failing.
             if (!viewInterface.IsValidResource) {
-                sourceFile = Namespace + "." + defaultSkinID;
+                skinNamespace = Namespace + "." + defaultSkinID;
             }
 
             views.Clear();
             // Device prop view first so it appears at top.
-            IProfileView pv = ViewHelpers.GetInitializedView("BmpView.dll", sourceFile, null, sourceFile + ".pad.ico");
+            IProfileView pv = ViewHelpers.GetInitializedView("BmpView.dll", skinNamespace, null, skinNamespace + ".pad.ico");
             if (pv != null) {
                 pv.BackColor = Color.White;
                 views.Add(pv);
@@ -83,9 +83,9 @@ namespace P2600 {
             Bitmap image = null;
 
             // The product picture always comes from the default skin, whatever skinID is passed.
-            string sourceFile = Namespace + "." + defaultSkinID;
+            string skinNamespace = Namespace + "." + defaultSkinID;
 
-            System.IO.Stream img = Reflection.OpenAssemblyStream(sourceFile + ".p2600_main.png", Assembly.GetExecutingAssembly());
+            System.IO.Stream img = Reflection.OpenAssemblyStream(skinNamespace + ".p2600_main.png", Assembly.GetExecutingAssembly());
 
             if (img != null) {
                 image = new Bitmap(img);
