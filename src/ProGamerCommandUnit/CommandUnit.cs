@@ -50,27 +50,27 @@ namespace ProGamerCommandUnit
             // The read-only wrapper is created over the list before it is filled, and it reflects
             // the views added afterwards.
             ReadOnlyCollection<IProfileView> readOnlyCollection = new ReadOnlyCollection<IProfileView>(list);
-            string skinID;
+            string skinNamespace;
             if (string.IsNullOrEmpty(skinId))
             {
-                skinID = Namespace + "." + defaultSkinID;
+                skinNamespace = Namespace + "." + defaultSkinID;
             }
             else
             {
                 // Hyphens in the skin GUID become underscores and a leading underscore is added so
                 // the ID matches an embedded resource name prefix; the default ID constant already
                 // has that form.
-                skinID = Namespace + "._" + skinId.Replace('-', '_');
+                skinNamespace = Namespace + "._" + skinId.Replace('-', '_');
             }
-            ViewInterface viewInterface = new ViewInterface(Assembly.GetExecutingAssembly(), skinID);
+            ViewInterface viewInterface = new ViewInterface(Assembly.GetExecutingAssembly(), skinNamespace);
             // A skin ID with no embedded resources falls back to the default skin's resources, but
             // the original skinId still drives the colour switch below.
             if (!viewInterface.IsValidResource)
             {
-                skinID = Namespace + "." + defaultSkinID;
+                skinNamespace = Namespace + "." + defaultSkinID;
             }
             list.Clear();
-            IProfileView gdiView = ViewHelpers.GetInitializedView("BmpView.dll", skinID, null, skinID + ".BmpView.ico");
+            IProfileView gdiView = ViewHelpers.GetInitializedView("BmpView.dll", skinNamespace, null, skinNamespace + ".BmpView.ico");
             if (gdiView != null)
             {
                 // This switch uses the raw hyphenated skin ID, not the resource-prefixed one, so a
