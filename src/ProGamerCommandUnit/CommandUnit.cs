@@ -70,31 +70,31 @@ namespace ProGamerCommandUnit
                 skinNamespace = Namespace + "." + defaultSkinID;
             }
             list.Clear();
-            IProfileView gdiView = ViewHelpers.GetInitializedView("BmpView.dll", skinNamespace, null, skinNamespace + ".BmpView.ico");
-            if (gdiView != null)
+            IProfileView view = ViewHelpers.GetInitializedView("BmpView.dll", skinNamespace, null, skinNamespace + ".BmpView.ico");
+            if (view != null)
             {
                 // This switch uses the raw hyphenated skin ID, not the resource-prefixed one, so a
                 // null or unknown skin gets the dark blue background.
                 switch (skinId)
                 {
                     case "33ed8ffe-ba2b-4ae0-ae6f-9801eabb395b":
-                        gdiView.BackColor = Color.Black;
+                        view.BackColor = Color.Black;
                         break;
                     default:
-                        gdiView.BackColor = Color.FromArgb(0, 41, 73);
+                        view.BackColor = Color.FromArgb(0, 41, 73);
                         break;
                 }
             }
-            if (gdiView != null)
+            if (view != null)
             {
-                list.Add(gdiView);
+                list.Add(view);
             }
             // The grid view needs no skin resources, so it is added even when the picture view
             // failed to load; the result may hold zero, one or two views.
-            gdiView = ViewHelpers.GetInitializedView("GridPlusView.dll", null, null, null);
-            if (gdiView != null)
+            view = ViewHelpers.GetInitializedView("GridPlusView.dll", null, null, null);
+            if (view != null)
             {
-                list.Add(gdiView);
+                list.Add(view);
             }
             return readOnlyCollection;
         }
