@@ -43,10 +43,10 @@ namespace ProFlightCessnaYoke
             // manager... not good!
             views.Clear();
 
-            Zalvazo.Interfaces.IProfileView bgView = Zalvazo.Helpers.ViewHelpers.GetInitializedView("BmpView.dll",  // bgClassName
-                                                  resourcePath,                                        // transParam
-                                                  null,                                                // anchorType
-                                                  resourcePath + ".pfCessnaYoke.ico");              // profImage
+            Zalvazo.Interfaces.IProfileView bgView = Zalvazo.Helpers.ViewHelpers.GetInitializedView("BmpView.dll",  // dllName
+                                                  resourcePath,                                        // skinNamespace
+                                                  null,                                                // viewName
+                                                  resourcePath + ".pfCessnaYoke.ico");              // iconResource
             if (null != bgView)
             {
                 // Warm off-white background, RGB 245, 237, 214, shown behind the product picture.
@@ -56,10 +56,10 @@ namespace ProFlightCessnaYoke
 
             // The grid view is added after the background so it appears second in the returned
             // list.
-            Zalvazo.Interfaces.IProfileView pfView = Zalvazo.Helpers.ViewHelpers.GetInitializedView("GridPlusView.dll", // plusClassName
-                                                  null,                                               // transParam
-                                                  null,                                               // anchorType
-                                                  null);                                              // profImage
+            Zalvazo.Interfaces.IProfileView pfView = Zalvazo.Helpers.ViewHelpers.GetInitializedView("GridPlusView.dll", // dllName
+                                                  null,                                               // skinNamespace
+                                                  null,                                               // viewName
+                                                  null);                                              // iconResource
             if (null != pfView)
             {
                 views.Add(pfView);
