@@ -112,7 +112,7 @@ namespace ProFlightCessnaYoke
             // Stays null when the embedded png is absent; callers must handle a null image.
             System.Drawing.Bitmap rtn = null;
             string resourcePath = ResolveResourcePath(skinID);
-            Console.WriteLine("Resource Path " + resourcePath.ToString());            
+            Console.WriteLine("Resource Path " + resourcePath);            
             System.IO.Stream stream = Zalvazo.Helpers.Reflection.OpenAssemblyStream(resourcePath + ".pfCessnaYoke.png", System.Reflection.Assembly.GetExecutingAssembly() );
             if (null != stream)
             {
