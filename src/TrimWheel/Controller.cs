@@ -95,7 +95,7 @@ namespace TrimWheel
             System.Drawing.Bitmap theImage = null;
 
             string bmpName = ResolveResourcePath(skinID);
-            Console.WriteLine("Resource Path " + bmpName.ToString());
+            Console.WriteLine("Resource Path " + bmpName);
 
             // The picture's resource name is the skin resource path plus ".TrimWheel.png". If the
             // stream is missing, the method returns null.
