@@ -34,11 +34,11 @@ namespace TrimWheel
             string theResourcePath = ResolveResourcePath(skinId);
             skinId = ResolveSkinId(skinId);
 
-            ViewInterface tempView = new ViewInterface(Assembly.GetExecutingAssembly(), theResourcePath);
+            ViewInterface viewInterface = new ViewInterface(Assembly.GetExecutingAssembly(), theResourcePath);
 
             // If the skin's embedded resource is missing, fall back to the default skin's resource
             // path.
-            if (!tempView.IsValidResource)
+            if (!viewInterface.IsValidResource)
             {
                 theResourcePath = Namespace + "." + Aliases.SkinIdToResourceName(defaultSkinId);
             }
@@ -59,24 +59,24 @@ namespace TrimWheel
 
         private string ResolveSkinId(string skinId)
         {
-            string item = skinId;
+            string skinIdOut = skinId;
 
             // A non-empty string that is not a GUID throws here instead of falling back to the
             // default skin.
-            if (item == string.Empty || item == null || Guid.Empty == new Guid(item))
+            if (skinIdOut == string.Empty || skinIdOut == null || Guid.Empty == new Guid(skinIdOut))
             {
-                item = defaultSkinId;
+                skinIdOut = defaultSkinId;
             }
 
             // With only a default branch, every skin id resolves to the default skin.
-            switch (item)
+            switch (skinIdOut)
             {
                 //Update the skinId for skin ID's that are no longer present in the XMLs 
                 default:
-                    item = defaultSkinId;
+                    skinIdOut = defaultSkinId;
                     break;
             }
-            return item;
+            return skinIdOut;
         }
 
         private string ResolveResourcePath(string skinId)
@@ -94,12 +94,12 @@ namespace TrimWheel
 		{
             System.Drawing.Bitmap theImage = null;
 
-            string bmpName = ResolveResourcePath(skinID);
-            Console.WriteLine("Resource Path " + bmpName);
+            string resourcePath = ResolveResourcePath(skinID);
+            Console.WriteLine("Resource Path " + resourcePath);
 
             // The picture's resource name is the skin resource path plus ".TrimWheel.png". If the
             // stream is missing, the method returns null.
-            Stream stream = Reflection.OpenAssemblyStream(bmpName + ".TrimWheel.png", Assembly.GetExecutingAssembly());
+            Stream stream = Reflection.OpenAssemblyStream(resourcePath + ".TrimWheel.png", Assembly.GetExecutingAssembly());
 
             if (stream != null)
             {
