@@ -75,8 +75,8 @@ namespace CyborgMouse
             System.Drawing.Bitmap b = null;
             // Always loads from the default skin, whatever skinID is passed; returns null when the
             // PNG resource is absent.
-            string id = Namespace + "." + defaultSkinID;
-            System.IO.Stream imgStream = Reflection.OpenAssemblyStream(id + ".cyb_mouse.png", Assembly.GetExecutingAssembly());
+            string skinNamespace = Namespace + "." + defaultSkinID;
+            System.IO.Stream imgStream = Reflection.OpenAssemblyStream(skinNamespace + ".cyb_mouse.png", Assembly.GetExecutingAssembly());
             if (imgStream != null)
                 b = new System.Drawing.Bitmap(imgStream);
             return b;
