@@ -86,13 +86,13 @@ namespace OfficeLaserMouse_M100V
             Bitmap retVal = null;
             // The image always comes from the default skin, whatever skinID is passed.
             string skin = Namespace + "." + defaultSkinID;
-            Stream iconStream = Reflection.OpenAssemblyStream(skin + ".office_laser.png", Assembly.GetExecutingAssembly());
-            if (iconStream != null)
+            Stream imageStream = Reflection.OpenAssemblyStream(skin + ".office_laser.png", Assembly.GetExecutingAssembly());
+            if (imageStream != null)
             {
                 // Returns null when the resource is absent; callers receive that null.
                 // The picture is copied off its stream, so the stream can be closed.
-                using (iconStream)
-                using (Bitmap resource = new Bitmap(iconStream))
+                using (imageStream)
+                using (Bitmap resource = new Bitmap(imageStream))
                 {
                     retVal = new Bitmap(resource);
                 }
