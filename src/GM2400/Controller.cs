@@ -73,20 +73,20 @@ namespace GM2400
 
 		public string GetName( string skinID )
 		{
-			string Message = string.Empty;
-			//What skin ID to return the message for
+			string name = string.Empty;
+			//What skin ID to return the name for
 			switch ( skinID )
 			{
 			// This case matches only this exact ID; any other skin,
 			// null included, takes the Cyborg branch.
 			case "601a4842-0fe2-4a66-a24f-a2acde70d011":
-				Message = Namespace;
+				name = Namespace;
 				break;
 			default:
-				Message = "Cyborg V.3 Mouse";
+				name = "Cyborg V.3 Mouse";
 				break;
 			}
-			return Message;
+			return name;
 		}
 
 		public Bitmap GetImage( string skinID )
