@@ -53,11 +53,11 @@ namespace PP22_Pad
             viewList.Clear();
             // The background view takes its images and icon from the resolved skin namespace,
             // which is the default skin when the requested one is missing.
-            IProfileView x52bgView = ViewHelpers.GetInitializedView("BmpView.dll", ns, null, ns + ".default.ico");
-            if (x52bgView != null)
+            IProfileView bgView = ViewHelpers.GetInitializedView("BmpView.dll", ns, null, ns + ".default.ico");
+            if (bgView != null)
             {
-                x52bgView.BackColor = Color.Black;
-                viewList.Add(x52bgView);
+                bgView.BackColor = Color.Black;
+                viewList.Add(bgView);
             }
 
             // Load the GridPlus view
