@@ -73,20 +73,20 @@ namespace GM2400
 
 		public string GetName( string skinID )
 		{
-			string Message = string.Empty;
-			//What skin ID to return the message for
+			string name = string.Empty;
+			//What skin ID to return the name for
 			switch ( skinID )
 			{
 			// This case matches only this exact ID; any other skin,
 			// null included, takes the Cyborg branch.
 			case "601a4842-0fe2-4a66-a24f-a2acde70d011":
-				Message = Namespace;
+				name = Namespace;
 				break;
 			default:
-				Message = "Cyborg V.3 Mouse";
+				name = "Cyborg V.3 Mouse";
 				break;
 			}
-			return Message;
+			return name;
 		}
 
 		public Bitmap GetImage( string skinID )
@@ -94,16 +94,16 @@ namespace GM2400
 			Bitmap pBitMap = null;
 
 			//get the profile image from the resource
-			String stream = "GM2400._34584b18_f56a_479c_bd9a_32fb25e84db3";
+			String skinNamespace = "GM2400._34584b18_f56a_479c_bd9a_32fb25e84db3";
 			Stream imageStream;
 			switch ( skinID )
 			{
 			case "601a4842-0fe2-4a66-a24f-a2acde70d011":
-				stream = "GM2400._" + skinID.Replace( '-', '_' );
-				imageStream = Reflection.OpenAssemblyStream( stream + ".gm2400_main.png", Assembly.GetExecutingAssembly() );
+				skinNamespace = "GM2400._" + skinID.Replace( '-', '_' );
+				imageStream = Reflection.OpenAssemblyStream( skinNamespace + ".gm2400_main.png", Assembly.GetExecutingAssembly() );
 				break;
 			default:
-				imageStream = Reflection.OpenAssemblyStream( stream + ".cyb_v3mouse.png", Assembly.GetExecutingAssembly() );
+				imageStream = Reflection.OpenAssemblyStream( skinNamespace + ".cyb_v3mouse.png", Assembly.GetExecutingAssembly() );
 				break;
 			}
 			// A missing resource stream yields a null image rather than an exception.

@@ -50,51 +50,51 @@ namespace ProGamerCommandUnit
             // The read-only wrapper is created over the list before it is filled, and it reflects
             // the views added afterwards.
             ReadOnlyCollection<IProfileView> readOnlyCollection = new ReadOnlyCollection<IProfileView>(list);
-            string skinID;
+            string skinNamespace;
             if (string.IsNullOrEmpty(skinId))
             {
-                skinID = Namespace + "." + defaultSkinID;
+                skinNamespace = Namespace + "." + defaultSkinID;
             }
             else
             {
                 // Hyphens in the skin GUID become underscores and a leading underscore is added so
                 // the ID matches an embedded resource name prefix; the default ID constant already
                 // has that form.
-                skinID = Namespace + "._" + skinId.Replace('-', '_');
+                skinNamespace = Namespace + "._" + skinId.Replace('-', '_');
             }
-            ViewInterface viewInterface = new ViewInterface(Assembly.GetExecutingAssembly(), skinID);
+            ViewInterface viewInterface = new ViewInterface(Assembly.GetExecutingAssembly(), skinNamespace);
             // A skin ID with no embedded resources falls back to the default skin's resources, but
             // the original skinId still drives the colour switch below.
             if (!viewInterface.IsValidResource)
             {
-                skinID = Namespace + "." + defaultSkinID;
+                skinNamespace = Namespace + "." + defaultSkinID;
             }
             list.Clear();
-            IProfileView gdiView = ViewHelpers.GetInitializedView("BmpView.dll", skinID, null, skinID + ".BmpView.ico");
-            if (gdiView != null)
+            IProfileView view = ViewHelpers.GetInitializedView("BmpView.dll", skinNamespace, null, skinNamespace + ".BmpView.ico");
+            if (view != null)
             {
                 // This switch uses the raw hyphenated skin ID, not the resource-prefixed one, so a
                 // null or unknown skin gets the dark blue background.
                 switch (skinId)
                 {
                     case "33ed8ffe-ba2b-4ae0-ae6f-9801eabb395b":
-                        gdiView.BackColor = Color.Black;
+                        view.BackColor = Color.Black;
                         break;
                     default:
-                        gdiView.BackColor = Color.FromArgb(0, 41, 73);
+                        view.BackColor = Color.FromArgb(0, 41, 73);
                         break;
                 }
             }
-            if (gdiView != null)
+            if (view != null)
             {
-                list.Add(gdiView);
+                list.Add(view);
             }
             // The grid view needs no skin resources, so it is added even when the picture view
             // failed to load; the result may hold zero, one or two views.
-            gdiView = ViewHelpers.GetInitializedView("GridPlusView.dll", null, null, null);
-            if (gdiView != null)
+            view = ViewHelpers.GetInitializedView("GridPlusView.dll", null, null, null);
+            if (view != null)
             {
-                list.Add(gdiView);
+                list.Add(view);
             }
             return readOnlyCollection;
         }
