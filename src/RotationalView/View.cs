@@ -2657,7 +2657,7 @@ namespace RotationalView
                 Zalvazo.DeviceSeeds.Seeds s = Zalvazo.DeviceSeeds.Seeds.Instance;
 
                 // The seed is read before the launch, but its value is not used.
-                var someRandomConst = s.PluggedInSeed;
+                var pluggedInSeed = s.PluggedInSeed;
 
                 Process p = new Process();
                 p.EnableRaisingEvents = false;
